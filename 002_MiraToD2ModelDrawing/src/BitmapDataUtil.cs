@@ -1,0 +1,38 @@
+using System.Drawing.Imaging;
+
+namespace MiraTo.D2Model.Drawing
+{
+	/// <summary>
+	/// Utility class for the BitmapData.
+	/// </summary>
+	public sealed class BitmapDataUtil
+	{
+		/// <summary>
+		/// Returns a typed pointer of byte to a pixel.
+		/// </summary>
+		unsafe public static byte* GetPixelBytePointer(BitmapData data, int x, int y, int iPlaneCount)
+		{
+			byte* pPixel = (byte*)data.Scan0;
+			// Stride is the row length in bytes, including any padding, so rows are stepped by
+			// Stride rather than by width times planes.
+			pPixel += data.Stride * y + x * iPlaneCount;
+
+			return pPixel;
+		}
+
+		/// <summary>
+		/// Returns a typed pointer of ushort to a pixel.
+		/// </summary>
+		unsafe public static ushort* GetPixelUshortPointer(BitmapData data, int x, int y, int iPlaneCount)
+		{
+			ushort* pPixel = (ushort*)data.Scan0;
+			pPixel += data.Stride * y + x * iPlaneCount;
+
+			return pPixel;
+		}
+
+		private BitmapDataUtil()
+		{
+		}
+	}
+}

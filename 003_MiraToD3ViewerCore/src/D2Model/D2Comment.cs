@@ -1,0 +1,103 @@
+using System;
+
+using MiraTo.D2Model.Drawing;
+
+namespace MiraTo.D3Viewer.Core.D2Model
+{
+	/// <summary>
+	/// コメントを表す <see cref="ID2Model" /> の実装です。
+	/// </summary>
+	/// <remarks>
+	/// Not thread-safe.
+	/// </remarks>
+	[Obsolete]
+	public partial class D2Comment : ID2Model
+	{
+		private D2Text              m_text    ;
+		private D3ViewerData m_data;
+
+		/// <summary>
+		/// 有効または無効を示す値を取得または設定します。
+		/// </summary>
+		public virtual bool Enabled
+		{
+			get { return m_text.Enabled; }
+			set { m_text.Enabled = value; }
+		}
+
+		/// <summary>
+		/// 図形の位置を取得または設定します。
+		/// </summary>
+		public System.Drawing.Point Location
+		{
+			get { return m_text.Location; }
+			set { m_text.Location = value; }
+		}
+
+		/// <summary>
+		/// 図形の大きさを取得します。
+		/// </summary>
+		public System.Drawing.Size Size
+		{
+			get
+			{
+				// Reading Size overwrites the text of m_text with the current string so the
+				// measured size matches what Draw will produce.
+				string text = GetString();
+				m_text.Text = text;
+				return m_text.Size;
+			}
+		}
+
+		/// <summary>
+		/// テキストのサイズ (ポイント) を取得または設定します。
+		/// </summary>
+		public float FontSize
+		{
+			get { return m_text.Font.Size; } set
+			{
+				// Each set creates a new Font and never disposes the old one.
+				System.Drawing.Font font = new System.Drawing.Font(m_text.Font.FontFamily, value, m_text.Font.Style);
+				m_text.Font = font;
+			}
+		}
+
+		/// <summary>
+		/// テキストの色を取得または設定します。
+		/// </summary>
+		public System.Drawing.Color Color
+		{
+			get { return m_text.Color; }
+			set { m_text.Color = value; }
+		}
+
+		/// <summary>
+		/// テキストの背景色を取得または設定します。
+		/// </summary>
+		public System.Drawing.Color BackColor
+		{
+			get { return m_text.BackColor; }
+			set { m_text.BackColor = value; }
+		}
+
+		/// <summary>
+		/// 中身を描画します。
+		/// </summary>
+		/// <param name="g">描画の基になる <see cref="System.Drawing.Graphics" />。</param>
+		/// <param name="clipRect">描画操作のクリッピング領域を定義する <see cref="System.Drawing.Rectangle" />。</param>
+		public virtual void Draw(System.Drawing.Graphics g, System.Drawing.Rectangle clipRect)
+		{
+			// Elements[0] and [3] are taken as the X and Y scale of the current transform, which
+			// holds only when there is no rotation or shear.
+			float scaleX = g.Transform.Elements[0], scaleY = g.Transform.Elements[3];
+			// Cancelling the scale draws the text at its native pixel size, whatever the zoom
+			// level.
+			g.ScaleTransform(1.0f / scaleX, 1.0f / scaleY);
+			string text = GetString();
+			m_text.Text = text;
+			m_text.Draw(g, clipRect);
+			// The scale is restored afterwards; this is skipped if m_text.Draw throws.
+			g.ScaleTransform(scaleX, scaleY);
+		}
+	}
+}

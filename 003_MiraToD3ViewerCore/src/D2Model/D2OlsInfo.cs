@@ -1,0 +1,83 @@
+using System;
+
+using MiraTo.D2Model.Drawing;
+
+namespace MiraTo.D3Viewer.Core.D2Model
+{
+	/// <summary>
+	/// OLS 情報を表す <see cref="ID2Model" /> の実装です。
+	/// </summary>
+	/// <remarks>
+	/// Not thread-safe.
+	/// </remarks>
+	[Obsolete]
+	public partial class D2OlsInfo : ID2Model
+	{
+		private MiraTo.D2Model.Drawing.D2Text          m_text    ;
+		private D3ViewerData m_data;
+
+		/// <summary>
+		/// 有効または無効を示す値を取得または設定します。
+		/// </summary>
+		public virtual bool Enabled
+		{
+			get { return m_text.Enabled; }
+			set { m_text.Enabled = value; }
+		}
+
+		/// <summary>
+		/// 図形の位置を取得または設定します。
+		/// </summary>
+		public System.Drawing.Point Location
+		{
+			get { return m_text.Location; }
+			set { m_text.Location = value; }
+		}
+
+		/// <summary>
+		/// 図形の大きさを取得します。
+		/// </summary>
+		public System.Drawing.Size Size
+		{
+			get
+			{
+				// Sets the text to the current string before measuring, the same way D2Comment
+				// does.
+				string text = GetString();
+				m_text.Text = text;
+				return m_text.Size;
+			}
+		}
+
+		/// <summary>
+		/// テキストのサイズ (ポイント) を取得または設定します。
+		/// </summary>
+		public float FontSize
+		{
+			get { return m_text.Font.Size; } set
+			{
+				// A new Font is created on every set; the previous one is not disposed.
+				System.Drawing.Font font = new System.Drawing.Font(m_text.Font.FontFamily, value, m_text.Font.Style);
+				m_text.Font = font;
+			}
+		}
+
+		/// <summary>
+		/// テキストの色を取得または設定します。
+		/// </summary>
+		public System.Drawing.Color Color
+		{
+			get { return m_text.Color; }
+			set { m_text.Color = value; }
+		}
+
+		/// <summary>
+		/// テキストの背景色を取得または設定します。
+		/// </summary>
+		public System.Drawing.Color BackColor
+		{
+			get { return m_text.BackColor; }
+			set { m_text.BackColor = value; }
+		}
+	}
+}

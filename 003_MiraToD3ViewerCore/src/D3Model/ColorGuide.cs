@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using System.Drawing;
+
+namespace MiraTo.D3Viewer.Core.D3Model
+{
+	/// <summary>
+	/// 3D カラー ガイドを処理します。
+	/// </summary>
+	class ColorGuide : D3ModelBase
+	{
+		private D3ViewOpenGL m_openGL;
+		private D3ViewerData m_data;
+
+		/// <summary>
+		/// ColorGuide オブジェクトを初期化します。
+		/// </summary>
+		/// <param name="openGL">OpenGL ラッパオブジェクト。</param>
+		/// <param name="data">データ イメージを表す D3ViewerData オブジェクト。</param>
+		public ColorGuide(D3ViewOpenGL openGL, D3ViewerData data)
+		{
+			m_openGL = openGL;
+			m_data = data;
+
+		}
+
+		/// <summary>
+		/// ColorGuide の描画を処理します。
+		/// </summary>
+		public override void Render()
+		{
+			// Only the Side style draws; the other styles leave GL state untouched.
+			if (m_data.ApplicationData.ColorGuideStyle == ColorGuideStyles.Side)
+			{
+				m_openGL.EnableStrictColorLight(true);
+
+				// Scaling by zero is skipped, and the inverse scale below is skipped under the
+				// same condition, which avoids dividing by zero.
+				if (m_data.ApplicationData.D3RatioZ != 0.0)
+				{
+					NativeMethods.glScaled(1.0, 1.0, m_data.ApplicationData.D3RatioZ);
+				}
+
+				if (m_data.ApplicationData.InvertZ)
+				{
+					NativeMethods.glScaled(1.0, 1.0, -1.0);
+				}				
+				
+				if (m_data.ApplicationData.D3DispMode == DisplayMethods.Surface || m_data.ApplicationData.D3DispMode == DisplayMethods.WireFrame || m_data.ApplicationData.D3DispMode == DisplayMethods.TextureSurfaceBlend)
+				{
+					NativeMethods.glPolygonMode(OpenGLConstants.GL_FRONT_AND_BACK, OpenGLConstants.GL_FILL);
+					NativeMethods.glBegin(OpenGLConstants.GL_QUADS);
+
+					try
+					{
+						// Quads are stacked from ModelZMin to ModelZMax in ColorGuideStep bands;
+						// the last band is clamped at ModelZMax.
+						for(double d = (double) D3ViewerConstants.ModelZMin; d <= (double)D3ViewerConstants.ModelZMax; d = (double) D3ViewerConstants.ColorGuideStep + d)
+						{
+							double next = Math.Min(d + (double)D3ViewerConstants.ColorGuideStep, (double)D3ViewerConstants.ModelZMax);
+
+							// Maps model Z in [-1, 1] to [0, 1] for GetColor; for example, d = 0
+							// gives 0.5.
+							Color color = m_data.GetColor((d + 1.0) * 0.5);
+							Color lowerColor = color;
+							Color lowerMaterial = lowerColor;
+							m_openGL.SetMaterialColor(lowerMaterial);
+							m_openGL.SetVertex(D3ViewerConstants.ColorGuideLeft, D3ViewerConstants.ColorGuideY, d);
+							m_openGL.SetVertex(D3ViewerConstants.ColorGuideRight, D3ViewerConstants.ColorGuideY, d);
+							Color nextColor = m_data.GetColor((next + 1.0) * 0.5);
+							Color upperColor = nextColor;
+							Color upperMaterial = upperColor;
+							m_openGL.SetMaterialColor(upperMaterial);
+							m_openGL.SetVertex(D3ViewerConstants.ColorGuideRight, D3ViewerConstants.ColorGuideY, next);
+							m_openGL.SetVertex(D3ViewerConstants.ColorGuideLeft, D3ViewerConstants.ColorGuideY, next);
+						}
+					}
+					finally
+					{
+						NativeMethods.glEnd();
+					}
+				}
+
+				this.m_openGL.EnableStrictColorLight(false);
+				if (this.m_data.ApplicationData.D3RatioZ != 0)
+				{
+					// Undoes the scale and flip above so that later models keep the caller's
+					// matrix.
+					NativeMethods.glScaled(1.0, 1.0, 1.0 / this.m_data.ApplicationData.D3RatioZ);
+				}
+			
+				if (m_data.ApplicationData.InvertZ)
+				{
+					NativeMethods.glScaled(1.0, 1.0, -1.0);
+				}			
+			}
+		}
+	}
+}

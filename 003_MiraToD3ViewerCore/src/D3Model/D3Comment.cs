@@ -1,0 +1,112 @@
+using System.Drawing;
+using MiraTo.D2Model.Drawing;
+
+namespace MiraTo.D3Viewer.Core.D3Model
+{
+    /// <summary>
+    /// RˆÓƒNƒ‰ƒX
+    /// </summary>
+    public partial class D3Comment : D3ModelBase
+    {
+        #region •Ï”éŒ¾
+
+        private D3ViewerData m_data;                    // D3ƒrƒ…[ƒŒ[ƒOƒNƒ‰ƒXŒÅ—LƒNƒ‰ƒX
+        private IRenderer m_renderer;                   // ƒŒƒ“ƒ_ƒ‰[
+        /// <summary>
+        /// Screen position of the caption.
+        /// </summary>
+        private Point m_location;                       // •\Ž¦ˆÊ’u
+        private Font m_font;                            // •¶Žš—p½ÎÝÄ
+        private Color m_color;                          // •¶Žš—p‚Ì‰æ‘f
+        private Color m_backColor;                      // •¶Žš—p‚ÌƒoƒbƒNƒJƒ‰[
+        #endregion
+
+        #region ƒvƒƒpƒeƒB
+        /// <summary>
+        /// RˆÓ‚Ì•\Ž¦ˆÊ’u
+        /// </summary>
+        public Point Location
+        {
+            get
+            {
+                return this.m_location;
+            }
+            set
+            {
+                this.m_location = value;
+            }
+        }
+
+        /// <summary>
+        /// RˆÓ‚Ì•\Ž¦ƒTƒCƒY
+        /// </summary>
+        public Size Size
+        {
+            // Measures the text on a throwaway 1x1 bitmap because a Graphics is needed for
+            // MeasureString; fractions are truncated.
+            get
+            {
+                Image img = new Bitmap(1, 1);
+                Graphics gra;
+
+                gra = Graphics.FromImage(img);
+
+                // Font must be set before reading Size.
+                SizeF csize = gra.MeasureString(GetString(), this.Font);
+                Size dsize = new Size((int)csize.Width, (int)csize.Height);
+
+                gra.Dispose();
+                img.Dispose();
+                return dsize;
+            }
+        }
+
+        /// <summary>
+        /// RˆÓ‚Ì•¶ŽšƒtƒHƒ“ƒg
+        /// </summary>
+        public Font Font
+        {
+            get
+            {
+                return m_font;
+            }
+            set
+            {
+                m_font = value;
+            }
+        }
+
+        /// <summary>
+        /// RˆÓ‚Ì•¶ŽšFæ“¾Ý’è
+        /// </summary>
+        public Color Color
+        {
+            get
+            {
+                Color c = this.m_color;
+                return c;
+            }
+            set
+            {
+                this.m_color = value;
+            }
+        }
+
+        /// <summary>
+        /// RˆÓ‚Ì•¶ŽšƒoƒbƒNƒJƒ‰[Fæ“¾Ý’è
+        /// </summary>
+        public Color BackColor
+        {
+            get
+            {
+                Color c = m_backColor;
+                return c;
+            }
+            set
+            {
+                m_backColor = value;
+            }
+        }
+        #endregion
+    }
+}

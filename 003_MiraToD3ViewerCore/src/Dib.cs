@@ -1,0 +1,702 @@
+using System;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+using System.Drawing;
+using System.ComponentModel;
+
+namespace MiraTo.D3Viewer.Core
+{
+	public partial class Dib : ICloneable, IDisposable
+	{
+		public enum Plane
+		{
+			B = 2,
+			G = 1,
+			Glay = 0,
+			R = 0,
+		}
+
+		public event EventHandler Change;
+		private ImageTypes m_enmImageType;
+		private Size m_size;
+		private int m_iRGBPlane;
+		private int m_iBitCount;
+		private int m_iBytes;
+
+		private unsafe HDIB__* m_hDib;
+
+		private unsafe Dib()
+		{
+			this.m_hDib = (HDIB__*)(null);
+			this.Change = null;
+		}
+
+		public Dib(Size szImage, ImageTypes enmType) : this()
+		{
+			this.Alloc(szImage, enmType);
+		}
+
+		public Dib(int iWidth, int iHeight, ImageTypes enmType) : this()
+		{
+			Size szImage = default(Size);
+			szImage = new Size(iWidth, iHeight);
+			this.Alloc(szImage, enmType);
+		}
+
+		public unsafe virtual void Dispose()
+		{
+			if (this.m_hDib != (HDIB__*)(null))
+			{
+				Module.GlobalFree(this.m_hDib);
+				this.m_hDib = (HDIB__*)(null);
+			}
+		}
+
+		public ImageTypes ImageType
+		{
+			get { return this.m_enmImageType; }
+		}
+
+		public Size Size
+		{
+			get { return this.m_size; }
+		}
+
+		public int Width
+		{
+			get { return this.m_size.Width; }
+		}
+
+		public int Height
+		{
+			get { return this.m_size.Height; }
+		}
+
+		public int RBGPlane
+		{
+			get { return this.m_iRGBPlane; }
+		}
+
+		public int BitCount
+		{
+			get { return this.m_iBitCount; }
+		}
+
+		public unsafe IntPtr DibHandle
+		{
+			get
+			{
+				IntPtr hDib = default(IntPtr);
+				hDib = (IntPtr)(this.m_hDib);
+				return hDib;
+			}
+		}
+
+		public unsafe IntPtr DibBits
+		{
+			get
+			{
+				sbyte* lpDIB;
+				IntPtr hBits = IntPtr.Zero;
+				if (this.m_hDib != (HDIB__*)(null))
+				{
+					lpDIB = (sbyte*)(Module.GlobalLock(this.m_hDib));
+					IntPtr hFound;
+					sbyte* pFound = Module.FindDIBBits(lpDIB);
+					hFound = default(IntPtr);
+					hFound = (IntPtr)(pFound);
+					hBits = hFound;
+					Module.GlobalUnlock(lpDIB);
+				}
+				return hBits;
+			}
+		}
+
+		public int DibSize
+		{
+			get
+			{
+				int size = 0;
+				size = (this.m_size.Height * this.m_size.Width * this.m_iBytes) * this.m_iRGBPlane;
+				return size;
+			}
+		}
+
+		public unsafe Bitmap CreateBitmap()
+		{
+			Bitmap bitmap = new Bitmap(this.Width, this.Height);
+			int i;
+			byte* pDib;
+			byte* pBits;
+			int tScanSize;
+			byte* pDibScan;
+			byte* pBitsScan;
+			int youso;
+			BitmapData bmpdata;
+			// A 24-bit copy is made first so the loop below only handles one layout; it is
+			// disposed in the finally block.
+			Dib dib = this.ToRGB24();
+			int iScanSize;
+			IntPtr hScan;
+			IntPtr hDibBits;
+			IntPtr hBits;
+			Rectangle rcLock;
+			rcLock = default(Rectangle);
+			rcLock = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
+			bmpdata = bitmap.LockBits(rcLock, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+			try
+			{
+				IntPtr hScan0;
+				hDibBits = dib.DibBits;
+				hBits = hDibBits;
+				// The source rows are read bottom-up: pBits starts at the last row of the DIB and
+				// steps back one row per output scan line, so the GDI+ bitmap comes out top-down.
+				pBits = (byte*)((bitmap.Height - 1) * bitmap.Width * 3 + (Int32)hBits.ToPointer());
+				hScan0 = bmpdata.Scan0;
+				hScan = hScan0;
+				pDib = (byte*)(hScan.ToPointer());
+				// GDI+ scan lines are padded to a multiple of 4 bytes; GetScanSize gives that
+				// stride for 24-bit rows.
+				iScanSize = GetScanSize(bitmap.Width);
+				youso = 0;
+				while(youso < bitmap.Height)
+				{
+					i = 0;
+					while (i < bitmap.Width)
+					{
+						tScanSize = i * 3;
+						pBitsScan = ((byte*)((Int32)pBits + tScanSize));
+						pDibScan = ((byte*)((Int32)pDib + tScanSize));
+						*pDibScan = *(byte*)((Int32)pBitsScan + 2);
+						*(sbyte*)((Int32)pDibScan + 1) = *(sbyte*)((Int32)pBitsScan + 1);
+						*(sbyte*)((Int32)pDibScan + 2) = *(sbyte*)pBitsScan;
+						i += 1;
+					}
+					// The DIB rows are stepped by Width * 3 with no padding, so the DIB buffer is
+					// taken to hold unpadded rows.
+					pBits = ((byte*)(bitmap.Width * (-3) + (Int32)pBits));
+					pDib = ((byte*)(iScanSize + (Int32)pDib));
+					youso += 1;
+				}
+			}
+			finally
+			{
+				bitmap.UnlockBits(bmpdata);
+				dib.Dispose();
+			}
+
+			return bitmap;
+		}
+
+		public unsafe static Dib FromImage(Bitmap image)
+		{
+			int i;
+			byte* pDib;
+			byte* pBitmap;
+			int tScanSize;
+			byte* pDibScan;
+			byte* pBitmapScan;
+			int youso;
+			BitmapData bmpdata;
+			Dib dib = new Dib(image.Width, image.Height, ImageTypes.RGB24);
+			int iScanSize;
+			IntPtr hBits;
+			IntPtr hDibBits;
+			IntPtr hScan;
+			Rectangle rcLock;
+			rcLock = default(Rectangle);
+			rcLock = new Rectangle(0, 0, image.Width, image.Height);
+			bmpdata = image.LockBits(rcLock, ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+			try
+			{
+				IntPtr hScan0;
+				hScan0 = bmpdata.Scan0;
+				hScan = hScan0;
+				pDib = (byte*)(hScan.ToPointer());
+				hDibBits = dib.DibBits;
+				hBits = hDibBits;
+				// The mirror of CreateBitmap: GDI+ rows are read top-down and written into the DIB
+				// from its last row upwards, with bytes 0 and 2 swapped.
+				pBitmap = (byte*)((image.Height - 1) * image.Width * 3 + (Int32)hBits.ToPointer());
+				iScanSize = GetScanSize(image.Width);
+				youso = 0;
+				while(youso < image.Height)
+				{
+					i = 0;
+					while (i < image.Width)
+					{
+						tScanSize = i * 3;
+						pDibScan = ((byte*)((Int32)pDib + tScanSize));
+						pBitmapScan = ((byte*)((Int32)pBitmap + tScanSize));
+						*pBitmapScan = *(byte*)((Int32)pDibScan + 2);
+						*(sbyte*)((Int32)pBitmapScan + 1) = *(sbyte*)((Int32)pDibScan + 1);
+						*(sbyte*)((Int32)pBitmapScan + 2) = *(sbyte*)pDibScan;
+						i += 1;
+					}
+					pDib = ((byte*)(iScanSize + (Int32)pDib));
+					pBitmap = ((byte*)(image.Width * (-3) + (Int32)pBitmap));
+					youso += 1;
+				}
+			}
+			finally
+			{
+				image.UnlockBits(bmpdata);
+			}
+			return dib;
+		}
+
+		/// <summary>
+		/// Returns a new 24-bit image that the caller owns and must dispose; 8-bit grey is copied
+		/// into all three planes and 16-bit levels are scaled down to 8 bits.
+		/// </summary>
+		public unsafe Dib ToRGB24()
+		{
+			Dib r = new Dib(this.m_size, ImageTypes.RGB24);
+			sbyte* lpUnlock = null;
+			try
+			{
+				sbyte* pDst = Module.FindDIBBits((sbyte*)Module.GlobalLock(r.m_hDib));
+				// Any bit count other than 8, 16, 24 or 48 throws NotSupportedException.
+				switch (this.m_iBitCount)
+				{
+					case 8:
+					{
+						sbyte* lpSrc = (sbyte*)Module.GlobalLock(this.m_hDib);
+						sbyte* pSrc = Module.FindDIBBits(lpSrc);
+						for (int y = 0; y < this.m_size.Height; y++)
+						{
+							int iLine = this.m_size.Width * this.m_iRGBPlane * y;
+							for (int x = 0; x < this.m_size.Width; x++)
+							{
+								int iSrc = this.m_iRGBPlane * x + iLine;
+								int iDst = r.m_iRGBPlane * iSrc;
+								sbyte value = pSrc[iSrc];
+								for (int plane = 0; plane < r.m_iRGBPlane; plane++)
+								{
+									pDst[iDst + plane] = value;
+								}
+							}
+						}
+						Module.GlobalUnlock(lpSrc);
+						break;
+					}
+					case 16:
+					{
+						int iMin = 0;
+						int iMax = 65535;
+						// 65536 levels map onto 256, so dStep is 256; for example level 1000
+						// becomes 1000 / 256 = 3.
+						double dStep = Math.Abs((double)(iMax - iMin + 1)) / 256.0;
+						if (dStep <= 0.0)
+						{
+							dStep = 1.0;
+						}
+						byte[] table = new byte[65536];
+						for (int level = iMin; level < iMax; level++)
+						{
+							table[level] = (byte)((uint)((level - iMin) / dStep) & 255u);
+						}
+						// Only level 65535 is left for this loop, and it is set to 255, the same
+						// value the division would give.
+						for (int level = iMax; level < 65536; level++)
+						{
+							table[level] = 255;
+						}
+						sbyte* lpSrc = (sbyte*)Module.GlobalLock(this.m_hDib);
+						ushort* pSrc = (ushort*)Module.FindDIBBits(lpSrc);
+						for (int y = 0; y < this.m_size.Height; y++)
+						{
+							int iLine = this.m_size.Width * this.m_iRGBPlane * y;
+							for (int x = 0; x < this.m_size.Width; x++)
+							{
+								int iSrc = this.m_iRGBPlane * x + iLine;
+								int iDst = r.m_iRGBPlane * iSrc;
+								byte value = table[pSrc[iSrc]];
+								for (int plane = 0; plane < r.m_iRGBPlane; plane++)
+								{
+									pDst[iDst + plane] = (sbyte)value;
+								}
+							}
+						}
+						Module.GlobalUnlock(lpSrc);
+						break;
+					}
+					case 24:
+					{
+						sbyte* lpSrc = (sbyte*)Module.GlobalLock(this.m_hDib);
+						sbyte* pSrc = Module.FindDIBBits(lpSrc);
+						for (int y = 0; y < this.m_size.Height; y++)
+						{
+							int iLine = this.m_size.Width * this.m_iRGBPlane * y;
+							for (int x = 0; x < this.m_size.Width; x++)
+							{
+								int iPixel = this.m_iRGBPlane * x + iLine;
+								for (int plane = 0; plane < this.m_iRGBPlane; plane++)
+								{
+									pDst[iPixel + plane] = pSrc[iPixel + plane];
+								}
+							}
+						}
+						Module.GlobalUnlock(lpSrc);
+						break;
+					}
+					case 48:
+					{
+						int iMin = 0;
+						int iMax = 65535;
+						double dStep = Math.Abs((double)(iMax - iMin + 1)) / 256.0;
+						if (dStep <= 0.0)
+						{
+							dStep = 1.0;
+						}
+						byte[] table = new byte[65536];
+						for (int level = iMin; level < iMax; level++)
+						{
+							table[level] = (byte)((uint)((level - iMin) / dStep) & 255u);
+						}
+						for (int level = iMax; level < 65536; level++)
+						{
+							table[level] = 255;
+						}
+						sbyte* lpSrc = (sbyte*)Module.GlobalLock(this.m_hDib);
+						ushort* pSrc = (ushort*)Module.FindDIBBits(lpSrc);
+						for (int y = 0; y < this.m_size.Height; y++)
+						{
+							int iLine = this.m_size.Width * this.m_iRGBPlane * y;
+							for (int x = 0; x < this.m_size.Width; x++)
+							{
+								int iPixel = this.m_iRGBPlane * x + iLine;
+								for (int plane = 0; plane < this.m_iRGBPlane; plane++)
+								{
+									pDst[iPixel + plane] = (sbyte)table[pSrc[iPixel + plane]];
+								}
+							}
+						}
+						Module.GlobalUnlock(lpSrc);
+						break;
+					}
+					default:
+						throw new System.NotSupportedException();
+				}
+			}
+			finally
+			{
+				Module.GlobalUnlock(lpUnlock);
+			}
+			return r;
+		}
+
+		/// <summary>
+		/// Each output sample is 16 bits with the 8-bit value in the high byte and 0 in the low
+		/// byte, so grey 200 becomes 51200.
+		/// </summary>
+		public unsafe Dib ToGRAY16()
+		{
+			Dib r = new Dib(m_size, ImageTypes.Gray16);
+			sbyte* lpUnlock = null;
+			try
+			{
+				sbyte* pDst = Module.FindDIBBits((sbyte*)Module.GlobalLock(r.m_hDib));
+				switch (this.m_iBitCount)
+				{
+					case 8:
+					{
+						sbyte* lpSrc = (sbyte*)Module.GlobalLock(this.m_hDib);
+						sbyte* pSrc = Module.FindDIBBits(lpSrc);
+						for (int y = 0; y < this.m_size.Height; y++)
+						{
+							int iLine = this.m_size.Width * this.m_iRGBPlane * y;
+							for (int x = 0; x < this.m_size.Width; x++)
+							{
+								int iSrc = this.m_iRGBPlane * x + iLine;
+								int iDst = iSrc << 1;
+								pDst[iDst] = 0;
+								pDst[iDst + 1] = pSrc[iSrc];
+							}
+						}
+						Module.GlobalUnlock(lpSrc);
+						break;
+					}
+					case 24:
+					{
+						sbyte* lpSrc = (sbyte*)Module.GlobalLock(this.m_hDib);
+						sbyte* pSrc = Module.FindDIBBits(lpSrc);
+						for (int y = 0; y < this.m_size.Height; y++)
+						{
+							int iLine = this.m_size.Width * this.m_iRGBPlane * y;
+							int iDstLine = (this.m_size.Width * y) << 1;
+							for (int x = 0; x < this.m_size.Width; x++)
+							{
+								int iSrc = this.m_iRGBPlane * x + iLine;
+								int iDst = x * 2 + iDstLine;
+								byte blue = (byte)pSrc[iSrc];
+								byte green = (byte)pSrc[iSrc + 1];
+								byte red = (byte)pSrc[iSrc + 2];
+								pDst[iDst] = 0;
+								// The grey level is the plain mean of the three channels, for
+								// example (30 + 60 + 90) / 3 = 60; the int sum cannot overflow.
+								pDst[iDst + 1] = (sbyte)((red + green + blue) / 3);
+							}
+						}
+						Module.GlobalUnlock(lpSrc);
+						break;
+					}
+					default:
+						throw new NotSupportedException();
+				}
+			}
+			finally
+			{
+				Module.GlobalUnlock(lpUnlock);
+			}
+			return r;
+		}
+
+		/// <summary>
+		/// Rounds a 24-bit row up to a multiple of 4 bytes; for example width 5 gives ((6 * 3) / 4)
+		/// &lt;&lt; 2 = 16 bytes.
+		/// </summary>
+		public static int GetScanSize(int width)
+		{
+			return (((width + 1) * 3) / 4) << 2;
+		}
+
+		/// <summary>
+		/// Only 24-bit images are accepted; swaps the first and third byte of every pixel in place
+		/// and raises no Change event.
+		/// </summary>
+		public unsafe void SwapEndian()
+		{
+			if (this.m_iBitCount != 24)
+			{
+				throw new System.NotSupportedException();
+			}
+			else
+			{
+				int i;
+				byte* pBits;
+				sbyte* lpDIB;
+
+				lpDIB = (sbyte*)(Module.GlobalLock(this.m_hDib));
+				pBits = (byte*)Module.FindDIBBits(lpDIB);
+				for (int y = 0; y < this.Height; ++y)
+				{
+					for (int x = 0; x < this.Width; ++x)
+					{
+						i = (this.Width * y + x) * 3;
+						byte tmp = *(pBits + i);
+						*(pBits + i) = *(pBits + i + 2);
+						*(pBits + i + 2) = tmp;
+					}
+				}
+				Module.GlobalUnlock(lpDIB);
+			}
+		}
+		public void EndUpdate()
+		{
+			raise_Change(this, System.EventArgs.Empty);
+		}
+
+		internal SectionData GetSectionData(Point ptStart, System.Drawing.Point ptEnd)
+		{
+			return this.GetSectionData((int)ptStart.X, (int)ptStart.Y, (int)ptEnd.X, (int)ptEnd.Y);
+		}
+
+		/// <summary>
+		/// Gray10/12 and Index10/12 share the 16-bit layout and RGB30/36 share the 48-bit layout;
+		/// an unlisted type throws.
+		/// </summary>
+		private static ImageBitInfo GetImageBitInfo(ImageTypes enmImageType)
+		{
+			ImageBitInfo info = default(ImageBitInfo);
+			switch (enmImageType)
+			{
+				case ImageTypes.Gray8:
+					info.iRGBPlane = 1;
+					info.iBitCount = 0x08;
+					info.iBytes = 0x01;
+					info.iDIBType = 0;
+					break;
+				case ImageTypes.Index8:
+					info.iRGBPlane = 1;
+					info.iBitCount = 0x08;
+					info.iBytes = 0x01;
+					info.iDIBType = 0;
+					break;
+				case ImageTypes.RGB24:
+					info.iRGBPlane = 3;
+					info.iBitCount = 0x18;
+					info.iBytes = 0x01;
+					info.iDIBType = 1;
+					break;
+				case ImageTypes.Gray10:
+				case ImageTypes.Gray12:
+				case ImageTypes.Gray16:
+					info.iRGBPlane = 1;
+					info.iBitCount = 0x10;
+					info.iBytes = 0x02;
+					info.iDIBType = 3;
+					break;
+				case ImageTypes.RGB30:
+				case ImageTypes.RGB36:
+				case ImageTypes.RGB48:
+					info.iRGBPlane = 3;
+					info.iBitCount = 0x30;
+					info.iBytes = 0x02;
+					info.iDIBType = 4;
+					break;
+				case ImageTypes.Index16:
+				case ImageTypes.Index10:
+				case ImageTypes.Index12:
+					info.iRGBPlane = 0x01;
+					info.iBitCount = 0x10;
+					info.iBytes = 0x02;
+					info.iDIBType = 3;
+					break;
+				case ImageTypes.Complex:
+					info.iRGBPlane = 1;
+					info.iBitCount = 0x08;
+					info.iBytes = 0x08;
+					info.iDIBType = 0;
+					break;
+				default:
+					throw new System.Exception();
+			}
+			return info;
+		}
+
+		/// <summary>
+		/// Clamps iVal into the range 0 to iMax.
+		/// </summary>
+		private static int GetValidExist(int iVal, int iMax)
+		{
+			int result = iVal;
+			if (iVal < 0)
+			{
+				result = 0;
+			}
+			if (iVal > iMax)
+			{
+				result = iMax;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Returns the sign of x: -1, 0 or 1.
+		/// </summary>
+		private static int LSing(int x)
+		{
+			int result;
+			if (x < 0)
+			{
+				result = -1;
+			}
+			else
+			{
+				int sign;
+				if (x > 0)
+				{
+					sign = 1;
+				}
+				else
+				{
+					sign = 0;
+				}
+				result = sign;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Only Gray8, Index8, RGB24, Gray16, Index16 and RGB48 can be allocated; any other type
+		/// throws NotSupportedException before memory is requested.
+		/// </summary>
+		private unsafe void Alloc(Size szImage, ImageTypes enmType)
+		{
+			int iDIBType;
+			switch (enmType)
+			{
+				case ImageTypes.Gray8:
+				case ImageTypes.Index8:
+					iDIBType = 0;
+					break;
+				case ImageTypes.RGB24:
+					iDIBType = 1;
+					break;
+				case ImageTypes.Gray16:
+				case ImageTypes.Index16:
+					iDIBType = 3;
+					break;
+				case ImageTypes.RGB48:
+					iDIBType = 4;
+					break;
+				default:
+					throw (new System.NotSupportedException());
+			}
+
+			this.m_hDib = Module.NewDIB(szImage.Width, szImage.Height, iDIBType);
+			this.m_size = szImage;
+			this.m_enmImageType = enmType;
+			ImageBitInfo iib = default(ImageBitInfo);
+			iib = GetImageBitInfo(enmType);
+			this.m_iRGBPlane = iib.iRGBPlane;
+			this.m_iBitCount = iib.iBitCount;
+			this.m_iBytes = iib.iBytes;
+
+			// The fields are set before this check, so a failed allocation leaves a zero handle
+			// that Dispose skips.
+			if (this.m_hDib == (HDIB__*)(null))
+			{
+				throw (new System.OutOfMemoryException());
+			}
+		}
+
+		/// <summary>
+		/// Rows are stored bottom-up, so y is flipped; index counts samples, which are bytes for
+		/// 8-bit types and ushorts for 16-bit types, and single-plane types ignore p.
+		/// </summary>
+		private unsafe int PeepPixel(sbyte* lpDIBBits, int x, int y, int p)
+		{
+			int index;
+			int lineOffset = (this.m_size.Height - y - 1) * this.m_size.Width * this.m_iRGBPlane;
+			index = (this.m_iRGBPlane * x) + lineOffset;
+			switch (this.m_enmImageType)
+			{
+				case ImageTypes.Gray8:
+				case ImageTypes.Index8:
+				case ImageTypes.Floating:
+				case ImageTypes.Complex:
+					p = 0;
+					return *(lpDIBBits + index + p);
+				case ImageTypes.RGB16:
+				case ImageTypes.RGB24:
+					return *(lpDIBBits + index + p);
+				case ImageTypes.Gray10:
+				case ImageTypes.Gray12:
+				case ImageTypes.Gray16:
+				case ImageTypes.Index10:
+				case ImageTypes.Index12:
+				case ImageTypes.Index16:
+					p = 0;
+					return *((ushort*)lpDIBBits + index + p);
+				case ImageTypes.RGB30:
+				case ImageTypes.RGB36:
+				case ImageTypes.RGB48:
+					return *((ushort*)lpDIBBits + index + p);
+				default:
+					return 0;
+			}
+		}
+
+		protected void raise_Change(object sender, System.EventArgs e)
+		{
+			if (this.Change != null)
+			{
+				this.Change(sender, e);
+			}
+		}
+
+	}
+
+}
