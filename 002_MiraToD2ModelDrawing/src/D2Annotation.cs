@@ -144,5 +144,31 @@ namespace MiraTo.D2Model.Drawing
 			set {fCursorOffsetY = value;}
 		}
 		#endregion
+
+		#region Draw
+		/// <summary>
+		/// Draws the annotation: a frame filled with the back color, and the text inside the margins.
+		/// </summary>
+		public void Draw(Graphics g, Rectangle clipRect)
+		{
+			string text = (strAnnotation == null) ? string.Empty : strAnnotation;
+			SizeF textSize = g.MeasureString(text, font);
+			RectangleF rectBox = new RectangleF(ptLocation.X, ptLocation.Y,
+				fLeftMargin + textSize.Width + fRightMargin, fTopMargin + textSize.Height + fBottomMargin);
+
+			using (Brush backBrush = new SolidBrush(backColor))
+			{
+				g.FillRectangle(backBrush, rectBox);
+			}
+			using (Pen framePen = new Pen(frameColor, fFrameWidth))
+			{
+				g.DrawRectangle(framePen, rectBox.X, rectBox.Y, rectBox.Width, rectBox.Height);
+			}
+			using (Brush textBrush = new SolidBrush(foreColor))
+			{
+				g.DrawString(text, font, textBrush, rectBox.X + fLeftMargin, rectBox.Y + fTopMargin);
+			}
+		}
+		#endregion
 	}
 }

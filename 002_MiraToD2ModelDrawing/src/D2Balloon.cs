@@ -181,5 +181,59 @@ namespace MiraTo.D2Model.Drawing
             set { bAdjustInMonitor = value; }
         }
         #endregion
+
+        #region Draw
+        /// <summary>
+        /// Draws the balloon: a frame filled with the back color at the location plus the offset,
+        /// the data's text inside the margins, and a tail from the frame to the location.
+        /// </summary>
+        public void Draw(Graphics g, Rectangle clipRect)
+        {
+            string text = (data == null) ? string.Empty : data.ToString();
+            SizeF textSize = g.MeasureString(text, font);
+            RectangleF rectBox = new RectangleF(ptLocation.X + ptBalloonOffset.X, ptLocation.Y + ptBalloonOffset.Y,
+                fLeftMargin + textSize.Width + fRightMargin, fTopMargin + textSize.Height + fBottomMargin);
+
+            // 表示範囲の内側に収める
+            if (bAdjustInMonitor)
+            {
+                rectBox.X = System.Math.Max(clipRect.Left, System.Math.Min(rectBox.X, clipRect.Right - rectBox.Width));
+                rectBox.Y = System.Math.Max(clipRect.Top, System.Math.Min(rectBox.Y, clipRect.Bottom - rectBox.Height));
+            }
+            prevRectBox = rectBox;
+
+            // The tail leaves the side that faces the location: DivWidth wide on the top and bottom
+            // sides, DivHeight wide on the left and right sides.
+            float centerX = rectBox.X + rectBox.Width / 2;
+            float centerY = rectBox.Y + rectBox.Height / 2;
+            float halfWidth = System.Math.Min(DivWidth2, rectBox.Width / 2);
+            float halfHeight = System.Math.Min(DivHeight2, rectBox.Height / 2);
+            PointF[] tail = null;
+            if (ptLocation.X < rectBox.Left)
+                tail = new PointF[] { new PointF(rectBox.Left, centerY - halfHeight), ptLocation, new PointF(rectBox.Left, centerY + halfHeight) };
+            else if (ptLocation.X > rectBox.Right)
+                tail = new PointF[] { new PointF(rectBox.Right, centerY - halfHeight), ptLocation, new PointF(rectBox.Right, centerY + halfHeight) };
+            else if (ptLocation.Y < rectBox.Top)
+                tail = new PointF[] { new PointF(centerX - halfWidth, rectBox.Top), ptLocation, new PointF(centerX + halfWidth, rectBox.Top) };
+            else if (ptLocation.Y > rectBox.Bottom)
+                tail = new PointF[] { new PointF(centerX - halfWidth, rectBox.Bottom), ptLocation, new PointF(centerX + halfWidth, rectBox.Bottom) };
+
+            using (Brush backBrush = new SolidBrush(backColor))
+            using (Pen framePen = new Pen(frameColor, fFrameWidth))
+            {
+                g.FillRectangle(backBrush, rectBox);
+                g.DrawRectangle(framePen, rectBox.X, rectBox.Y, rectBox.Width, rectBox.Height);
+                if (tail != null)
+                {
+                    g.FillPolygon(backBrush, tail);
+                    g.DrawLines(framePen, tail);
+                }
+            }
+            using (Brush textBrush = new SolidBrush(foreColor))
+            {
+                g.DrawString(text, font, textBrush, rectBox.X + fLeftMargin, rectBox.Y + fTopMargin);
+            }
+        }
+        #endregion
     }
 }

@@ -1,0 +1,133 @@
+using System.Drawing;
+using MiraTo.D2Model.Drawing;
+using MiraTo.D2Model.Roi;
+using Xunit;
+
+namespace MiraTo.D3Viewer.Tests
+{
+	/// <summary>
+	/// 002 の二次元モデルを D2ModelManager 経由でビットマップに描いて、画素を調べます。
+	/// </summary>
+	public class D2ModelTests
+	{
+		static Bitmap Draw( ID2Model model )
+		{
+			D2ModelManager manager = new D2ModelManager();
+			manager.Add( model );
+			Bitmap bitmap = new Bitmap( 100, 60 );
+			using( Graphics g = Graphics.FromImage( bitmap ) )
+			{
+				g.Clear( Color.White );
+				manager.Draw( g, new Rectangle( 0, 0, 100, 60 ) );
+			}
+			return bitmap;
+		}
+
+		static int CountPixels( Bitmap bitmap, Color color )
+		{
+			int count = 0;
+			for( int y = 0; y < bitmap.Height; y++ )
+				for( int x = 0; x < bitmap.Width; x++ )
+					if( bitmap.GetPixel( x, y ).ToArgb() == color.ToArgb() ) count++;
+			return count;
+		}
+
+		static int CountDark( Bitmap bitmap, Rectangle area )
+		{
+			int count = 0;
+			for( int y = area.Top; y < area.Bottom; y++ )
+				for( int x = area.Left; x < area.Right; x++ )
+					if( bitmap.GetPixel( x, y ).GetBrightness() < 0.5f ) count++;
+			return count;
+		}
+
+		[Fact]
+		public void LineIsDrawnBetweenItsEnds()
+		{
+			D2Line line = new D2Line();
+			line.Roi = new LineRoi( 10, 30, 90, 30 );
+			line.Color = Color.Red;
+			using( Bitmap bitmap = Draw( line ) )
+			{
+				Assert.Equal( Color.Red.ToArgb(), bitmap.GetPixel( 50, 30 ).ToArgb() );
+				Assert.Equal( Color.White.ToArgb(), bitmap.GetPixel( 50, 10 ).ToArgb() );
+			}
+		}
+
+		[Fact]
+		public void RectangleIsFilledAndOutlined()
+		{
+			D2Rectangle rectangle = new D2Rectangle();
+			rectangle.Roi = new RectangleRoi( new Rectangle( 20, 10, 40, 30 ) );
+			rectangle.BackColor = Color.Blue;
+			rectangle.Color = Color.Red;
+			using( Bitmap bitmap = Draw( rectangle ) )
+			{
+				Assert.Equal( Color.Blue.ToArgb(), bitmap.GetPixel( 40, 25 ).ToArgb() );
+				Assert.Equal( Color.Red.ToArgb(), bitmap.GetPixel( 20, 25 ).ToArgb() );
+				Assert.Equal( Color.White.ToArgb(), bitmap.GetPixel( 80, 50 ).ToArgb() );
+			}
+		}
+
+		[Fact]
+		public void TextIsDrawnAtItsLocation()
+		{
+			D2Text text = new D2Text();
+			text.Text = "MMM";
+			text.Color = Color.Black;
+			text.Location = new Point( 50, 5 );
+			using( Bitmap bitmap = Draw( text ) )
+			{
+				Assert.True( CountDark( bitmap, new Rectangle( 50, 0, 50, 30 ) ) > 0 );
+				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 0, 0, 45, 60 ) ) );
+			}
+		}
+
+		[Fact]
+		public void AnnotationDrawsFrameBackAndText()
+		{
+			D2Annotation annotation = new D2Annotation( new Point( 10, 10 ), "MMM", new Font( FontFamily.GenericSansSerif, 10 ) );
+			annotation.BackColor = Color.Yellow;
+			using( Bitmap bitmap = Draw( annotation ) )
+			{
+				Assert.True( CountPixels( bitmap, Color.Yellow ) > 50 );
+				Assert.True( CountDark( bitmap, new Rectangle( 12, 12, 30, 10 ) ) > 0 );
+				Assert.Equal( Color.White.ToArgb(), bitmap.GetPixel( 5, 5 ).ToArgb() );
+			}
+		}
+
+		[Fact]
+		public void BalloonIsOffsetAndAdjustedIntoTheClip()
+		{
+			D2Balloon balloon = new D2Balloon( new Point( 10, 50 ), new Point( 20, -40 ), 12.5, new Font( FontFamily.GenericSansSerif, 10 ) );
+			balloon.BackColor = Color.Yellow;
+			using( Bitmap bitmap = Draw( balloon ) )
+			{
+				Assert.Equal( new PointF( 30, 10 ), balloon.BalloonRectangle.Location );
+				Assert.Equal( Color.Yellow.ToArgb(), bitmap.GetPixel( 32, 12 ).ToArgb() );
+				// 吹き出しの尾は位置まで届く
+				Assert.NotEqual( Color.White.ToArgb(), bitmap.GetPixel( 12, 48 ).ToArgb() );
+			}
+
+			balloon.BalloonOffset = new Point( 90, -40 );
+			balloon.AdjustInMonitor = true;
+			using( Draw( balloon ) )
+			{
+				Assert.Equal( 100f, balloon.BalloonRectangle.Right );
+			}
+		}
+
+		[Fact]
+		public void DisabledModelDrawsNothing()
+		{
+			D2Line line = new D2Line();
+			line.Roi = new LineRoi( 10, 30, 90, 30 );
+			line.Color = Color.Red;
+			line.Enabled = false;
+			using( Bitmap bitmap = Draw( line ) )
+			{
+				Assert.Equal( 100 * 60, CountPixels( bitmap, Color.White ) );
+			}
+		}
+	}
+}
