@@ -3,7 +3,7 @@ CONFIG ?= Debug
 TESTS = tests/MiraTo.D3Viewer.Tests/bin/$(CONFIG)/net48
 XUNIT = $(HOME)/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 
-.PHONY: build test run
+.PHONY: build test run example
 
 build:
 	dotnet build MiraTo.D3Viewer.sln -c $(CONFIG)
@@ -18,4 +18,7 @@ test: build
 	fi
 
 run: build
-	cd 001_MiraToD3ViewerWellatec/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono MiraTo.D3Viewer.Wellatec.exe $(FILE)
+	cd 001_MiraToD3ViewerWellatec/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono MiraTo.D3Viewer.Wellatec.exe $(if $(FILE),$(abspath $(FILE)))
+
+example: build
+	cd examples/D3ViewerExample/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono D3ViewerExample.exe $(abspath $(or $(FILE),examples/sample.tdr))

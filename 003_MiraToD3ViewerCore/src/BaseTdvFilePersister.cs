@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using MiraTo.D2Model;
 
@@ -221,10 +222,39 @@ namespace MiraTo.D3Viewer.Core
 
 			return data;
 		}
+
+		/// <summary>
+		/// 固定長の ANSI（シフト JIS）文字列を、最初の NUL の手前までの文字列にする。
+		/// </summary>
+		protected static string ByteToString(byte[] bytes)
+		{
+			int length = Array.IndexOf(bytes, (byte)0);
+			if (length < 0)
+			{
+				length = bytes.Length;
+			}
+			return Encoding.GetEncoding(932).GetString(bytes, 0, length);
+		}
+
+		/// <summary>
+		/// ファイルを開いて LoadData で読み込む。
+		/// </summary>
+		protected D3ViewerData LoadFile(string strFileName)
+		{
+			using (FileStream fs = new FileStream(strFileName, FileMode.Open, FileAccess.Read))
+			{
+				return LoadData(new BinaryReader(fs), strFileName);
+			}
+		}
 	}
 
 	partial class TdvFilePersister : BaseTdvFilePersister
 	{
+		public override D3ViewerData Load(string strFileName)
+		{
+			return LoadFile(strFileName);
+		}
+
 		/// <summary>
 		/// The format is read-only here, so saving always throws.
 		/// </summary>

@@ -4,18 +4,13 @@ using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Diagnostics;
-using MiraTo.D3Viewer.Core.GraphicsObject;
-using MiraTo.D3Viewer.Core.GraphicsObject.Abstracts;
-using MiraTo.D3Viewer.Core.GraphicsObject.Interfaces;
 using MiraTo.D3Viewer.Core.Utility;
-using MiraTo.D3Viewer.Core.GraphicsObject.Global;
 using MiraTo.D3Viewer.Core;
 using System.Runtime.InteropServices;
 using System.Drawing.Imaging;
-using vs;
 using MiraTo.D2Model;
-using MiraTo.D3Viewer.Core.LogView;
-using MiraTo.D3Viewer.Core.InteractiveOperationObject;
+using MiraTo.D2Model.Drawing;
+using MiraTo.D2Model.Roi;
 
 namespace MiraTo.D3Viewer.Core
 {
@@ -64,6 +59,152 @@ namespace MiraTo.D3Viewer.Core
             {
                 return m_iImageY;
             }
+        }
+    }
+
+    /// <summary>
+    /// 2次元ビューワを表示するコントロール
+    /// </summary>
+    public class D2ViewerControl : UserControl
+    {
+        private D3ViewerData m_data;
+        private D2ModelManager m_d2ModelManager;
+        private PictureBox2DControl m_pictureBox;
+        private D2ControlOperationManager m_operationManager;
+        private bool m_bStopPainting;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public D2ViewerControl()
+        {
+            m_d2ModelManager = new D2ModelManager();
+            m_pictureBox = new PictureBox2DControl();
+            m_pictureBox.Owner = this;
+            this.Controls.Add(m_pictureBox);
+            this.AutoScroll = true;
+            this.Size = new Size(D2ViewerConstants.DefaultWidth, D2ViewerConstants.DefaultHeight);
+            m_operationManager = new D2ControlOperationManager(this, m_pictureBox);
+        }
+
+        /// <summary>
+        /// D3ビューワのデータ
+        /// </summary>
+        public D3ViewerData D3ViewerData
+        {
+            get
+            {
+                return m_data;
+            }
+        }
+
+        /// <summary>
+        /// D2モデルマネージャ
+        /// </summary>
+        public D2ModelManager D2ModelManager
+        {
+            get
+            {
+                return m_d2ModelManager;
+            }
+        }
+
+        /// <summary>
+        /// 表示しているイメージのサイズ
+        /// </summary>
+        public Size ImageViewSize
+        {
+            get
+            {
+                return m_pictureBox.Size;
+            }
+        }
+
+        /// <summary>
+        /// 描画を止めているかどうか
+        /// </summary>
+        public bool IsStopPainting
+        {
+            get
+            {
+                return m_bStopPainting;
+            }
+            set
+            {
+                m_bStopPainting = value;
+                m_pictureBox.Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// D3ViewerDataを設定する
+        /// </summary>
+        /// <param name="data">D3ViewerData</param>
+        public void SetData(D3ViewerData data)
+        {
+            if (m_data != null)
+            {
+                m_data.ModelData.Change -= new D3ViewerModelDataChangedEventHandler(data_Change);
+                m_data.ApplicationData.Change -= new D3ViewerApplicationDataChangedEventHandler(data_Change);
+            }
+            m_data = data;
+            m_data.ModelData.Change += new D3ViewerModelDataChangedEventHandler(data_Change);
+            m_data.ApplicationData.Change += new D3ViewerApplicationDataChangedEventHandler(data_Change);
+            data_Change(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// マウス操作を設定する
+        /// </summary>
+        /// <param name="operation">操作オブジェクト</param>
+        public void SetOperation(ID2ViewerControlOperation operation)
+        {
+            m_operationManager.SetOperation(operation);
+        }
+
+        /// <summary>
+        /// モデルの配列座標からスクリーン座標に変換する
+        /// </summary>
+        /// <param name="point">モデルの配列座標</param>
+        /// <returns>スクリーン座標</returns>
+        public Point ModelToScreen(Point point)
+        {
+            return m_pictureBox.ModelToScreen(point) + new Size(this.AutoScrollPosition);
+        }
+
+        /// <summary>
+        /// スクリーン座標の線をモデルの配列座標の線に変換する
+        /// </summary>
+        /// <param name="roi">スクリーン座標の線</param>
+        /// <returns>モデルの配列座標の線</returns>
+        public LineRoi ScreenToModel(LineRoi roi)
+        {
+            Point start = m_pictureBox.ScreenToModel(roi.Start - new Size(this.AutoScrollPosition));
+            Point end = m_pictureBox.ScreenToModel(roi.End - new Size(this.AutoScrollPosition));
+            return new LineRoi(start.X, start.Y, end.X, end.Y);
+        }
+
+        /// <summary>
+        /// D2モデルをモデルの配列座標で描画する
+        /// </summary>
+        /// <param name="pe">描画先</param>
+        public void Draw2DModel(PaintEventArgs pe)
+        {
+            int iWidth = m_data.ModelData.ImageWidth;
+            int iHeight = m_data.ModelData.ImageHeight;
+            pe.Graphics.ScaleTransform((float)ImageViewSize.Width / iWidth, (float)ImageViewSize.Height / iHeight);
+            m_d2ModelManager.Draw(pe.Graphics, new Rectangle(0, 0, iWidth, iHeight));
+        }
+
+        /// <summary>
+        /// データが変更された際に2D表示映像を取り直す（変更のたびに作り直されるため）
+        /// </summary>
+        private void data_Change(object sender, EventArgs e)
+        {
+            Bitmap image = m_data.Current2DImage;
+            m_pictureBox.Image = image;
+            m_pictureBox.Size = image.Size;
+            m_pictureBox.Invalidate();
         }
     }
 

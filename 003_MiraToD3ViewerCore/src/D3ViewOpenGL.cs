@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using MiraTo.D2Model.Roi;
 using MiraTo.D3Viewer.Core.Utility;
-using Doc = MiraTo.D2Model.Doc;
 
 namespace MiraTo.D3Viewer.Core
 {
@@ -397,6 +396,17 @@ namespace MiraTo.D3Viewer.Core
             SetVertex(x, y, z, 0);
         }
 
+        /// <summary>
+        /// Places a vertex given in the uniform range of the D3ViewerConstants positions (-1..1 on
+        /// each axis) inside the model box, shifted by offsetZ so it does not flicker against a
+        /// surface it overlaps.
+        /// </summary>
+        public unsafe void SetVertex(double x, double y, double z, double offsetZ)
+        {
+            this.OptimizeAxisRange(&x, &y, &z);
+            Module.glVertex3d(x, y, z + offsetZ);
+        }
+
         public virtual void SetMaterialColor(Color color)
         {
             // Dividing by 256 maps 255 to about 0.996, so full intensity never quite reaches 1.0.
@@ -413,7 +423,7 @@ namespace MiraTo.D3Viewer.Core
 
             switch (type)
             {
-                case RenderingTextureType.Normal:
+                case RenderingTextureType.D3:
                     m_currentTexture = m_texture;
                     break;
                 case RenderingTextureType.MixShading:
@@ -568,26 +578,26 @@ namespace MiraTo.D3Viewer.Core
 
                 switch (changedData)
                 {
-                    case D3ViewerModelChangedData.XSizeNM:
-                    case D3ViewerModelChangedData.YSizeNM:
-                    case D3ViewerModelChangedData.ZSizeNM:
-                    case D3ViewerModelChangedData.CalibrationZ:
-                    case D3ViewerModelChangedData.ZRange:
+                    case D3ViewerModelChangedData.Calibration:
+                    case D3ViewerModelChangedData.CalibrationUnit:
+                    case D3ViewerModelChangedData.GCalibration:
+                    case D3ViewerModelChangedData.GCalibrationUnit:
                         {
                             this.SetupRatio();
                             this.CreateLookupTables();
                             this.Setup(this.m_size);
                         } break;
 
-                    case D3ViewerModelChangedData.ColorImageFilter:
-                    case D3ViewerModelChangedData.Color:
+                    case D3ViewerModelChangedData.DibTexture:
+                    case D3ViewerModelChangedData.DibBrightness:
                         {
                             this.SetupTexture();
                         } break;
 
                     // New data can change the image size, yet only Reset reallocates the X and Y
                     // tables.
-                    case D3ViewerModelChangedData.Data:
+                    case D3ViewerModelChangedData.HeightData:
+                    case D3ViewerModelChangedData.Update:
                         {
                             this.SetupRatio();
                             this.CreateLookupTables();
@@ -695,6 +705,301 @@ namespace MiraTo.D3Viewer.Core
             {
                 // The resized copy is temporary and is disposed even if the blend throws.
                 dib.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Keeps the size for later rebuilds, creates the context when there is none (with the
+        /// textures that belong to it), then rebuilds the fonts, the vertices, the shape and the
+        /// internal models; the scene can be drawn without SetupTexture.
+        /// </summary>
+        public virtual unsafe void Setup(Size size)
+        {
+            m_size = size;
+
+            if (m_hglRenderingContext == null)
+            {
+                tagPIXELFORMATDESCRIPTOR pfd = new tagPIXELFORMATDESCRIPTOR();
+                pfd.nSize = (ushort)sizeof(tagPIXELFORMATDESCRIPTOR);
+                pfd.nVersion = 1;
+                pfd.dwFlags = m_flags;
+                pfd.cColorBits = 24;
+                pfd.cDepthBits = 24;
+                int format = Module.ChoosePixelFormat(m_hDC, &pfd);
+                Module.SetPixelFormat(m_hDC, format, &pfd);
+                m_hglRenderingContext = Module.wglCreateContext(m_hDC);
+                Module.wglMakeCurrent(m_hDC, m_hglRenderingContext);
+
+                m_texture = new TextureOpenGL(m_data.ModelData.ImageSize);
+                m_mixShadingTexture = new MixShadingTexture(m_data);
+                m_textureWidth = m_texture.DibTexture.Width;
+                m_textureHeight = m_texture.DibTexture.Height;
+            }
+
+            // Another renderer may have made its own context current in between.
+            Module.wglMakeCurrent(m_hDC, m_hglRenderingContext);
+
+            // The shape's display list bakes in the display settings, so a new shape is made
+            // every time.
+            if (m_shape != null)
+            {
+                ((D3Model.Shape)m_shape).Dispose();
+            }
+            this.SetupFont();
+            m_vertices = new ShapeVertices(m_data, this);
+            m_shape = new D3Model.Shape(this, m_data);
+
+            m_models = new D3ModelManager();
+            if (m_data.ApplicationData.AxesNumberAutoMove)
+            {
+                m_models.Add(new D3Model.Axes(this, m_data));
+            }
+            else
+            {
+                m_models.Add(new D3Model.NumberFixedAxes(this, m_data));
+            }
+            m_models.Add(new D3Model.ScaleLines(this, m_data));
+            m_models.Add(new D3Model.ColorGuide(this, m_data));
+            m_models.Add(new D3Model.ShapeMesh(this, m_data));
+        }
+
+        /// <summary>
+        /// Reads every view setting anew: viewport, projection, background, light and the model
+        /// view, then draws the back models, the shape, the internal models and the front models.
+        /// Ends with glFlush, which also completes a drawing into a bitmap.
+        /// </summary>
+        public virtual unsafe void Render(ModelView modelView)
+        {
+            // Before the first render CurrentModelView is null; the initial view is used then.
+            if (modelView == null)
+            {
+                modelView = new ModelView();
+            }
+            m_currentModelView = modelView;
+            D3ViewerApplicationData applicationData = m_data.ApplicationData;
+
+            Module.wglMakeCurrent(m_hDC, m_hglRenderingContext);
+            Module.glViewport(0, 0, m_size.Width, m_size.Height);
+
+            Module.glMatrixMode(Gl.GL_PROJECTION);
+            Module.glLoadIdentity();
+            double aspect = (double)m_size.Width / m_size.Height;
+            if (applicationData.EnablePerspective)
+            {
+                Module.gluPerspective(applicationData.PerspectiveAngle * 180.0 / Math.PI, aspect, D3ViewerConstants.ZNear, D3ViewerConstants.ZFar);
+            }
+            else
+            {
+                // Parallel projection shows at the eye distance what the perspective one shows.
+                double top = -modelView.TranslateMatrix[2, 3] * Math.Tan(applicationData.PerspectiveAngle * 0.5);
+                Module.glOrtho(-top * aspect, top * aspect, -top, top, D3ViewerConstants.ZNear, D3ViewerConstants.ZFar);
+            }
+
+            Color background = applicationData.BackgroundColor;
+            Module.glClearColor(background.R / 255f, background.G / 255f, background.B / 255f, 1f);
+            Module.glClearDepth(1.0);
+            Module.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
+            Module.glEnable(Gl.GL_DEPTH_TEST);
+            Module.glDepthFunc(Gl.GL_LEQUAL);
+
+            // The light is fixed to the eye, coming from (-X, Y, -Z) as in MixShadingTexture.
+            Module.glMatrixMode(Gl.GL_MODELVIEW);
+            Module.glLoadIdentity();
+            float* position = stackalloc float[4];
+            position[0] = (float)-applicationData.LightData.X;
+            position[1] = (float)applicationData.LightData.Y;
+            position[2] = (float)-applicationData.LightData.Z;
+            position[3] = 0f;
+            float* diffuse = stackalloc float[4];
+            diffuse[0] = diffuse[1] = diffuse[2] = (float)applicationData.LightData.Brightness;
+            diffuse[3] = 1f;
+            Module.glLightfv(Gl.GL_LIGHT0, Gl.GL_POSITION, position);
+            Module.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, diffuse);
+            Module.glEnable(Gl.GL_LIGHT0);
+            Module.glColorMaterial(Gl.GL_FRONT_AND_BACK, Gl.GL_AMBIENT_AND_DIFFUSE);
+            Module.glEnable(Gl.GL_COLOR_MATERIAL);
+            this.EnableStrictColorLight(false);
+
+            // OpenGL takes the matrix column by column.
+            ViewMatrix viewMatrix = modelView.Matrix;
+            double* matrix = stackalloc double[16];
+            for (int i = 0; i < 16; i++)
+            {
+                matrix[i] = viewMatrix[i % 4, i / 4];
+            }
+            Module.glMultMatrixd(matrix);
+
+            Module.glDisable(Gl.GL_TEXTURE_2D);
+            m_backModels.Render();
+            m_shape.Render();
+            // The shape leaves texturing on; the lines and guides are drawn without it.
+            Module.glDisable(Gl.GL_TEXTURE_2D);
+            m_models.Render();
+            m_frontModels.Render();
+
+            Module.glFlush();
+        }
+
+        /// <summary>
+        /// Fills the tables from the ratios: pixel X and Y run from -ratio to +ratio, with image row
+        /// 0 on the -Y side where the axes start, and the clipped heights 0..65535 run from -ratio
+        /// to +ratio on Z. The tables keep the length they were allocated with.
+        /// </summary>
+        private void CreateLookupTables()
+        {
+            for (int x = 0; x < m_xTable.Length; x++)
+            {
+                m_xTable[x] = (2.0 * x / (m_xTable.Length - 1) - 1.0) * m_ratioX;
+            }
+            for (int y = 0; y < m_yTable.Length; y++)
+            {
+                m_yTable[y] = (2.0 * y / (m_yTable.Length - 1) - 1.0) * m_ratioY;
+            }
+            m_maxHeight = m_zTable.Length - 1;
+            for (int z = 0; z <= m_maxHeight; z++)
+            {
+                m_zTable[z] = (z / 32768.0 - 1.0) * m_ratioZ;
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds m_surfaceDib, the pseudo-colour of the clipped heights at texture size, and
+        /// m_blendDib of the same size. When the surface takes its colour from the vertices,
+        /// m_surfaceDib is white so the texture leaves that colour as it is.
+        /// </summary>
+        private unsafe void MakeSurfaceDib()
+        {
+            if (m_surfaceDib != null)
+            {
+                m_surfaceDib.Dispose();
+            }
+            if (m_blendDib != null)
+            {
+                m_blendDib.Dispose();
+            }
+            m_surfaceDib = new Dib(m_textureWidth, m_textureHeight, ImageTypes.RGB24);
+            m_blendDib = new Dib(m_textureWidth, m_textureHeight, ImageTypes.RGB24);
+
+            bool white = m_data.ApplicationData.D3DispMode == DisplayMethods.Surface && m_data.ApplicationData.SurfaceDrawingMethod == SurfaceDrawingMethods.VertexColor;
+            byte* bits = (byte*)m_surfaceDib.DibBits.ToPointer();
+            for (int row = 0; row < m_textureHeight; row++)
+            {
+                // Dib rows run bottom-up, bytes R, G, B.
+                byte* line = bits + (m_textureHeight - 1 - row) * m_textureWidth * 3;
+                int modelY = m_data.ModelData.ImageHeight * row / m_textureHeight;
+                for (int col = 0; col < m_textureWidth; col++)
+                {
+                    Color color = white ? Color.White : m_data.GetColor(m_data.GetClippedHeight(m_data.ModelData.ImageWidth * col / m_textureWidth, modelY));
+                    line[col * 3] = color.R;
+                    line[col * 3 + 1] = color.G;
+                    line[col * 3 + 2] = color.B;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends the image of the display method to the texture; with mix shading on, the shading
+        /// texture is rebuilt for the current view instead.
+        /// </summary>
+        private void SetupTexture()
+        {
+            if (m_data.ApplicationData.MixShadingData.Enabled)
+            {
+                m_mixShadingTexture.Update(m_currentModelView);
+            }
+            else
+            {
+                switch (m_data.ApplicationData.D3DispMode)
+                {
+                    case DisplayMethods.Texture:
+                        m_texture.SetImage(m_data.ModelData.DibTexture);
+                        break;
+                    case DisplayMethods.Surface:
+                        m_texture.SetImage(m_surfaceDib);
+                        break;
+                    case DisplayMethods.Brightness:
+                        m_texture.SetImage(m_data.PseudoBrightnessDib);
+                        break;
+                    case DisplayMethods.TextureSurfaceBlend:
+                        this.MakeBlendDib();
+                        m_texture.SetImage(m_blendDib);
+                        break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The inverse of ModelToD3, rounded to the nearest pixel and height and clamped to the
+        /// tables.
+        /// </summary>
+        public virtual Point3 D3ToModel(Point3D d3)
+        {
+            int x = (int)Math.Round((d3.X / m_ratioX + 1.0) * (m_xTable.Length - 1) / 2.0);
+            int y = (int)Math.Round((d3.Y / m_ratioY + 1.0) * (m_yTable.Length - 1) / 2.0);
+            int z = (int)Math.Round((d3.Z / m_ratioZ + 1.0) * 32768.0);
+
+            return new Point3(
+                Math.Min(Math.Max(x, 0), m_xTable.Length - 1),
+                Math.Min(Math.Max(y, 0), m_yTable.Length - 1),
+                Math.Min(Math.Max(z, 0), m_maxHeight));
+        }
+
+        /// <summary>
+        /// The position drawn under a control point, from the current matrices and the depth
+        /// buffer; a point on the background lies on the far plane.
+        /// </summary>
+        public virtual unsafe Point3D GetD3Position(Point point)
+        {
+            double* model = stackalloc double[16];
+            double* projection = stackalloc double[16];
+            int* viewport = stackalloc int[4];
+            Module.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, model);
+            Module.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
+            Module.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
+
+            // OpenGL counts rows from the bottom.
+            int y = viewport[3] - 1 - point.Y;
+            float depth;
+            Module.glReadPixels(point.X, y, 1, 1, Gl.GL_DEPTH_COMPONENT, Gl.GL_FLOAT, &depth);
+
+            double objX, objY, objZ;
+            Module.gluUnProject(point.X, y, depth, model, projection, viewport, &objX, &objY, &objZ);
+            return new Point3D(objX, objY, objZ);
+        }
+
+        /// <summary>
+        /// The control point a position is drawn at, from the current matrices; call it while
+        /// rendering.
+        /// </summary>
+        public virtual unsafe Point GetD2Position(Point3D point)
+        {
+            double* model = stackalloc double[16];
+            double* projection = stackalloc double[16];
+            int* viewport = stackalloc int[4];
+            Module.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, model);
+            Module.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
+            Module.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
+
+            double winX, winY, winZ;
+            Module.gluProject(point.X, point.Y, point.Z, model, projection, viewport, &winX, &winY, &winZ);
+            return new Point((int)winX, viewport[3] - 1 - (int)winY);
+        }
+
+        /// <summary>
+        /// true draws the material colours as they are; false shades them again while the light is
+        /// enabled.
+        /// </summary>
+        public virtual void EnableStrictColorLight([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            if (value || !m_data.ApplicationData.LightData.Enabled)
+            {
+                Module.glDisable(Gl.GL_LIGHTING);
+            }
+            else
+            {
+                Module.glEnable(Gl.GL_LIGHTING);
             }
         }
     }

@@ -1251,6 +1251,15 @@ namespace MiraTo.D3Viewer.Core {
 			remove { _change -= value; }
 		}
 
+		/// <summary>
+		/// 更新中（BeginUpdate ～ EndUpdate）でなければ Change イベントを発生させる。
+		/// </summary>
+		private void FireChange(D3ViewerApplicationChangedData changedData) {
+			if (!m_updating) {
+				OnChange(this, new D3ViewerApplicationDataChangedEventArgs(changedData));
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		protected void OnChange(object sender, D3ViewerApplicationDataChangedEventArgs e) {
 			if (_change != null) {

@@ -7,7 +7,7 @@ namespace MiraTo.D3Viewer.Core
 	/// </summary>
 	public class D3ViewerApplicationDataChangedEventArgs : EventArgs
 	{
-		private D3ViewerApplicationChangedData m_changedData = null;
+		private D3ViewerApplicationChangedData m_changedData;
 
 		public D3ViewerApplicationDataChangedEventArgs(D3ViewerApplicationChangedData changedData)
 		{

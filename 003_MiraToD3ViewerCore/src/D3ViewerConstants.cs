@@ -97,6 +97,10 @@ namespace MiraTo.D3Viewer.Core
         public static readonly double ContinueRotateYRatio = 3;
 
         public const PseudoColors DefaultPseudoColor = PseudoColors.Rainbow;
+        /// <summary>
+        /// 目盛りの数値の書式。
+        /// </summary>
+        public const string ValueFormat = "0.###";
         public const int DefaultDivideCount = 100;
     }
 }

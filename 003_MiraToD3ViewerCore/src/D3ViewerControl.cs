@@ -135,9 +135,7 @@ namespace MiraTo.D3Viewer.Core
 						m_picD3.SendToBack();
 						m_picD3.Paint += new PaintEventHandler( picD3_Paint );
 
-						// The handle is narrowed to 32 bits, so this cast assumes a 32-bit
-						// process.
-						HWND__* hWnd = (HWND__*)m_picD3.Handle.ToInt32();
+						HWND__* hWnd = (HWND__*)m_picD3.Handle.ToPointer();
 						m_hDC = Win32.GetDC( hWnd );
 						m_hDC = Win32.GetDC( hWnd );
 						((D3ViewOpenGL)m_renderer).Reset( new Size( this.Width, this.Height ), m_hDC );
@@ -155,7 +153,7 @@ namespace MiraTo.D3Viewer.Core
 					{
 						// The DC is released before the renderer is disposed and before the window
 						// handle is destroyed by Dispose below.
-						Win32.ReleaseDC( (HWND__*)m_picD3.Handle.ToInt32(), m_hDC );
+						Win32.ReleaseDC( (HWND__*)m_picD3.Handle.ToPointer(), m_hDC );
 						m_operationManager.SetControl( null );
 						m_renderer.Dispose();
 						m_picD3.Paint -= new PaintEventHandler( picD3_Paint );
@@ -415,7 +413,7 @@ namespace MiraTo.D3Viewer.Core
 			if( m_data == null ) { throw new InvalidOperationException(); }
 
 			#region 描画用に設定する
-			HWND__* hWnd = (HWND__*)this.Handle.ToInt32();
+			HWND__* hWnd = (HWND__*)this.Handle.ToPointer();
 			HDC__* dc = Win32.GetDC( hWnd );
 			HDC__* memDC = Win32.CreateCompatibleDC( dc );
 			HBITMAP__* memBitmap = Win32.CreateCompatibleBitmap( dc, size.Width, size.Height );
@@ -566,7 +564,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			if( m_picD3 != null )
 			{
-				return (HWND__*)m_picD3.Handle.ToInt32();
+				return (HWND__*)m_picD3.Handle.ToPointer();
 			}
 			else
 			{

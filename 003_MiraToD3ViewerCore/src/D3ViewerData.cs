@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using MiraTo.D3Viewer.Core.Utility;
-using MiraTo.Utility;
 
 namespace MiraTo.D3Viewer.Core {
     public partial class D3ViewerData : ICloneable, IDisposable {
@@ -204,6 +203,28 @@ namespace MiraTo.D3Viewer.Core {
         }
 
 
+        //--------------------------------
+        // 空のデータを生成する（読み込み側が各値を設定する）
+        //--------------------------------
+        internal D3ViewerData() {
+            Change = null;
+            Initialize();
+        }
+
+
+        //--------------------------------
+        // 各データを生成し、変更の通知を受け取る
+        //--------------------------------
+        void Initialize() {
+            m_modelData = new D3ViewerModelData();
+            m_analyzedData = new D3ViewerAnalyzedData();
+            m_applicationData = new D3ViewerApplicationData();
+            m_applicationData.ModelData = m_modelData;
+            m_modelData.Change += new D3ViewerModelDataChangedEventHandler(ModelData_Changed);
+            m_applicationData.Change += new D3ViewerApplicationDataChangedEventHandler(ApplicationData_Changed);
+        }
+
+
 
         //--------------------------------
         // デストラクタ
@@ -289,6 +310,18 @@ namespace MiraTo.D3Viewer.Core {
 
             set {
                 m_fdd = value;
+            }
+        }
+
+
+        //--------------------------------
+        // クリッピング後の高さ範囲の実寸(nm)
+        //--------------------------------
+        public unsafe double ClippedZSizeNM {
+            get {
+                double ratio;
+                GetClippingParams(null, null, &ratio);
+                return ModelData.ZSizeNM / ratio;
             }
         }
 
@@ -392,6 +425,18 @@ namespace MiraTo.D3Viewer.Core {
             ushort* pData = (ushort*)pHeight.ToPointer();
             return *(pData + ((ModelData.ImageHeight - y - 1) * ModelData.ImageWidth + x));
 
+        }
+
+
+        //************************ クリッピングした高さを取る *************************
+        // 高さを min ～ max に収め、その範囲を 0 ～ 65535 に伸ばす
+        // *******************************************************************
+        public unsafe int GetClippedHeight(int x, int y) {
+            int min, max;
+            double ratio;
+            GetClippingParams(&min, &max, &ratio);
+            int height = Math.Min(Math.Max(GetHeight(x, y), min), max);
+            return (int)((height - min) * ratio);
         }
 
 
@@ -531,6 +576,15 @@ namespace MiraTo.D3Viewer.Core {
         }
 
 
+        //--------------------------------
+        // 複数データ編集の終了を宣言し、それぞれ更新を通知する
+        //--------------------------------
+        public void EndUpdate() {
+            ModelData.EndUpdate();
+            ApplicationData.EndUpdate();
+        }
+
+
 
 
         //--------------------------------
@@ -554,6 +608,53 @@ namespace MiraTo.D3Viewer.Core {
         //--------------------------------
         internal Dib CreatePseudoBrightnessDib(Size resolution) {
             return CreatePseudoBrightnessDib(resolution, false);
+        }
+
+
+        //--------------------------------
+        // 押し出し画像を作成する
+        // 明度（高さデータが無いときはクリッピングした高さ）を擬似カラーで塗る
+        //--------------------------------
+        unsafe Dib CreatePseudoBrightnessDib(Size resolution, bool is2D) {
+            Dib dib = new Dib(resolution, ImageTypes.RGB24);
+            byte* pBits = (byte*)dib.DibBits.ToPointer();
+            for (int y = 0; y < resolution.Height; y++) {
+                for (int x = 0; x < resolution.Width; x++) {
+                    int modelX = ModelData.ImageWidth * x / resolution.Width;
+                    int modelY = ModelData.ImageHeight * y / resolution.Height;
+                    double level;
+                    if (IsNotHeightExists()) {
+                        level = GetClippedHeight(modelX, modelY) / 65535.0;
+                    } else {
+                        level = ModelData.DibBrightness.GetPixel(modelX, modelY, Dib.Plane.R) / 255.0;
+                    }
+                    Color c = is2D ? GetD2Color(level) : GetColor(level);
+                    byte* p = pBits + ((resolution.Height - y - 1) * resolution.Width + x) * 3;
+                    p[(int)Dib.Plane.R] = c.R;
+                    p[(int)Dib.Plane.G] = c.G;
+                    p[(int)Dib.Plane.B] = c.B;
+                }
+            }
+            return dib;
+        }
+
+
+        //--------------------------------
+        // 高さを2D表示色で塗った画像を作成する
+        //--------------------------------
+        unsafe Dib MakeSurfaceDib() {
+            Dib dib = new Dib(ModelData.ImageSize, ImageTypes.RGB24);
+            byte* pBits = (byte*)dib.DibBits.ToPointer();
+            for (int y = 0; y < ModelData.ImageHeight; y++) {
+                for (int x = 0; x < ModelData.ImageWidth; x++) {
+                    Color c = GetD2Color(GetClippedHeight(x, y) / 65535.0);
+                    byte* p = pBits + ((ModelData.ImageHeight - y - 1) * ModelData.ImageWidth + x) * 3;
+                    p[(int)Dib.Plane.R] = c.R;
+                    p[(int)Dib.Plane.G] = c.G;
+                    p[(int)Dib.Plane.B] = c.B;
+                }
+            }
+            return dib;
         }
 
 

@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using MiraTo.D2Model.Renderer;
-using MiraTo.D2Model.Processing;
-
 using MiraTo.D3Viewer.Core.Utility;
 
 namespace MiraTo.D3Viewer.Core
@@ -295,7 +292,7 @@ namespace MiraTo.D3Viewer.Core
 		}
 
 		/// <summary>
-		/// Sets the updating flag. FireChange, defined elsewhere, decides how the flag is used.
+		/// Sets the updating flag. While it is set, FireChange raises no Change event.
 		/// EndUpdate then raises a single Update change.
 		/// </summary>
 		public void BeginUpdate()
@@ -333,6 +330,36 @@ namespace MiraTo.D3Viewer.Core
 		private void HeightData_Change(object sender, EventArgs e)
 		{
 			FireChange(D3ViewerModelChangedData.HeightData);
+		}
+		#endregion
+
+		#region privateメソッド
+		/// <summary>
+		/// 更新中（BeginUpdate ～ EndUpdate）でなければ Change を発生させる。
+		/// </summary>
+		private void FireChange(D3ViewerModelChangedData changedData)
+		{
+			if (!m_updating) {
+				raise_Change(this, new D3ViewerModelDataChangedEventArgs(changedData));
+			}
+		}
+
+		/// <summary>
+		/// 長さを nm に換算する。単位は nm、um（μm、µm）、mm。
+		/// </summary>
+		private static double ConvertLength(double length, string unit)
+		{
+			switch (unit) {
+				case "nm":
+					return length;
+				case "um":
+				case "\u03bcm":
+				case "\u00b5m":
+					return length * 1000.0;
+				case "mm":
+					return length * 1000000.0;
+			}
+			throw new ArgumentException(unit);
 		}
 		#endregion
 

@@ -1,6 +1,5 @@
 using System;
 
-using MiraTo.D2Model.Processing;
 using MiraTo.D3Viewer.Core.Utility;
 
 namespace MiraTo.D3Viewer.Core
@@ -11,7 +10,7 @@ namespace MiraTo.D3Viewer.Core
 	/// </summary>
 	public class D3ViewerModelDataChangedEventArgs : EventArgs
 	{
-		private D3ViewerModelChangedData m_changedData = null;
+		private D3ViewerModelChangedData m_changedData;
 
 		public D3ViewerModelDataChangedEventArgs(D3ViewerModelChangedData changedData)
 		{

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Drawing;
@@ -50,6 +51,13 @@ namespace MiraTo.D3Viewer.Core
 				Module.GlobalFree(this.m_hDib);
 				this.m_hDib = (HDIB__*)(null);
 			}
+		}
+
+		public unsafe virtual object Clone()
+		{
+			Dib dib = new Dib(this.m_size, this.m_enmImageType);
+			Buffer.MemoryCopy(this.DibBits.ToPointer(), dib.DibBits.ToPointer(), this.DibSize, this.DibSize);
+			return dib;
 		}
 
 		public ImageTypes ImageType
@@ -151,7 +159,7 @@ namespace MiraTo.D3Viewer.Core
 				hBits = hDibBits;
 				// The source rows are read bottom-up: pBits starts at the last row of the DIB and
 				// steps back one row per output scan line, so the GDI+ bitmap comes out top-down.
-				pBits = (byte*)((bitmap.Height - 1) * bitmap.Width * 3 + (Int32)hBits.ToPointer());
+				pBits = (byte*)((bitmap.Height - 1) * bitmap.Width * 3 + (long)hBits.ToPointer());
 				hScan0 = bmpdata.Scan0;
 				hScan = hScan0;
 				pDib = (byte*)(hScan.ToPointer());
@@ -165,17 +173,17 @@ namespace MiraTo.D3Viewer.Core
 					while (i < bitmap.Width)
 					{
 						tScanSize = i * 3;
-						pBitsScan = ((byte*)((Int32)pBits + tScanSize));
-						pDibScan = ((byte*)((Int32)pDib + tScanSize));
-						*pDibScan = *(byte*)((Int32)pBitsScan + 2);
-						*(sbyte*)((Int32)pDibScan + 1) = *(sbyte*)((Int32)pBitsScan + 1);
-						*(sbyte*)((Int32)pDibScan + 2) = *(sbyte*)pBitsScan;
+						pBitsScan = ((byte*)((long)pBits + tScanSize));
+						pDibScan = ((byte*)((long)pDib + tScanSize));
+						*pDibScan = *(byte*)((long)pBitsScan + 2);
+						*(sbyte*)((long)pDibScan + 1) = *(sbyte*)((long)pBitsScan + 1);
+						*(sbyte*)((long)pDibScan + 2) = *(sbyte*)pBitsScan;
 						i += 1;
 					}
 					// The DIB rows are stepped by Width * 3 with no padding, so the DIB buffer is
 					// taken to hold unpadded rows.
-					pBits = ((byte*)(bitmap.Width * (-3) + (Int32)pBits));
-					pDib = ((byte*)(iScanSize + (Int32)pDib));
+					pBits = ((byte*)(bitmap.Width * (-3) + (long)pBits));
+					pDib = ((byte*)(iScanSize + (long)pDib));
 					youso += 1;
 				}
 			}
@@ -217,7 +225,7 @@ namespace MiraTo.D3Viewer.Core
 				hBits = hDibBits;
 				// The mirror of CreateBitmap: GDI+ rows are read top-down and written into the DIB
 				// from its last row upwards, with bytes 0 and 2 swapped.
-				pBitmap = (byte*)((image.Height - 1) * image.Width * 3 + (Int32)hBits.ToPointer());
+				pBitmap = (byte*)((image.Height - 1) * image.Width * 3 + (long)hBits.ToPointer());
 				iScanSize = GetScanSize(image.Width);
 				youso = 0;
 				while(youso < image.Height)
@@ -226,21 +234,61 @@ namespace MiraTo.D3Viewer.Core
 					while (i < image.Width)
 					{
 						tScanSize = i * 3;
-						pDibScan = ((byte*)((Int32)pDib + tScanSize));
-						pBitmapScan = ((byte*)((Int32)pBitmap + tScanSize));
-						*pBitmapScan = *(byte*)((Int32)pDibScan + 2);
-						*(sbyte*)((Int32)pBitmapScan + 1) = *(sbyte*)((Int32)pDibScan + 1);
-						*(sbyte*)((Int32)pBitmapScan + 2) = *(sbyte*)pDibScan;
+						pDibScan = ((byte*)((long)pDib + tScanSize));
+						pBitmapScan = ((byte*)((long)pBitmap + tScanSize));
+						*pBitmapScan = *(byte*)((long)pDibScan + 2);
+						*(sbyte*)((long)pBitmapScan + 1) = *(sbyte*)((long)pDibScan + 1);
+						*(sbyte*)((long)pBitmapScan + 2) = *(sbyte*)pDibScan;
 						i += 1;
 					}
-					pDib = ((byte*)(iScanSize + (Int32)pDib));
-					pBitmap = ((byte*)(image.Width * (-3) + (Int32)pBitmap));
+					pDib = ((byte*)(iScanSize + (long)pDib));
+					pBitmap = ((byte*)(image.Width * (-3) + (long)pBitmap));
 					youso += 1;
 				}
 			}
 			finally
 			{
 				image.UnlockBits(bmpdata);
+			}
+			return dib;
+		}
+
+		/// <summary>
+		/// ストリームから行の詰め物のない画像を 1 枚分読み込む。
+		/// 10, 12 ビットは 16 ビット、30, 36 ビットは 48 ビットの Dib に入れ、各値を 0 ～ existMax に収める。
+		/// </summary>
+		public unsafe static Dib GetDIBFromStream(BinaryReader br, ImageTypes enmType, Size size, int existMax)
+		{
+			ImageTypes enmAllocType = enmType;
+			switch (enmType)
+			{
+				case ImageTypes.Gray10:
+				case ImageTypes.Gray12:
+					enmAllocType = ImageTypes.Gray16;
+					break;
+				case ImageTypes.Index10:
+				case ImageTypes.Index12:
+					enmAllocType = ImageTypes.Index16;
+					break;
+				case ImageTypes.RGB30:
+				case ImageTypes.RGB36:
+					enmAllocType = ImageTypes.RGB48;
+					break;
+			}
+			Dib dib = new Dib(size, enmAllocType);
+			ImageBitInfo iib = GetImageBitInfo(enmType);
+			int count = iib.GetImageSize(size) / iib.iBytes;
+			byte* pBits = (byte*)dib.DibBits.ToPointer();
+			for (int i = 0; i < count; i++)
+			{
+				if (iib.iBytes == 2)
+				{
+					((ushort*)pBits)[i] = (ushort)GetValidExist(br.ReadUInt16(), existMax);
+				}
+				else
+				{
+					pBits[i] = (byte)GetValidExist(br.ReadByte(), existMax);
+				}
 			}
 			return dib;
 		}
@@ -492,6 +540,58 @@ namespace MiraTo.D3Viewer.Core
 				Module.GlobalUnlock(lpDIB);
 			}
 		}
+
+		/// <summary>
+		/// 行の並びを上下反転する。
+		/// </summary>
+		public unsafe void InvertScanDirection()
+		{
+			int lineSize = this.m_size.Width * this.m_iBytes * this.m_iRGBPlane;
+			byte* pBits = (byte*)this.DibBits.ToPointer();
+			for (int y = 0; y < this.m_size.Height / 2; y++)
+			{
+				byte* pTop = pBits + (long)y * lineSize;
+				byte* pBottom = pBits + (long)(this.m_size.Height - 1 - y) * lineSize;
+				for (int i = 0; i < lineSize; i++)
+				{
+					byte tmp = pTop[i];
+					pTop[i] = pBottom[i];
+					pBottom[i] = tmp;
+				}
+			}
+		}
+
+		public unsafe int GetPixel(int x, int y, Plane p)
+		{
+			sbyte* lpDIB = (sbyte*)Module.GlobalLock(this.m_hDib);
+			int value = PeepPixel(Module.FindDIBBits(lpDIB), x, y, (int)p);
+			Module.GlobalUnlock(lpDIB);
+			return value;
+		}
+
+		/// <summary>
+		/// PeepPixel と同じく y を下から数え、1 プレーンの画像では p を無視する。
+		/// </summary>
+		public unsafe void SetPixel(int x, int y, Plane p, int value)
+		{
+			sbyte* lpDIB = (sbyte*)Module.GlobalLock(this.m_hDib);
+			sbyte* lpDIBBits = Module.FindDIBBits(lpDIB);
+			int index = (this.m_size.Height - y - 1) * this.m_size.Width * this.m_iRGBPlane + this.m_iRGBPlane * x;
+			if (this.m_iRGBPlane != 1)
+			{
+				index += (int)p;
+			}
+			if (this.m_iBytes == 2)
+			{
+				*((ushort*)lpDIBBits + index) = (ushort)value;
+			}
+			else
+			{
+				*((byte*)lpDIBBits + index) = (byte)value;
+			}
+			Module.GlobalUnlock(lpDIB);
+		}
+
 		public void EndUpdate()
 		{
 			raise_Change(this, System.EventArgs.Empty);
@@ -500,6 +600,51 @@ namespace MiraTo.D3Viewer.Core
 		internal SectionData GetSectionData(Point ptStart, System.Drawing.Point ptEnd)
 		{
 			return this.GetSectionData((int)ptStart.X, (int)ptStart.Y, (int)ptEnd.X, (int)ptEnd.Y);
+		}
+
+		/// <summary>
+		/// 2 点を結ぶ線上の値を Bresenham 法で拾う。長い方の軸で 1 画素ずつ進み、その軸の昇順に並べる。
+		/// </summary>
+		internal SectionData GetSectionData(int x1, int y1, int x2, int y2)
+		{
+			int dx = Math.Abs(x2 - x1);
+			int dy = Math.Abs(y2 - y1);
+			int sx = LSing(x2 - x1);
+			int sy = LSing(y2 - y1);
+			bool bXTarget = dx >= dy;
+			SectionData data = new SectionData(Math.Max(dx, dy) + 1, bXTarget);
+			int x = x1;
+			int y = y1;
+			int err = 0;
+			for (int i = 0; i < data.Count; i++)
+			{
+				data.SetData(i, this.GetPixel(x, y, Plane.R), x, y);
+				if (bXTarget)
+				{
+					x += sx;
+					err += dy;
+					if (2 * err >= dx)
+					{
+						y += sy;
+						err -= dx;
+					}
+				}
+				else
+				{
+					y += sy;
+					err += dx;
+					if (2 * err >= dy)
+					{
+						x += sx;
+						err -= dy;
+					}
+				}
+			}
+			if ((bXTarget ? sx : sy) < 0)
+			{
+				data.Reverse();
+			}
+			return data;
 		}
 
 		/// <summary>
@@ -668,10 +813,10 @@ namespace MiraTo.D3Viewer.Core
 				case ImageTypes.Floating:
 				case ImageTypes.Complex:
 					p = 0;
-					return *(lpDIBBits + index + p);
+					return *((byte*)lpDIBBits + index + p);
 				case ImageTypes.RGB16:
 				case ImageTypes.RGB24:
-					return *(lpDIBBits + index + p);
+					return *((byte*)lpDIBBits + index + p);
 				case ImageTypes.Gray10:
 				case ImageTypes.Gray12:
 				case ImageTypes.Gray16:

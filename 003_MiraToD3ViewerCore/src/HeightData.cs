@@ -56,7 +56,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			if (this.m_smoothedData != IntPtr.Zero)
 			{
-				Module.LocalFree(this.m_smoothedData.ToInt32());
+				Module.LocalFree(this.m_smoothedData.ToPointer());
 				this.m_smoothedData = IntPtr.Zero;
 			}
 			if (this.m_dib != null)
@@ -167,7 +167,7 @@ namespace MiraTo.D3Viewer.Core
 		private unsafe ushort GetHeight(ushort* pHeight, int x, int y, int width)
 		{
 			ushort r;
-			r = *((ushort*)(((((ImageHeight - y - 1) * width) + x) << 1) + (int)pHeight));
+			r = *(pHeight + ((ImageHeight - y - 1) * width) + x);
 			return r;
 		}
 
@@ -215,7 +215,7 @@ namespace MiraTo.D3Viewer.Core
 
 		private int GetWeight(SmoothingMethods method, int points, int distance)
 		{
-			if (method == SmoothingMethods.RectFilter)
+			if (method == SmoothingMethods.ExponentialMovingAverage)
 			{
 				return 1;
 			}
@@ -237,7 +237,7 @@ namespace MiraTo.D3Viewer.Core
 		/// </summary>
 		private int GetWeightDiv(SmoothingMethods method, int points)
 		{
-			if (method == SmoothingMethods.RectFilter)
+			if (method == SmoothingMethods.ExponentialMovingAverage)
 			{
 				return ((points << 2) + 1);
 			}
@@ -255,7 +255,7 @@ namespace MiraTo.D3Viewer.Core
 
 		private unsafe void SetHeightValue(ushort value, ushort* pHeight, int x, int y, int width)
 		{
-			*((ushort*)(((((ImageHeight - y - 1) * width) + x) << 1) + (int)pHeight)) = value;
+			*(pHeight + ((ImageHeight - y - 1) * width) + x) = value;
 		}
 
 		private void Dib_Change(object sender, System.EventArgs e)

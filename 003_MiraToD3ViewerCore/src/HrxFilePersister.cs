@@ -12,6 +12,14 @@ namespace MiraTo.D3Viewer.Core
 		}
 		#region IFilePersisterメンバ
 		/// <summary>
+		/// TDV と同じ並びで読み込む。
+		/// </summary>
+		public override D3ViewerData Load(string strFileName)
+		{
+			return LoadFile(strFileName);
+		}
+
+		/// <summary>
 		/// This format is read-only; saving always throws.
 		/// </summary>
 		public override void Save(string strFileName, D3ViewerData data)

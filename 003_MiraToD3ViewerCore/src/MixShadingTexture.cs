@@ -327,7 +327,7 @@ namespace MiraTo.D3Viewer.Core
             }
             int range = maxValue - minValue;
             IntPtr dibBits = m_dib.DibBits;
-            byte* bits = (byte*)(dibBits.ToInt32());
+            byte* bits = (byte*)dibBits.ToPointer();
             int scanSize = Dib.GetScanSize(m_dib.Width);
             for (int outRow = 0; outRow < height; outRow++)
             {

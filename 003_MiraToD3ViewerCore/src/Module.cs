@@ -283,6 +283,12 @@ public static extern unsafe uint TIFFNumberOfStrips(tiff* tif);
 [DllImport("libtiff.dll", EntryPoint = "TIFFStripSize", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
 public static extern unsafe int TIFFStripSize(tiff* tif);
 
+/// <summary>
+/// タグの値を value の指す先に書き込む。整数・文字列へのポインタのどちらのタグも 1 つのポインタで受ける。
+/// </summary>
+[DllImport("libtiff.dll", EntryPoint = "TIFFGetField", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+public static extern unsafe int TIFFGetField(tiff* tif, uint tag, void* value);
+
 [DllImport("libtiff.dll", EntryPoint = "TIFFClose", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
 public static extern unsafe void TIFFClose(tiff* tif);
 
@@ -298,6 +304,54 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
 #endregion //TIFF
 
 #region "NEW_DIB"
+	/// <summary>
+	/// BITMAPINFOHEADER、パレット、行の詰め物のない画素の順に並ぶ DIB をゼロで確保する。
+	/// 8 ビットと 16 ビットには 256 階調のグレーのパレットを付ける。
+	/// </summary>
+	public unsafe static HDIB__ *
+		AllocDIB(int width, int height, int type)
+	{
+		ushort bitCount;
+		switch (type) {
+		case 0:
+			bitCount = 8;
+			break;
+		case 1:
+			bitCount = 24;
+			break;
+		case 3:
+			bitCount = 16;
+			break;
+		default:
+			bitCount = 48;
+			break;
+		}
+
+		uint imageSize = (uint)(width * height * (bitCount / 8));
+		uint paletteSize = (bitCount == 8 || bitCount == 16) ? 256u * (uint)sizeof(tagRGBQUAD) : 0u;
+		HDIB__ *hDIB = (HDIB__ *)GlobalAlloc(0x42, (uint)sizeof(BITMAPINFOHEADER) + paletteSize + imageSize);	// GHND
+		if (hDIB == null)
+			return null;
+
+		BITMAPINFOHEADER *lpbi = (BITMAPINFOHEADER *)GlobalLock(hDIB);
+		lpbi->biSize = (uint)sizeof(BITMAPINFOHEADER);
+		lpbi->biWidth = width;
+		lpbi->biHeight = height;
+		lpbi->biPlanes = 1;
+		lpbi->biBitCount = bitCount;
+		lpbi->biSizeImage = imageSize;
+		GlobalUnlock(hDIB);
+
+		if (paletteSize != 0) {
+			tagRGBQUAD *gray = stackalloc tagRGBQUAD[256];
+			for (int i = 0; i < 256; i++) {
+				gray[i].rgbRed = gray[i].rgbGreen = gray[i].rgbBlue = (byte)i;
+			}
+			SetDIBPalette(hDIB, gray);
+		}
+		return hDIB;
+	}
+
 	/// <summary>
 	/// Only DIB types 0, 1, 3 and 4 are allocated. Any other type returns null, so callers must
 	/// check for null before using the handle.
@@ -700,10 +754,10 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
                 // Both endpoints of an outline edge are tested. The later endpoint overwrites the
                 // winner whenever it scores higher.
                 System.Drawing.Point p = openGL.GetD2Position(starts[i]);
-                if (p.X > maxy)
+                if (p.Y > maxy)
                 {
                     axis = i;
-                    maxy = p.X;
+                    maxy = p.Y;
                     maxx = p.X;
                 }
                 else
@@ -713,7 +767,7 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
                         if (p.X > maxx)
                         {
                             axis = i;
-                            maxx = p.Y;
+                            maxx = p.X;
                         }
                     }
                 }
@@ -722,8 +776,8 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
                 if (p.Y > maxy)
                 {
                     axis = i;
-                    maxy = p.X;
-                    maxx = p.Y;
+                    maxy = p.Y;
+                    maxx = p.X;
                 }
                 else
                 {
@@ -732,7 +786,7 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
                         if (p.X > maxx)
                         {
                             axis = i;
-                            maxx = p.Y;
+                            maxx = p.X;
                         }
                     }
                 }

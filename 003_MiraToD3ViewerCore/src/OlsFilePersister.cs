@@ -1,9 +1,10 @@
 using System;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using MiraTo.D2Model;
-using MiraTo.D2Model.RawFile;
-using MiraTo.Foundation;
-using MiraTo.Garvevo.Utility;
 
 namespace MiraTo.D3Viewer.Core
 {
@@ -13,9 +14,111 @@ namespace MiraTo.D3Viewer.Core
 		{
 		}
 
+		/// <summary>
+		/// OLS ファイル（TIFF）を読み込みます。1 ページ目がカラー画像、2 ページ目があれば 16 ビットの高さです。
+		/// 1 ページ目の ImageDescription の [Data 2 Info] にある XY Convert Value（1 画素の um）と
+		/// Z Convert Value（高さ 1 段の um）で実寸にします。高さが無いときは画像の明るさを高さの代わりにします。
+		/// </summary>
+		public virtual unsafe D3ViewerData Load (string strFileName)
+		{
+			using (FileStream fs = new FileStream(strFileName, FileMode.Open, FileAccess.Read))
+			{
+				string id = Encoding.ASCII.GetString(new BinaryReader(fs).ReadBytes(4));
+				if (id != "II*\0" && id != "MM\0*")
+				{
+					throw new UnsupportedFileException(null, strFileName, id);
+				}
+			}
+
+			tiff* tif;
+			fixed (byte* pName = Encoding.Default.GetBytes(strFileName + "\0"), pMode = Encoding.ASCII.GetBytes("r\0"))
+			{
+				tif = Module.TIFFOpen((sbyte*)pName, (sbyte*)pMode);
+			}
+			if (tif == null)
+			{
+				throw new IOException(strFileName);
+			}
+			try
+			{
+				sbyte* pDescription = null;
+				Module.TIFFGetField(tif, 270, &pDescription);	// ImageDescription
+				OlsImageDescription description = new OlsImageDescription(Marshal.PtrToStringAnsi((IntPtr)pDescription));
+				Dib page = ReadPage(tif);
+				Dib dibTexture = page.ImageType == ImageTypes.RGB24 ? page : page.ToRGB24();
+
+				OlsFormatDependentData fdd = new OlsFormatDependentData();
+				fdd.HeightExists = Module.TIFFReadDirectory(tif) != 0;
+				Dib dibHeight = fdd.HeightExists ? ReadPage(tif) : dibTexture.ToGRAY16();
+				int min, max;
+				Dib dibOptimized = OptimizeDib(dibHeight, &min, &max);
+				dibHeight.Dispose();
+
+				fdd.Magnification = description.GetInt(OlsImageDescription.Section_AcquisitionParameters, OlsImageDescription.Key_Magnification);
+				fdd.ZoomSize = description.GetDouble(OlsImageDescription.Section_AcquisitionParameters, OlsImageDescription.Key_ZoomSize);
+				fdd.ScanMode = description.GetString(OlsImageDescription.Section_AcquisitionParameters, OlsImageDescription.Key_ScanMode);
+				fdd.Confcal = description.GetString(OlsImageDescription.Section_AcquisitionParameters, OlsImageDescription.Key_Confcal);
+
+				D3ViewerData data = new D3ViewerData(dibTexture.Size, dibTexture, null, new Size(0, 0), true);
+				data.FileName = strFileName;
+				data.FormatDependentData = fdd;
+				data.ModelData.Comment = description.Comment;
+				data.ModelData.Calibration = description.GetDouble(OlsImageDescription.Section_Data2Info, OlsImageDescription.Key_XYConvertValue);
+				data.ModelData.CalibrationUnit = OlsConstants.CalibrationUnit;
+				data.ModelData.GCalibration = description.GetDouble(OlsImageDescription.Section_Data2Info, OlsImageDescription.Key_ZConvertValue) * (max - min) / 65535.0;
+				data.ModelData.GCalibrationUnit = OlsConstants.CalibrationUnit;
+				data.ModelData.HeightData = new HeightData(dibOptimized);
+				data.ApplicationData.BackgroundColor = OlsConstants.BackgroundColor;
+				data.EndUpdate();
+				return data;
+			}
+			finally
+			{
+				Module.TIFFClose(tif);
+			}
+		}
+
 		public virtual void Save (string strFileName, D3ViewerData data)
 		{
 			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 今のページを Dib に読み込みます。TIFF は上の行から並ぶので、最後に上下を反転します。
+		/// </summary>
+		private unsafe Dib ReadPage (tiff* tif)
+		{
+			uint width = 0;
+			uint height = 0;
+			ushort bitsPerSample = 8;
+			ushort samplesPerPixel = 1;
+			Module.TIFFGetField(tif, 256, &width);	// ImageWidth
+			Module.TIFFGetField(tif, 257, &height);	// ImageLength
+			Module.TIFFGetField(tif, 258, &bitsPerSample);	// BitsPerSample
+			Module.TIFFGetField(tif, 277, &samplesPerPixel);	// SamplesPerPixel
+			ImageTypes type;
+			if (samplesPerPixel == 3)
+			{
+				type = bitsPerSample == 16 ? ImageTypes.RGB48 : ImageTypes.RGB24;
+			}
+			else
+			{
+				type = bitsPerSample == 16 ? ImageTypes.Gray16 : ImageTypes.Gray8;
+			}
+			Dib dib = new Dib((int)width, (int)height, type);
+			byte* pBits = (byte*)dib.DibBits.ToPointer();
+			int offset = 0;
+			for (uint strip = 0; strip < Module.TIFFNumberOfStrips(tif) && offset < dib.DibSize; strip++)
+			{
+				int read = Module.TIFFReadEncodedStrip(tif, strip, pBits + offset, dib.DibSize - offset);
+				if (read < 0)
+				{
+					throw new IOException();
+				}
+				offset += read;
+			}
+			dib.InvertScanDirection();
+			return dib;
 		}
 
 		/// <summary>

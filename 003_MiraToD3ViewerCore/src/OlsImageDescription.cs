@@ -1,9 +1,6 @@
 using System;
 using System.Text;
 using MiraTo.D2Model;
-using MiraTo.D2Model.RawFile;
-using MiraTo.Foundation;
-using MiraTo.Garvevo.Utility;
 using System.Collections;
 
 namespace MiraTo.D3Viewer.Core
@@ -15,6 +12,42 @@ namespace MiraTo.D3Viewer.Core
 	{
 		private Hashtable descriptionTable;
 		private string comment;
+
+		/// <summary>
+		/// TIFF の ImageDescription を読み取ります。"[節]" の行で節が始まり、その後の "キー=値" の行が節に入ります。
+		/// [Description] から [Description End] までの行はコメントです。
+		/// </summary>
+		public OlsImageDescription(string description)
+		{
+			this.descriptionTable = new Hashtable();
+			Hashtable section = null;
+			StringBuilder text = null;
+			foreach (string line in description.Replace("\r", "").Split('\n'))
+			{
+				if (line == Section_DescriptionEnd)
+				{
+					this.comment = text.ToString().TrimEnd('\n');
+					text = null;
+				}
+				else if (text != null)
+				{
+					text.Append(line).Append('\n');
+				}
+				else if (line == Section_Description)
+				{
+					text = new StringBuilder();
+				}
+				else if (line.StartsWith("["))
+				{
+					section = new Hashtable();
+					this.descriptionTable[line.Trim()] = section;
+				}
+				else if (section != null && line.IndexOf('=') > 0)
+				{
+					section[line.Substring(0, line.IndexOf('=')).Trim()] = line.Substring(line.IndexOf('=') + 1).Trim();
+				}
+			}
+		}
 
 		/// <summary>
 		/// Section names include their brackets and are passed as-is to GetString.

@@ -40,12 +40,12 @@ namespace MiraTo.D3Viewer.Core
         public Point3D GetInterpolatedVertex(int x, int y)
         {
             //座標を補完する
-            double posDivide = (double)m_data.ModelData.ImageWidth / m_data.ApplicationData.DivideCountX;
+            // The grid starts at the clipping edge, so the cell holding the point is looked up in
+            // the lists.
             double dividedX = x;
-            int index1 = (int)(dividedX / posDivide);
-            double posDivide2 = (double)m_data.ModelData.ImageHeight / m_data.ApplicationData.DivideCountY;
+            int index1 = GetCellIndex(m_xList, x);
             double dividedY = y;
-            int index2 = (int)(dividedY / posDivide2);
+            int index2 = GetCellIndex(m_yList, y);
             Point point1 = GetModelPoint(index1, index2);
             Point modelPoint = GetModelPoint(index1 + 1, index2 + 1);
             double baseX;
@@ -102,6 +102,19 @@ namespace MiraTo.D3Viewer.Core
         }
 
         #region 内部メソッド
+
+        /// <summary>
+        /// The index of the grid cell whose first line is the last one at or before value.
+        /// </summary>
+        private static int GetCellIndex(ArrayList list, int value)
+        {
+            int index = 0;
+            while (index < list.Count - 2 && GeneralUtility.GetInteger(list, index + 1) <= value)
+            {
+                index++;
+            }
+            return index;
+        }
 
         //コンストラクタ
         public ShapeVertices(D3ViewerData data, D3ViewOpenGL openGL)

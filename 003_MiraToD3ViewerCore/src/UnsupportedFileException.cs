@@ -1,5 +1,4 @@
 using System;
-using MiraTo.D2Model.RawFile;
 
 namespace MiraTo.D3Viewer.Core
 {

@@ -51,10 +51,10 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					data.ApplicationData.D2PseudoPalette = board;
 
 					/* ユーザー擬似階調データを投影する */
-					data.ApplicationData.D2PseudoColor = PseudoColors.ユーザー;
+					data.ApplicationData.D2PseudoColor = PseudoColors.User;
 
 					/* 擬似カラー表示にする */
-					data.ApplicationData.D2DispMode = DisplayMethods.擬似カラー;
+					data.ApplicationData.D2DispMode = DisplayMethods.Surface;
 				}
 			}
 		}

@@ -49,10 +49,10 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					data.ApplicationData.PseudoPalette = board;
 
 					/* ユーザー擬似階調データを投影する */
-					data.ApplicationData.PseudoColor = PseudoColors.ユーザー;
+					data.ApplicationData.PseudoColor = PseudoColors.User;
 
 					/* 擬似カラー表示にする */
-					form.DispMethodInvoker.Selected = DisplayMethods.擬似カラー;
+					form.DispMethodInvoker.Selected = DisplayMethods.Surface;
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 			var form = (MainForm)receiver;
 
 			// 陰影表示
-			form.DispMethodInvoker.Selected = Core.DisplayMethods.陰影;
+			form.DispMethodInvoker.Selected = Core.DisplayMethods.Texture;
 
 			// 高さ倍率
 			form.ZAxisInvoker.Value = 1;

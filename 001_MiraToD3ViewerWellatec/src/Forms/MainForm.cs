@@ -59,6 +59,13 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 		private System.Windows.Forms.MenuItem menuItem4;
 		private System.Windows.Forms.MenuItem menuItem5;
 		private System.Windows.Forms.MenuItem miViewZAxisAnyMag;
+		private System.Windows.Forms.MenuItem miFilePreviewScreenShot;
+		private System.Windows.Forms.MenuItem miViewInvertZ;
+		private System.Windows.Forms.MenuItem miViewPerspective;
+		private System.Windows.Forms.MenuItem miViewMesh;
+		private System.Windows.Forms.MenuItem miViewMeshColor;
+		private System.Windows.Forms.MenuItem miViewMeshDivideCount;
+		private System.Windows.Forms.MenuItem miViewPseudoUser;
 		private System.Windows.Forms.PrintPreviewDialog screenShotPreviewDialog;
         private System.Windows.Forms.Panel pnlD3View;
         private System.Windows.Forms.OpenFileDialog ofdTdv;
@@ -71,6 +78,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
         private CommandInvoker ciFileOpen_ = null;
         private CommandInvoker ciFileClose_ = null;
         private CommandInvoker ciFilePrintScreenShot_ = null;
+        private CommandInvoker ciFilePreviewScreenShot_ = null;
         private CommandInvoker ciEditCopy_ = null;
         private RadioCommandInvoker rciDispMethod_ = null;
         private TrackCommandInvoker tciZAxis_ = null;
@@ -78,6 +86,12 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
         private CommandInvoker ciZAxis1x_ = null;
         private OnOffCommandInvoker ociScale_ = null;
         private CommandInvoker ciReset_ = null;
+        private OnOffCommandInvoker ociInvertZ_ = null;
+        private OnOffCommandInvoker ociPerspective_ = null;
+        private OnOffCommandInvoker ociMesh_ = null;
+        private CommandInvoker ciMeshColor_ = null;
+        private TrackCommandInvoker tciMeshDivideCount_ = null;
+        private CommandInvoker ciPseudoUser_ = null;
         private System.ComponentModel.Container components = null;
 
         #endregion
@@ -114,6 +128,10 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             ciFilePrintScreenShot_.Receiver = this;
             ciFilePrintScreenShot_.Add(this.miFilePrintScreenShot);
 
+            ciFilePreviewScreenShot_ = new CommandInvoker(new FilePreviewScreenShotCommand());
+            ciFilePreviewScreenShot_.Receiver = this;
+            ciFilePreviewScreenShot_.Add(this.miFilePreviewScreenShot);
+
             ciEditCopy_= new CommandInvoker(new EditCopyCommand());
             ciEditCopy_.Receiver = this;
             ciEditCopy_.Add(this.miEditCopy);
@@ -125,13 +143,13 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             rciDispMethod_.Receiver = this;
             // Each display method is registered twice, once for its menu item and once for its
             // radio button, under the same DisplayMethods value.
-            rciDispMethod_.Add(this.miViewMethodNormal, MiraTo.D3Viewer.Core.DisplayMethods.Normal);
-            rciDispMethod_.Add(this.miViewMethodPseudoColor, MiraTo.D3Viewer.Core.DisplayMethods.PseudoColor);
-            rciDispMethod_.Add(this.miViewMethodWireframe, MiraTo.D3Viewer.Core.DisplayMethods.Wireframe);
-            rciDispMethod_.Add(this.ucControlBar.NormalRadioButton, MiraTo.D3Viewer.Core.DisplayMethods.Normal);
-            rciDispMethod_.Add(this.ucControlBar.PseudoColorRadioButton, MiraTo.D3Viewer.Core.DisplayMethods.PseudoColor);
-            rciDispMethod_.Add(this.ucControlBar.WireframeRadioButton, MiraTo.D3Viewer.Core.DisplayMethods.Wireframe);
-            rciDispMethod_.Selected = MiraTo.D3Viewer.Core.DisplayMethods.Normal;
+            rciDispMethod_.Add(this.miViewMethodNormal, MiraTo.D3Viewer.Core.DisplayMethods.Texture);
+            rciDispMethod_.Add(this.miViewMethodPseudoColor, MiraTo.D3Viewer.Core.DisplayMethods.Surface);
+            rciDispMethod_.Add(this.miViewMethodWireframe, MiraTo.D3Viewer.Core.DisplayMethods.WireFrame);
+            rciDispMethod_.Add(this.ucControlBar.NormalRadioButton, MiraTo.D3Viewer.Core.DisplayMethods.Texture);
+            rciDispMethod_.Add(this.ucControlBar.PseudoColorRadioButton, MiraTo.D3Viewer.Core.DisplayMethods.Surface);
+            rciDispMethod_.Add(this.ucControlBar.WireframeRadioButton, MiraTo.D3Viewer.Core.DisplayMethods.WireFrame);
+            rciDispMethod_.Selected = MiraTo.D3Viewer.Core.DisplayMethods.Texture;
 
             tciZAxis_ = new TrackCommandInvoker(new ViewZAxisCommand());
             tciZAxis_.Receiver = this;
@@ -162,6 +180,31 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             ciReset_.Receiver = this;
             ciReset_.Add(this.miViewReset);
             ciReset_.Add(this.ucControlBar.ResetButton);
+
+            ociInvertZ_ = new OnOffCommandInvoker(new ViewInvertZOnOffCommand());
+            ociInvertZ_.Receiver = this;
+            ociInvertZ_.Add(this.miViewInvertZ);
+
+            ociPerspective_ = new OnOffCommandInvoker(new ViewPerspectiveOnOffCommand());
+            ociPerspective_.Receiver = this;
+            ociPerspective_.Add(this.miViewPerspective);
+
+            ociMesh_ = new OnOffCommandInvoker(new ViewMeshOnOffCommand());
+            ociMesh_.Receiver = this;
+            ociMesh_.Add(this.miViewMesh);
+
+            ciMeshColor_ = new CommandInvoker(new ViewMeshColorCommand());
+            ciMeshColor_.Receiver = this;
+            ciMeshColor_.Add(this.miViewMeshColor);
+
+            tciMeshDivideCount_ = new TrackCommandInvoker(new ViewMeshDivideCountCommand());
+            tciMeshDivideCount_.Receiver = this;
+            // The setter accepts 1..image width/height, so the menu stays small: 2, 4, ..., 20.
+            tciMeshDivideCount_.Add(this.miViewMeshDivideCount, 2, 20, 2);
+
+            ciPseudoUser_ = new CommandInvoker(new ViewPseudoUserCommand());
+            ciPseudoUser_.Receiver = this;
+            ciPseudoUser_.Add(this.miViewPseudoUser);
 
 			SetTitle(null);
             // These override the icon and title that InitializeComponent loaded from resources.
@@ -241,6 +284,22 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             ociAnyMagZAxis_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
 			ociScale_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
             ciReset_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
+            ciFilePreviewScreenShot_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
+            ciPseudoUser_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
+            ociInvertZ_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
+            ociPerspective_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
+            ociMesh_.Enabled = (this.D3ViewerControl.D3ViewerData != null);
+            if (this.D3ViewerControl.D3ViewerData != null) {
+                // The check marks follow the loaded data, which starts with its own settings.
+                D3ViewerApplicationData appData = this.D3ViewerControl.D3ViewerData.ApplicationData;
+                ociInvertZ_.Checked = appData.InvertZ;
+                ociPerspective_.Checked = appData.EnablePerspective;
+                ociMesh_.Checked = appData.MeshEnable;
+                tciMeshDivideCount_.Value = appData.MeshDivideCountX;
+            }
+            // The mesh colour and division count follow the mesh on/off toggle.
+            ciMeshColor_.Enabled = (this.D3ViewerControl.D3ViewerData != null && ociMesh_.Checked);
+            tciMeshDivideCount_.Enabled = (this.D3ViewerControl.D3ViewerData != null && ociMesh_.Checked);
         }
 
         /// <summary>
@@ -319,7 +378,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 			// Only a drop of exactly one file yields a name; several files, or no name list, give
 			// null.
 			if (_ido.GetDataPresent(DataFormats.FileDrop)) {
-				string[] fileNames = (string[])_ido.GetData("FileNameW");
+				string[] fileNames = (string[])_ido.GetData(DataFormats.FileDrop);
 				if (fileNames != null && fileNames.Length == 1) {
 					file_name = fileNames[0];
 				}
@@ -340,6 +399,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             this.miFileClose = new System.Windows.Forms.MenuItem();
             this.menuItem2 = new System.Windows.Forms.MenuItem();
             this.miFilePrintScreenShot = new System.Windows.Forms.MenuItem();
+            this.miFilePreviewScreenShot = new System.Windows.Forms.MenuItem();
             this.menuItem6 = new System.Windows.Forms.MenuItem();
             this.miFileQuit = new System.Windows.Forms.MenuItem();
             this.miEdit = new System.Windows.Forms.MenuItem();
@@ -356,6 +416,12 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             this.miViewZAxisAnyMag = new System.Windows.Forms.MenuItem();
             this.menuItem4 = new System.Windows.Forms.MenuItem();
             this.miViewScale = new System.Windows.Forms.MenuItem();
+            this.miViewInvertZ = new System.Windows.Forms.MenuItem();
+            this.miViewPerspective = new System.Windows.Forms.MenuItem();
+            this.miViewMesh = new System.Windows.Forms.MenuItem();
+            this.miViewMeshColor = new System.Windows.Forms.MenuItem();
+            this.miViewMeshDivideCount = new System.Windows.Forms.MenuItem();
+            this.miViewPseudoUser = new System.Windows.Forms.MenuItem();
             this.miViewReset = new System.Windows.Forms.MenuItem();
             this.miHelp = new System.Windows.Forms.MenuItem();
             this.miHelpAbout = new System.Windows.Forms.MenuItem();
@@ -386,6 +452,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
                                                                                    this.miFileClose,
                                                                                    this.menuItem2,
                                                                                    this.miFilePrintScreenShot,
+                                                                                   this.miFilePreviewScreenShot,
                                                                                    this.menuItem6,
                                                                                    this.miFileQuit});
             this.miFile.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miFile.Shortcut")));
@@ -429,10 +496,19 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             this.miFilePrintScreenShot.Text = resources.GetString("miFilePrintScreenShot.Text");
             this.miFilePrintScreenShot.Visible = ((bool)(resources.GetObject("miFilePrintScreenShot.Visible")));
             // 
+            // miFilePreviewScreenShot
+            // 
+            this.miFilePreviewScreenShot.Enabled = ((bool)(resources.GetObject("miFilePreviewScreenShot.Enabled")));
+            this.miFilePreviewScreenShot.Index = 4;
+            this.miFilePreviewScreenShot.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miFilePreviewScreenShot.Shortcut")));
+            this.miFilePreviewScreenShot.ShowShortcut = ((bool)(resources.GetObject("miFilePreviewScreenShot.ShowShortcut")));
+            this.miFilePreviewScreenShot.Text = resources.GetString("miFilePreviewScreenShot.Text");
+            this.miFilePreviewScreenShot.Visible = ((bool)(resources.GetObject("miFilePreviewScreenShot.Visible")));
+            // 
             // menuItem6
             // 
             this.menuItem6.Enabled = ((bool)(resources.GetObject("menuItem6.Enabled")));
-            this.menuItem6.Index = 4;
+            this.menuItem6.Index = 5;
             this.menuItem6.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("menuItem6.Shortcut")));
             this.menuItem6.ShowShortcut = ((bool)(resources.GetObject("menuItem6.ShowShortcut")));
             this.menuItem6.Text = resources.GetString("menuItem6.Text");
@@ -441,7 +517,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             // miFileQuit
             // 
             this.miFileQuit.Enabled = ((bool)(resources.GetObject("miFileQuit.Enabled")));
-            this.miFileQuit.Index = 5;
+            this.miFileQuit.Index = 6;
             this.miFileQuit.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miFileQuit.Shortcut")));
             this.miFileQuit.ShowShortcut = ((bool)(resources.GetObject("miFileQuit.ShowShortcut")));
             this.miFileQuit.Text = resources.GetString("miFileQuit.Text");
@@ -481,6 +557,12 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
                                                                                    this.miViewZAxisAnyMag,
                                                                                    this.menuItem4,
                                                                                    this.miViewScale,
+                                                                                   this.miViewInvertZ,
+                                                                                   this.miViewPerspective,
+                                                                                   this.miViewMesh,
+                                                                                   this.miViewMeshColor,
+                                                                                   this.miViewMeshDivideCount,
+                                                                                   this.miViewPseudoUser,
                                                                                    this.miViewReset});
             this.miView.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miView.Shortcut")));
             this.miView.ShowShortcut = ((bool)(resources.GetObject("miView.ShowShortcut")));
@@ -592,10 +674,64 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             this.miViewScale.Text = resources.GetString("miViewScale.Text");
             this.miViewScale.Visible = ((bool)(resources.GetObject("miViewScale.Visible")));
             // 
+            // miViewInvertZ
+            // 
+            this.miViewInvertZ.Enabled = ((bool)(resources.GetObject("miViewInvertZ.Enabled")));
+            this.miViewInvertZ.Index = 8;
+            this.miViewInvertZ.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewInvertZ.Shortcut")));
+            this.miViewInvertZ.ShowShortcut = ((bool)(resources.GetObject("miViewInvertZ.ShowShortcut")));
+            this.miViewInvertZ.Text = resources.GetString("miViewInvertZ.Text");
+            this.miViewInvertZ.Visible = ((bool)(resources.GetObject("miViewInvertZ.Visible")));
+            // 
+            // miViewPerspective
+            // 
+            this.miViewPerspective.Enabled = ((bool)(resources.GetObject("miViewPerspective.Enabled")));
+            this.miViewPerspective.Index = 9;
+            this.miViewPerspective.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewPerspective.Shortcut")));
+            this.miViewPerspective.ShowShortcut = ((bool)(resources.GetObject("miViewPerspective.ShowShortcut")));
+            this.miViewPerspective.Text = resources.GetString("miViewPerspective.Text");
+            this.miViewPerspective.Visible = ((bool)(resources.GetObject("miViewPerspective.Visible")));
+            // 
+            // miViewMesh
+            // 
+            this.miViewMesh.Enabled = ((bool)(resources.GetObject("miViewMesh.Enabled")));
+            this.miViewMesh.Index = 10;
+            this.miViewMesh.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewMesh.Shortcut")));
+            this.miViewMesh.ShowShortcut = ((bool)(resources.GetObject("miViewMesh.ShowShortcut")));
+            this.miViewMesh.Text = resources.GetString("miViewMesh.Text");
+            this.miViewMesh.Visible = ((bool)(resources.GetObject("miViewMesh.Visible")));
+            // 
+            // miViewMeshColor
+            // 
+            this.miViewMeshColor.Enabled = ((bool)(resources.GetObject("miViewMeshColor.Enabled")));
+            this.miViewMeshColor.Index = 11;
+            this.miViewMeshColor.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewMeshColor.Shortcut")));
+            this.miViewMeshColor.ShowShortcut = ((bool)(resources.GetObject("miViewMeshColor.ShowShortcut")));
+            this.miViewMeshColor.Text = resources.GetString("miViewMeshColor.Text");
+            this.miViewMeshColor.Visible = ((bool)(resources.GetObject("miViewMeshColor.Visible")));
+            // 
+            // miViewMeshDivideCount
+            // 
+            this.miViewMeshDivideCount.Enabled = ((bool)(resources.GetObject("miViewMeshDivideCount.Enabled")));
+            this.miViewMeshDivideCount.Index = 12;
+            this.miViewMeshDivideCount.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewMeshDivideCount.Shortcut")));
+            this.miViewMeshDivideCount.ShowShortcut = ((bool)(resources.GetObject("miViewMeshDivideCount.ShowShortcut")));
+            this.miViewMeshDivideCount.Text = resources.GetString("miViewMeshDivideCount.Text");
+            this.miViewMeshDivideCount.Visible = ((bool)(resources.GetObject("miViewMeshDivideCount.Visible")));
+            // 
+            // miViewPseudoUser
+            // 
+            this.miViewPseudoUser.Enabled = ((bool)(resources.GetObject("miViewPseudoUser.Enabled")));
+            this.miViewPseudoUser.Index = 13;
+            this.miViewPseudoUser.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewPseudoUser.Shortcut")));
+            this.miViewPseudoUser.ShowShortcut = ((bool)(resources.GetObject("miViewPseudoUser.ShowShortcut")));
+            this.miViewPseudoUser.Text = resources.GetString("miViewPseudoUser.Text");
+            this.miViewPseudoUser.Visible = ((bool)(resources.GetObject("miViewPseudoUser.Visible")));
+            // 
             // miViewReset
             // 
             this.miViewReset.Enabled = ((bool)(resources.GetObject("miViewReset.Enabled")));
-            this.miViewReset.Index = 8;
+            this.miViewReset.Index = 14;
             this.miViewReset.Shortcut = ((System.Windows.Forms.Shortcut)(resources.GetObject("miViewReset.Shortcut")));
             this.miViewReset.ShowShortcut = ((bool)(resources.GetObject("miViewReset.ShowShortcut")));
             this.miViewReset.Text = resources.GetString("miViewReset.Text");
@@ -746,6 +882,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             // 
             this.AccessibleDescription = resources.GetString("$this.AccessibleDescription");
             this.AccessibleName = resources.GetString("$this.AccessibleName");
+            this.AllowDrop = true;
             this.AutoScaleBaseSize = ((System.Drawing.Size)(resources.GetObject("$this.AutoScaleBaseSize")));
             this.AutoScroll = ((bool)(resources.GetObject("$this.AutoScroll")));
             this.AutoScrollMargin = ((System.Drawing.Size)(resources.GetObject("$this.AutoScrollMargin")));
@@ -770,6 +907,8 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             this.helpProvider.SetShowHelp(this, ((bool)(resources.GetObject("$this.ShowHelp"))));
             this.StartPosition = ((System.Windows.Forms.FormStartPosition)(resources.GetObject("$this.StartPosition")));
             this.Text = resources.GetString("$this.Text");
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.DragDropProc);
+            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.DragEnterProc);
             this.SizeChanged += new System.EventHandler(this.MainForm_SizeChanged);
             this.Load += new System.EventHandler(this.MainForm_Load);
             this.pnlView.ResumeLayout(false);

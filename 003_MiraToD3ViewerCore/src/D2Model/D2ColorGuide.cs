@@ -21,6 +21,15 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		private System.Drawing.Font   m_font     ;
 
 		/// <summary>
+		/// 指定したデータのカラー・ガイドを表す D2ColorGuide クラスの新しいインスタンスを初期化します。
+		/// </summary>
+		/// <param name="data">高さと表示色を持つデータ。</param>
+		public D2ColorGuide(D3ViewerData data)
+		{
+			m_data = data;
+		}
+
+		/// <summary>
 		/// 有効または無効を示す値を取得または設定します。
 		/// </summary>
 		public virtual bool Enabled

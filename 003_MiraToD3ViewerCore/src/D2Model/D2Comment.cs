@@ -17,6 +17,16 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		private D3ViewerData m_data;
 
 		/// <summary>
+		/// 指定したデータのコメントを表す D2Comment クラスの新しいインスタンスを初期化します。
+		/// </summary>
+		/// <param name="data">コメントを持つデータ。</param>
+		public D2Comment(D3ViewerData data)
+		{
+			m_data = data;
+			m_text = new D2Text();
+		}
+
+		/// <summary>
 		/// 有効または無効を示す値を取得または設定します。
 		/// </summary>
 		public virtual bool Enabled
@@ -98,6 +108,15 @@ namespace MiraTo.D3Viewer.Core.D2Model
 			m_text.Draw(g, clipRect);
 			// The scale is restored afterwards; this is skipped if m_text.Draw throws.
 			g.ScaleTransform(scaleX, scaleY);
+		}
+
+		/// <summary>
+		/// 表示する文字列を取得します。
+		/// </summary>
+		/// <returns>データのコメント。</returns>
+		public string GetString()
+		{
+			return m_data.ModelData.Comment;
 		}
 	}
 }

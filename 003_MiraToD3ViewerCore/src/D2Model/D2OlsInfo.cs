@@ -17,6 +17,16 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		private D3ViewerData m_data;
 
 		/// <summary>
+		/// 指定したデータの OLS 情報を表す D2OlsInfo クラスの新しいインスタンスを初期化します。
+		/// </summary>
+		/// <param name="data">OLS のフォーマット依存データを持つデータ。</param>
+		public D2OlsInfo(D3ViewerData data)
+		{
+			m_data = data;
+			m_text = new MiraTo.D2Model.Drawing.D2Text();
+		}
+
+		/// <summary>
 		/// 有効または無効を示す値を取得または設定します。
 		/// </summary>
 		public virtual bool Enabled
@@ -78,6 +88,31 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		{
 			get { return m_text.BackColor; }
 			set { m_text.BackColor = value; }
+		}
+
+		/// <summary>
+		/// 中身を描画します。
+		/// </summary>
+		/// <param name="g">描画の基になる <see cref="System.Drawing.Graphics" />。</param>
+		/// <param name="clipRect">描画操作のクリッピング領域を定義する <see cref="System.Drawing.Rectangle" />。</param>
+		public virtual void Draw(System.Drawing.Graphics g, System.Drawing.Rectangle clipRect)
+		{
+			// D2Comment と同じく、拡大率を打ち消して文字を画面上の大きさで描く
+			float scaleX = g.Transform.Elements[0], scaleY = g.Transform.Elements[3];
+			g.ScaleTransform(1.0f / scaleX, 1.0f / scaleY);
+			m_text.Text = GetString();
+			m_text.Draw(g, clipRect);
+			g.ScaleTransform(scaleX, scaleY);
+		}
+
+		/// <summary>
+		/// 表示する文字列を取得します。
+		/// </summary>
+		/// <returns>対物倍率、ズーム、スキャンモード、コンフォーカル。</returns>
+		public string GetString()
+		{
+			OlsFormatDependentData fdd = (OlsFormatDependentData)m_data.FormatDependentData;
+			return "x" + fdd.Magnification + " Zoom x" + fdd.ZoomSize + " " + fdd.ScanMode + " " + fdd.Confcal;
 		}
 	}
 }

@@ -29,8 +29,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		/// </summary>
 		public override void Render()
 		{
-			// Only the Side style draws; the other styles leave GL state untouched.
-			if (m_data.ApplicationData.ColorGuideStyle == ColorGuideStyles.Side)
+			// Only the D3 style draws; the D2 style leaves GL state untouched.
+			if (m_data.ApplicationData.ColorGuideStyle == ColorGuideStyle.D3)
 			{
 				m_openGL.EnableStrictColorLight(true);
 
@@ -38,18 +38,18 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				// same condition, which avoids dividing by zero.
 				if (m_data.ApplicationData.D3RatioZ != 0.0)
 				{
-					NativeMethods.glScaled(1.0, 1.0, m_data.ApplicationData.D3RatioZ);
+					Module.glScaled(1.0, 1.0, m_data.ApplicationData.D3RatioZ);
 				}
 
 				if (m_data.ApplicationData.InvertZ)
 				{
-					NativeMethods.glScaled(1.0, 1.0, -1.0);
+					Module.glScaled(1.0, 1.0, -1.0);
 				}				
 				
 				if (m_data.ApplicationData.D3DispMode == DisplayMethods.Surface || m_data.ApplicationData.D3DispMode == DisplayMethods.WireFrame || m_data.ApplicationData.D3DispMode == DisplayMethods.TextureSurfaceBlend)
 				{
-					NativeMethods.glPolygonMode(OpenGLConstants.GL_FRONT_AND_BACK, OpenGLConstants.GL_FILL);
-					NativeMethods.glBegin(OpenGLConstants.GL_QUADS);
+					Module.glPolygonMode(Gl.GL_FRONT_AND_BACK, Gl.GL_FILL);
+					Module.glBegin(Gl.GL_QUADS);
 
 					try
 					{
@@ -77,7 +77,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					}
 					finally
 					{
-						NativeMethods.glEnd();
+						Module.glEnd();
 					}
 				}
 
@@ -86,12 +86,12 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				{
 					// Undoes the scale and flip above so that later models keep the caller's
 					// matrix.
-					NativeMethods.glScaled(1.0, 1.0, 1.0 / this.m_data.ApplicationData.D3RatioZ);
+					Module.glScaled(1.0, 1.0, 1.0 / this.m_data.ApplicationData.D3RatioZ);
 				}
 			
 				if (m_data.ApplicationData.InvertZ)
 				{
-					NativeMethods.glScaled(1.0, 1.0, -1.0);
+					Module.glScaled(1.0, 1.0, -1.0);
 				}			
 			}
 		}

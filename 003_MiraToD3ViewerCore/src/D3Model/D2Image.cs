@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using MiraTo.D2Model.Roi;
 
 namespace MiraTo.D3Viewer.Core.D3Model
 {
@@ -56,14 +57,10 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			// Only changes that can alter the 2D image reload the texture; all others are ignored.
 			switch( e.ChangedData )
 			{
-				case D3ViewerModelData.Project:
-				case D3ViewerModelData.Layer:
-				case D3ViewerModelData.Chip:
-				case D3ViewerModelData.FileName:
-				case D3ViewerModelData.ImageWidth:
-				case D3ViewerModelData.ImageHeight:
-				case D3ViewerModelData.ImageToNMRatio:
-				case D3ViewerModelData.Anchor:
+				case D3ViewerModelChangedData.DibTexture:
+				case D3ViewerModelChangedData.DibBrightness:
+				case D3ViewerModelChangedData.HeightData:
+				case D3ViewerModelChangedData.Update:
 					m_texture.SetImage( m_data.Current2DDib );
 
 					m_renderer.Render( m_renderer.CurrentModelView );
@@ -79,15 +76,13 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		{
 			switch( e.ChangedData )
 			{
-				case D3ViewerApplicationData.SmoothingMode:
-				case D3ViewerApplicationData.InterpolationMode:
-				case D3ViewerApplicationData.CompositingQuality:
-				case D3ViewerApplicationData.DefectSize:
-				case D3ViewerApplicationData.BackGroundColor:
-				case D3ViewerApplicationData.LineColor:
-				case D3ViewerApplicationData.ContrastEnhancement:
-				case D3ViewerApplicationData.ContrastEnhancmentEnable:
-				case D3ViewerApplicationData.ProcessInformationSize:
+				case D3ViewerApplicationChangedData.Update:
+				case D3ViewerApplicationChangedData.D2DispMode:
+				case D3ViewerApplicationChangedData.D2PseudoColor:
+				case D3ViewerApplicationChangedData.D2PseudoPalette:
+				case D3ViewerApplicationChangedData.ClippingData:
+				case D3ViewerApplicationChangedData.BrightnessClippingData:
+				case D3ViewerApplicationChangedData.ExpandHeightRange:
 					m_texture.SetImage( m_data.Current2DDib );
 
 					m_renderer.Render( m_renderer.CurrentModelView );
@@ -99,6 +94,36 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			}
 		}
 		#endregion
+
+		/// <summary>
+		/// 2次元画像を画面上の矩形 (コントロールのピクセル) に、他のモデルより手前に描画します。
+		/// </summary>
+		public override void Render()
+		{
+			m_renderer.EnableStrictColorLight( true );
+			m_renderer.SetMaterialColor( Color.White );
+			m_texture.Activate();
+			Module.glDisable( Gl.GL_DEPTH_TEST );
+			Module.glPolygonMode( Gl.GL_FRONT_AND_BACK, Gl.GL_FILL );
+			// 左上、右上、右下、左下の順に画像の角の画素を矩形の角へ対応させる
+			// (GetD3Position は glBegin の中では呼べない)
+			Point[] corners = { new Point( 0, 0 ), new Point( 1, 0 ), new Point( 1, 1 ), new Point( 0, 1 ) };
+			Point3D[] vertices = new Point3D[4];
+			for( int i = 0; i < 4; i++ )
+			{
+				vertices[i] = m_renderer.GetD3Position( new Point( m_left + corners[i].X * m_width, m_top + corners[i].Y * m_height ) );
+			}
+			Module.glBegin( Gl.GL_QUADS );
+			for( int i = 0; i < 4; i++ )
+			{
+				m_texture.SetPoint( new Point( corners[i].X * ( m_data.ModelData.ImageWidth - 1 ), corners[i].Y * ( m_data.ModelData.ImageHeight - 1 ) ) );
+				m_renderer.SetVertex( vertices[i] );
+			}
+			Module.glEnd();
+			Module.glEnable( Gl.GL_DEPTH_TEST );
+			Module.glDisable( Gl.GL_TEXTURE_2D );
+			m_renderer.EnableStrictColorLight( false );
+		}
 
 		#region Properties
 

@@ -1,6 +1,5 @@
 using System.Drawing;
 using MiraTo.D2Model.Roi;
-using MiraTo.D3Viewer.Core.FileOperation;
 
 namespace MiraTo.D3Viewer.Core.D3Model
 {
@@ -152,6 +151,57 @@ namespace MiraTo.D3Viewer.Core.D3Model
                 m_width = value.Width;
                 m_height = value.Height;
             }
+        }
+
+        /// <summary>
+        /// 擬似カラーで描く表示方法のとき、画面の画素座標で、上ほど高い色のグラデーションの帯と枠、高さの範囲の値を、ほかのモデルの前に描きます。
+        /// </summary>
+        public override unsafe void Render()
+        {
+            if (m_data.ApplicationData.D3DispMode == DisplayMethods.Surface || m_data.ApplicationData.D3DispMode == DisplayMethods.WireFrame || m_data.ApplicationData.D3DispMode == DisplayMethods.TextureSurfaceBlend)
+            {
+                int* viewport = stackalloc int[4];
+                Module.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
+                Module.glMatrixMode(Gl.GL_PROJECTION);
+                Module.glPushMatrix();
+                Module.glLoadIdentity();
+                Module.glOrtho(0, viewport[2], viewport[3], 0, -1, 1);
+                Module.glMatrixMode(Gl.GL_MODELVIEW);
+                Module.glPushMatrix();
+                Module.glLoadIdentity();
+                Module.glDisable(Gl.GL_DEPTH_TEST);
+                m_renderer.EnableStrictColorLight(true);
+
+                for (int y = 0; y < m_height; y++)
+                {
+                    FillRectangle(m_data.GetColor(1.0 - (double)y / (m_height - 1)), m_left, m_top + y, m_width, 1);
+                }
+
+                Color color = m_data.ApplicationData.ScaleColor;
+                DrawLine(color, Left, Top, Right, Top);
+                DrawLine(color, Right, Top, Right, Bottom);
+                DrawLine(color, Right, Bottom, Left, Bottom);
+                DrawLine(color, Left, Bottom, Left, Top);
+                // The text grows up from its base line, so the upper value is put about one glyph
+                // height (10 pixels) below the top.
+                DrawString(Axes.GetLength(m_data, 2).ToString(D3ViewerConstants.ValueFormat) + m_data.ModelData.GCalibrationUnit, color, Right + 2, Top + 10);
+                DrawString("0", color, Right + 2, Bottom);
+
+                m_renderer.EnableStrictColorLight(false);
+                Module.glEnable(Gl.GL_DEPTH_TEST);
+                Module.glPopMatrix();
+                Module.glMatrixMode(Gl.GL_PROJECTION);
+                Module.glPopMatrix();
+                Module.glMatrixMode(Gl.GL_MODELVIEW);
+            }
+        }
+
+        /// <summary>
+        /// Render が画素座標の平行投影にしているので、画面の点はそのまま Z = 0 の点になります。
+        /// </summary>
+        private Point3D GetD3Point(Point point)
+        {
+            return new Point3D(point.X, point.Y, 0);
         }
 
         /// <summary>

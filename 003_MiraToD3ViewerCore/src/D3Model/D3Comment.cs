@@ -21,6 +21,19 @@ namespace MiraTo.D3Viewer.Core.D3Model
         private Color m_backColor;                      // •¶Žš—p‚ÌƒoƒbƒNƒJƒ‰[
         #endregion
 
+        /// <summary>
+        /// Comment caption over the 3D view: until set, white text with no background in the default
+        /// font at the top-left corner.
+        /// </summary>
+        public D3Comment(D3ViewerData data, IRenderer renderer)
+        {
+            this.m_data = data;
+            this.m_renderer = renderer;
+            this.m_font = SystemFonts.DefaultFont;
+            this.m_color = Color.White;
+            this.m_backColor = Color.Transparent;
+        }
+
         #region ƒvƒƒpƒeƒB
         /// <summary>
         /// RˆÓ‚Ì•\Ž¦ˆÊ’u
@@ -51,7 +64,6 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
                 gra = Graphics.FromImage(img);
 
-                // Font must be set before reading Size.
                 SizeF csize = gra.MeasureString(GetString(), this.Font);
                 Size dsize = new Size((int)csize.Width, (int)csize.Height);
 
@@ -108,5 +120,18 @@ namespace MiraTo.D3Viewer.Core.D3Model
             }
         }
         #endregion
+
+        /// <summary>
+        /// Returns the data's comment.
+        /// </summary>
+        public string GetString()
+        {
+            return m_data.ModelData.Comment;
+        }
+
+        public override void Render()
+        {
+            D3Text.DrawText(m_renderer, GetString(), m_font, m_color, m_backColor, m_location);
+        }
     }
 }

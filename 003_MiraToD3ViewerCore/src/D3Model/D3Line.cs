@@ -124,7 +124,43 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
         #endregion
 
+        /// <summary>
+        /// Draws the ROI split into LineDivideCount segments that follow the surface; a dotted
+        /// line draws every other segment.
+        /// </summary>
+        public override void Render()
+        {
+            m_renderer.EnableStrictColorLight(true);
+            Module.glDisable(Gl.GL_TEXTURE_2D);
+            Module.glPushMatrix();
+            // The interpolated vertices are not scaled by D3RatioZ or flipped by InvertZ, so the
+            // matrix does both as for the surface.
+            Module.glScaled(1.0, 1.0, (m_data.ApplicationData.InvertZ ? -1.0 : 1.0) * m_data.ApplicationData.D3RatioZ);
+            Module.glLineWidth(m_width);
+            m_renderer.SetMaterialColor(m_color);
+            Module.glBegin(Gl.GL_LINES);
+            for (int i = 0; i < LineDivideCount; i += m_dotted ? 2 : 1)
+            {
+                SetLineVertex(GetDividedPoint(i), LineOffset);
+                SetLineVertex(GetDividedPoint(i + 1), LineOffset);
+            }
+            Module.glEnd();
+            Module.glLineWidth(1.0f);
+            Module.glPopMatrix();
+            m_renderer.EnableStrictColorLight(false);
+        }
+
         #region ƒvƒ‰ƒCƒx[ƒgƒƒ\ƒbƒh
+
+        /// <summary>
+        /// Image point at index / LineDivideCount of the way from the ROI start to its end.
+        /// </summary>
+        private Point GetDividedPoint(int index)
+        {
+            return new Point(
+                m_roi.Start.X + (m_roi.End.X - m_roi.Start.X) * index / LineDivideCount,
+                m_roi.Start.Y + (m_roi.End.Y - m_roi.Start.Y) * index / LineDivideCount);
+        }
 
 
         /// <summary>

@@ -22,6 +22,19 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
         #endregion
 
+        /// <summary>
+        /// OLS info caption over the 3D view: until set, white text with no background in the default
+        /// font at the top-left corner.
+        /// </summary>
+        public D3OlsInfo(D3ViewerData data, IRenderer renderer)
+        {
+            this.m_data = data;
+            this.m_renderer = renderer;
+            this.m_font = SystemFonts.DefaultFont;
+            this.m_color = Color.White;
+            this.m_backColor = Color.Transparent;
+        }
+
         #region ƒvƒƒp[ƒeƒB
         /// <summary>
         /// RˆÓ‚Ì•\¦ˆÊ’u
@@ -52,7 +65,6 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
                 gra = Graphics.FromImage(img);
 
-                // Font must be set before reading Size.
                 SizeF csize = gra.MeasureString(GetString(), this.Font);
 
                 Size dsize = new Size((int)csize.Width, (int)csize.Height);
@@ -112,5 +124,20 @@ namespace MiraTo.D3Viewer.Core.D3Model
             }
         }
         #endregion
+
+        /// <summary>
+        /// Returns the OLS acquisition info: objective magnification, zoom, scan mode and confocal
+        /// setting.
+        /// </summary>
+        public string GetString()
+        {
+            OlsFormatDependentData fdd = (OlsFormatDependentData)m_data.FormatDependentData;
+            return "x" + fdd.Magnification + " Zoom x" + fdd.ZoomSize + " " + fdd.ScanMode + " " + fdd.Confcal;
+        }
+
+        public override void Render()
+        {
+            D3Text.DrawText(m_renderer, GetString(), m_font, m_color, m_backColor, m_location);
+        }
     }
 }

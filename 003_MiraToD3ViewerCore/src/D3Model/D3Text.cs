@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Drawing.Imaging;
 using MiraTo.D2Model.Drawing;
 using MiraTo.D2Model.Roi;
 
@@ -88,6 +90,56 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		{
 			get { return m_color; }
 			set { m_color = value; }
+		}
+
+		/// <summary>
+		/// テキストを描画します。フォントは軸の数字と同じくアプリケーションのフォントです。
+		/// </summary>
+		public override void Render()
+		{
+			DrawText(m_renderer, m_text, m_data.ApplicationData.Font ?? SystemFonts.DefaultFont, m_color, Color.Transparent, Location);
+		}
+
+		/// <summary>
+		/// GDI+ で描いた文字列の画像を、左上が画面上の location になるよう、それまでに描いたものの手前に
+		/// 描画します。背景色が透明なら文字だけが残ります。
+		/// </summary>
+		internal static unsafe void DrawText(IRenderer renderer, string text, Font font, Color color, Color backColor, Point location)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return;
+			}
+			Size size;
+			using (Bitmap measure = new Bitmap(1, 1))
+			using (Graphics g = Graphics.FromImage(measure))
+			{
+				size = Size.Ceiling(g.MeasureString(text, font));
+			}
+			using (Bitmap bitmap = new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+				using (Brush brush = new SolidBrush(color))
+				{
+					g.Clear(backColor);
+					// OpenGL の画素は下の行から並ぶので、上下を反転して描く
+					g.TranslateTransform(0, size.Height);
+					g.ScaleTransform(1, -1);
+					g.DrawString(text, font, brush, 0, 0);
+				}
+				BitmapData bits = bitmap.LockBits(new Rectangle(Point.Empty, size), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+				Point3D origin = renderer.GetD3Position(new Point(location.X, location.Y + size.Height));
+
+				Module.glDisable(Gl.GL_TEXTURE_2D);
+				Module.glDisable(Gl.GL_DEPTH_TEST);
+				Module.glEnable(Gl.GL_BLEND);
+				Module.glBlendFunc(Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA);
+				Module.glRasterPos3d(origin.X, origin.Y, origin.Z);
+				Module.glDrawPixels(size.Width, size.Height, Gl.GL_BGRA_EXT, Gl.GL_UNSIGNED_BYTE, bits.Scan0.ToPointer());
+				Module.glDisable(Gl.GL_BLEND);
+				Module.glEnable(Gl.GL_DEPTH_TEST);
+				bitmap.UnlockBits(bits);
+			}
 		}
 	}
 }

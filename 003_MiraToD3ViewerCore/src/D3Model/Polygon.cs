@@ -111,8 +111,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			D3ViewOpenGL openGL = (D3ViewOpenGL)m_openGL;
 
 			// ライト、テクスチャ、アンチ・エイリアスの無効化
-			Module.glDisable(OpenGL.GL_TEXTURE_2D);
-			Module.glDisable(OpenGL.GL_LIGHTING);
+			Module.glDisable(Gl.GL_TEXTURE_2D);
+			Module.glDisable(Gl.GL_LIGHTING);
 			// A D3RatioZ of zero skips the scale entirely, because the matching reset in finally
 			// would divide by zero.
 			if (m_data.ApplicationData.D3RatioZ != 0.0)
@@ -124,21 +124,21 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			// both checks must stay identical.
 			if ((openGL.Flags & 4u) != 0)
 			{
-				Module.glEnable(OpenGL.GL_BLEND);
-				Module.glBlendFunc(OpenGL.GL_SRC_ALPHA, OpenGL.GL_ONE_MINUS_SRC_ALPHA);
+				Module.glEnable(Gl.GL_BLEND);
+				Module.glBlendFunc(Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA);
 			}
-			Module.glPolygonMode(OpenGL.GL_FRONT_AND_BACK, OpenGL.GL_FILL);
+			Module.glPolygonMode(Gl.GL_FRONT_AND_BACK, Gl.GL_FILL);
 
 			try
 			{
 				// Depth writes are switched off so the translucent triangle does not hide geometry
 				// drawn after it.
-				Module.glDepthMask(OpenGL.GL_FALSE);
+				Module.glDepthMask(Gl.GL_FALSE);
 				try
 				{
 					// 断面プロファイルを描画
 					Module.glColor4d(Color.R / 255.0, Color.G / 255.0, Color.B / 255.0, Alpha);
-					Module.glBegin(OpenGL.GL_TRIANGLES);
+					Module.glBegin(Gl.GL_TRIANGLES);
 					try
 					{
 						for (int i = 0; i < m_points.Length; ++i)
@@ -156,14 +156,14 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				}
 				finally
 				{
-					Module.glDepthMask(OpenGL.GL_TRUE);
+					Module.glDepthMask(Gl.GL_TRUE);
 				}
 			}
 			finally
 			{
 				if ((openGL.Flags & 4u) != 0)
 				{
-					Module.glDisable(OpenGL.GL_BLEND);
+					Module.glDisable(Gl.GL_BLEND);
 				}
 				// The scale is undone by multiplying by its reciprocal instead of popping the
 				// matrix, so the modelview matrix must not be pushed or popped between the two
@@ -175,7 +175,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				}
 				// Lighting is always re-enabled and texturing is left disabled, whatever their
 				// state was before Render.
-				Module.glEnable(OpenGL.GL_LIGHTING);
+				Module.glEnable(Gl.GL_LIGHTING);
 			}
 		}
 	}

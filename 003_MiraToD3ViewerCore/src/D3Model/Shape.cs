@@ -40,7 +40,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			// call.
 			if (m_listed)
 			{
-				NativeMethods.glDeleteLists(m_listID, 1);
+				Module.glDeleteLists(m_listID, 1);
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			// The Z flip is applied before drawing and undone in the finally block, so the
 			// caller's matrix comes back unchanged even if drawing throws.
 			if (m_data.ApplicationData.InvertZ)
-				NativeMethods.glScaled(1.0, 1.0, -1.0);
+				Module.glScaled(1.0, 1.0, -1.0);
 
 			try
 			{
@@ -70,11 +70,11 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				// settings only show once m_listed is reset.
 				if (!m_listed)
 				{
-					m_listID = NativeMethods.glGenLists(1);
+					m_listID = Module.glGenLists(1);
 
 					// With GL_COMPILE the commands are recorded, not drawn; drawing happens at
 					// glCallList below.
-					NativeMethods.glNewList(m_listID, OpenGLConstants.GL_COMPILE);
+					Module.glNewList(m_listID, Gl.GL_COMPILE);
 
 					try
 					{
@@ -115,7 +115,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					{
 						// glEndList runs even if drawing throws, so the GL context is not left in
 						// list-compile mode.
-						NativeMethods.glEndList();
+						Module.glEndList();
 					}
 
 					m_listed = true;
@@ -129,12 +129,12 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					m_openGL.EnableStrictColorLight(true);
 				}
 
-				NativeMethods.glCallList(m_listID);
+				Module.glCallList(m_listID);
 			}
 			finally
 			{
 				if (m_data.ApplicationData.InvertZ)
-					NativeMethods.glScaled(1.0, 1.0, -1.0);
+					Module.glScaled(1.0, 1.0, -1.0);
 			}
 		}
 
@@ -142,9 +142,9 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		{
 			ShapeVertices vertices = this.m_openGL.Vertices;
 			
-			NativeMethods.glEnable(OpenGLConstants.GL_TEXTURE_2D);
+			Module.glEnable(Gl.GL_TEXTURE_2D);
 
-			NativeMethods.glPolygonMode(OpenGLConstants.GL_FRONT_AND_BACK, OpenGLConstants.GL_FILL);
+			Module.glPolygonMode(Gl.GL_FRONT_AND_BACK, Gl.GL_FILL);
 			
 			// Per-vertex normals: each grid point sums the normals of up to four neighbouring
 			// triangles, then normalises; edge and corner points use fewer.
@@ -240,7 +240,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				}
 			}
 
-			NativeMethods.glBegin(OpenGLConstants.GL_TRIANGLES);
+			Module.glBegin(Gl.GL_TRIANGLES);
 			try
 			{
 				// Each grid cell becomes two triangles, (0,1,3) and (2,3,1); both keep the same
@@ -288,7 +288,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			}
 			finally
 			{
-				NativeMethods.glEnd();
+				Module.glEnd();
 			}
 		}
 
@@ -296,7 +296,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		{
 			// The colour comes from the clipped height at the model point, not from the vertex Z.
 			int height = this.m_data.GetClippedHeight(d2Point.X, d2Point.Y);
-			NativeMethods.glNormal3d(normal.X, normal.Y, normal.Z);
+			Module.glNormal3d(normal.X, normal.Y, normal.Z);
 			this.m_openGL.SetTexturePoint(d2Point);
 			if (colored)
 			{
@@ -318,9 +318,9 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		{
 			ShapeVertices vertices = this.m_openGL.Vertices;
 			m_openGL.EnableStrictColorLight(true);
-			NativeMethods.glPolygonMode(OpenGLConstants.GL_FRONT_AND_BACK, OpenGLConstants.GL_LINE);
-			NativeMethods.glDisable(OpenGLConstants.GL_TEXTURE_2D);
-			NativeMethods.glBegin(OpenGLConstants.GL_LINES);
+			Module.glPolygonMode(Gl.GL_FRONT_AND_BACK, Gl.GL_LINE);
+			Module.glDisable(Gl.GL_TEXTURE_2D);
+			Module.glBegin(Gl.GL_LINES);
 			try
 			{
 				if (m_data.ApplicationData.WireframeData.XVisible)
@@ -359,7 +359,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			}
 			finally
 			{
-				NativeMethods.glEnd();
+				Module.glEnd();
 			
 			}
 

@@ -229,8 +229,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			D3ViewOpenGL openGL = (D3ViewOpenGL)m_openGL;
 
 			// ライト、テクスチャ、アンチ・エイリアスの無効化
-			Module.glDisable(OpenGL.GL_TEXTURE_2D);
-			Module.glDisable(OpenGL.GL_LIGHTING);
+			Module.glDisable(Gl.GL_TEXTURE_2D);
+			Module.glDisable(Gl.GL_LIGHTING);
 			if (m_data.ApplicationData.D3RatioZ != 0.0)
 			{
 				// 3次元モードのＺ軸表示密度の反映
@@ -238,19 +238,19 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			}
 			if ((openGL.Flags & 4u) != 0)
 			{
-				Module.glEnable(OpenGL.GL_BLEND);
-				Module.glBlendFunc(OpenGL.GL_SRC_ALPHA, OpenGL.GL_ONE_MINUS_SRC_ALPHA);
+				Module.glEnable(Gl.GL_BLEND);
+				Module.glBlendFunc(Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA);
 			}
-			Module.glPolygonMode(OpenGL.GL_FRONT_AND_BACK, OpenGL.GL_FILL);
+			Module.glPolygonMode(Gl.GL_FRONT_AND_BACK, Gl.GL_FILL);
 
 			try
 			{
 				// スライサ範囲の表示
-				Module.glDepthMask(OpenGL.GL_FALSE);
+				Module.glDepthMask(Gl.GL_FALSE);
 				try
 				{
 				Module.glColor4d(Color.R / 255.0, Color.G / 255.0, Color.B / 255.0, Alpha);
-				Module.glBegin(OpenGL.GL_QUADS);
+				Module.glBegin(Gl.GL_QUADS);
 				try
 				{
 					// モデル座標値から3D座標値に変換
@@ -287,7 +287,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				}
 				finally
 				{
-					Module.glDepthMask(OpenGL.GL_TRUE);
+					Module.glDepthMask(Gl.GL_TRUE);
 				}
 
 				// 裏面にブレンディングを無視した背景色のポリゴンを描画
@@ -300,7 +300,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					// depth writes are back on, so this quad only writes depth and hides whatever
 					// lies behind it.
 					Module.glColor4d(1.0, 1.0, 1.0, 0.0);
-					Module.glBegin(OpenGL.GL_QUADS);
+					Module.glBegin(Gl.GL_QUADS);
 					try
 					{
 						Point3 pt = new Point3(
@@ -326,14 +326,14 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			{
 				if ((openGL.Flags & 4u) != 0)
 				{
-					Module.glDisable(OpenGL.GL_BLEND);
+					Module.glDisable(Gl.GL_BLEND);
 				}
 				if (m_data.ApplicationData.D3RatioZ != 0.0)
 				{
 					// 3次元モードのＺ軸表示密度のリセット
 					Module.glScaled(1.0, 1.0, 1.0 / m_data.ApplicationData.D3RatioZ);
 				}
-				Module.glEnable(OpenGL.GL_LIGHTING);
+				Module.glEnable(Gl.GL_LIGHTING);
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using MiraTo.D2Model.Roi;
 
 namespace MiraTo.D3Viewer.Core.Utility
@@ -130,6 +131,64 @@ namespace MiraTo.D3Viewer.Core.Utility
 			z = (point1.Y - point3.Y)*(point3.X - point2.X) - (point3.Y - point2.Y)*(point1.X - point3.X);
 
 			return new Point3D(x, y, z);
+		}
+
+		/// <summary>
+		/// 最近傍の画素を拾って、指定サイズの同じ形式の画像を作ります。
+		/// </summary>
+		/// <param name="src">元の画像。</param>
+		/// <param name="size">作る画像のサイズ。</param>
+		/// <returns>新しい画像。呼び出し側が破棄します。</returns>
+		public static unsafe Dib Resize(Dib src, Size size)
+		{
+			Dib dst = new Dib(size, src.ImageType);
+			int pixelBytes = src.BitCount / 8;
+			byte* pSrc = (byte*)src.DibBits.ToPointer();
+			byte* pDst = (byte*)dst.DibBits.ToPointer();
+			for (int y = 0; y < size.Height; y++)
+			{
+				byte* pSrcLine = pSrc + (long)(src.Height * y / size.Height) * src.Width * pixelBytes;
+				for (int x = 0; x < size.Width; x++)
+				{
+					byte* pSrcPixel = pSrcLine + (long)(src.Width * x / size.Width) * pixelBytes;
+					for (int i = 0; i < pixelBytes; i++)
+					{
+						*pDst++ = pSrcPixel[i];
+					}
+				}
+			}
+			return dst;
+		}
+
+		/// <summary>
+		/// 同じサイズ・形式の 2 枚の画像を混ぜます。dst = surface * ratio + texture * (1 - ratio)。
+		/// </summary>
+		/// <param name="surface">サーフェスの画像。</param>
+		/// <param name="texture">テクスチャの画像。</param>
+		/// <param name="dst">結果を書き込む画像。</param>
+		/// <param name="ratio">サーフェスのブレンド率（0 ～ 1）。</param>
+		public static unsafe void Blend(Dib surface, Dib texture, Dib dst, double ratio)
+		{
+			byte* pSurface = (byte*)surface.DibBits.ToPointer();
+			byte* pTexture = (byte*)texture.DibBits.ToPointer();
+			byte* pDst = (byte*)dst.DibBits.ToPointer();
+			for (int i = 0; i < dst.DibSize; i++)
+			{
+				pDst[i] = (byte)(pSurface[i] * ratio + pTexture[i] * (1.0 - ratio));
+			}
+		}
+
+		/// <summary>
+		/// 高さ（0 ～ 1）を擬似カラーの色にします。
+		/// </summary>
+		/// <param name="mode">擬似カラーの種類。</param>
+		/// <param name="height">0 ～ 1 の高さ。</param>
+		/// <returns>色。種類が表にないときは黒。</returns>
+		public static unsafe Color GetColor(PseudoColors mode, double height)
+		{
+			double red = 0.0, green = 0.0, blue = 0.0;
+			Module.ToPseudoColor(mode, height, &red, &green, &blue);
+			return Color.FromArgb((int)(red * 255.0), (int)(green * 255.0), (int)(blue * 255.0));
 		}
 	}
 }
