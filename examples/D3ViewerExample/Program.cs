@@ -15,7 +15,8 @@ namespace D3ViewerExample
 	/// The core library used by another program: opens the file named on the command line in a
 	/// D3ViewerControl, adds a text, a line and a comment model and a 2D text overlay, sets a
 	/// mouse operation, colours the surface with a LUT palette, and after three seconds feeds a
-	/// new height map from a worker thread through D3ViewerThreadsafeFacade.
+	/// new height map from a worker thread through D3ViewerThreadsafeFacade. A D2ViewerControl
+	/// beside it shows the file's 2D image with a 002 line over it.
 	/// </summary>
 	static class Program
 	{
@@ -29,6 +30,18 @@ namespace D3ViewerExample
 			D3ViewerControl control = new D3ViewerControl();
 			control.Dock = DockStyle.Fill;
 			form.Controls.Add(control);
+
+			// the 2D view of the same data: its 2D image with a 002 line over it, in image coordinates
+			D2ViewerControl d2View = new D2ViewerControl();
+			d2View.Dock = DockStyle.Right;
+			d2View.Width = 240;
+			d2View.SetData(data);
+			D2Line d2Line = new D2Line();
+			d2Line.Roi = new LineRoi(0, data.ModelData.ImageHeight / 4, data.ModelData.ImageWidth - 1, data.ModelData.ImageHeight / 4);
+			d2Line.Color = Color.Magenta;
+			d2Line.Width = 2;
+			d2View.D2ModelManager.Add(d2Line);
+			form.Controls.Add(d2View);
 			form.Shown += delegate { Show(control, data); };
 			Application.Run(form);
 		}

@@ -69,8 +69,8 @@ namespace MiraTo.D2Model.Roi
 
 		public Point Start { get{ return start;} }
 		public Point End { get{ return end;} }
-		public int Width { get{ return end.X - start.X;} }
-		public int Height { get{ return end.Y - start.Y;} }
+		public int Width { get{ return Math.Abs( end.X - start.X );} }
+		public int Height { get{ return Math.Abs( end.Y - start.Y );} }
 		public bool IsEmpty { get{ return start.IsEmpty && end.IsEmpty;} }
 	}
 
