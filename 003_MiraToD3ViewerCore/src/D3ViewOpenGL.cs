@@ -717,7 +717,8 @@ namespace MiraTo.D3Viewer.Core
         {
             m_size = size;
 
-            if (m_hglRenderingContext == null)
+            bool created = m_hglRenderingContext == null;
+            if (created)
             {
                 tagPIXELFORMATDESCRIPTOR pfd = new tagPIXELFORMATDESCRIPTOR();
                 pfd.nSize = (ushort)sizeof(tagPIXELFORMATDESCRIPTOR);
@@ -761,6 +762,13 @@ namespace MiraTo.D3Viewer.Core
             m_models.Add(new D3Model.ScaleLines(this, m_data));
             m_models.Add(new D3Model.ColorGuide(this, m_data));
             m_models.Add(new D3Model.ShapeMesh(this, m_data));
+
+            // A new context starts with empty textures; GetImageNoItems renders right after Setup.
+            if (created)
+            {
+                MakeSurfaceDib();
+                SetupTexture();
+            }
         }
 
         /// <summary>

@@ -570,7 +570,7 @@ namespace MiraTo.D3Viewer.Core
 		}
 
 		/// <summary>
-		/// PeepPixel と同じく y を下から数え、1 プレーンの画像では p を無視する。
+		/// PeepPixel と同じく y を上から数え（行は下から並ぶ）、1 プレーンの画像では p を無視する。
 		/// </summary>
 		public unsafe void SetPixel(int x, int y, Plane p, int value)
 		{

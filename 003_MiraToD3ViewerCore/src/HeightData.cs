@@ -215,6 +215,7 @@ namespace MiraTo.D3Viewer.Core
 
 		private int GetWeight(SmoothingMethods method, int points, int distance)
 		{
+			// The equal-weight (rectangular) filter is the method that is not WeightedMovingAverage.
 			if (method == SmoothingMethods.ExponentialMovingAverage)
 			{
 				return 1;

@@ -46,6 +46,10 @@ namespace MiraTo.D3Viewer.Core
 				OlsImageDescription description = new OlsImageDescription(Marshal.PtrToStringAnsi((IntPtr)pDescription));
 				Dib page = ReadPage(tif);
 				Dib dibTexture = page.ImageType == ImageTypes.RGB24 ? page : page.ToRGB24();
+				if (dibTexture != page)
+				{
+					page.Dispose();
+				}
 
 				OlsFormatDependentData fdd = new OlsFormatDependentData();
 				fdd.HeightExists = Module.TIFFReadDirectory(tif) != 0;

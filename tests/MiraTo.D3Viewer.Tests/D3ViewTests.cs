@@ -86,6 +86,10 @@ namespace MiraTo.D3Viewer.Tests
 				AssertColor( Color.FromArgb( 200, 60, 40 ), picture.GetPixel( 100, 80 ) );
 				AssertColor( Color.Black, picture.GetPixel( 2, 2 ) );
 			}
+			using( Bitmap picture = (Bitmap)m_control.GetImageNoItems( new Size( 200, 160 ) ) )
+			{
+				AssertColor( Color.FromArgb( 200, 60, 40 ), picture.GetPixel( 100, 80 ) );
+			}
 			// 擬似カラー (虹) では頂上 (最大の高さ) のあたりが赤になる
 			m_data.ApplicationData.D3DispMode = DisplayMethods.Surface;
 			using( Bitmap picture = Picture() )

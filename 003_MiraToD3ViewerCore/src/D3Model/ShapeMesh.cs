@@ -23,6 +23,9 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			{
 				m_openGL.EnableStrictColorLight(true);
 				m_openGL.SetMaterialColor(m_data.ApplicationData.MeshColor);
+				// 形状と同じく Z を倍率と反転で伸ばす
+				Module.glPushMatrix();
+				Module.glScaled(1.0, 1.0, (m_data.ApplicationData.InvertZ ? -1.0 : 1.0) * m_data.ApplicationData.D3RatioZ);
 
 				Rectangle bounds = m_openGL.GetClippingBounds();
 				int divideX = m_data.ApplicationData.MeshDivideCountX;
@@ -48,20 +51,19 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					Module.glEnd();
 				}
 
+				Module.glPopMatrix();
 				m_openGL.EnableStrictColorLight(false);
 			}
 		}
 
 		/// <summary>
-		/// Lifts the interpolated surface point, exaggerated and inverted as the shape is drawn, by
-		/// meshOffset in Z.
+		/// Lifts the interpolated surface point by meshOffset in Z.
 		/// </summary>
 		private void SetLineVertex(Point point, double meshOffset)
 		{
 			Point3D interpolatedVertex = this.m_openGL.Vertices.GetInterpolatedVertex(point.X, point.Y);
 			Point3D offsetVertex = interpolatedVertex;
-			double scaleZ = m_data.ApplicationData.InvertZ ? -m_data.ApplicationData.D3RatioZ : m_data.ApplicationData.D3RatioZ;
-			offsetVertex.Z = offsetVertex.Z * scaleZ + meshOffset;
+			offsetVertex.Z = offsetVertex.Z + meshOffset;
 			this.m_openGL.SetVertex(offsetVertex);
 		}
 	}
