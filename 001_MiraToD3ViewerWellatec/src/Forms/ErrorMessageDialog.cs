@@ -10,7 +10,6 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 	public class ErrorMessageDialog : System.Windows.Forms.Form {
 		private Label lblMessage = new Label();
 		private TextBox txtDetail = new TextBox();
-		private Exception exception_ = null;
 
 		public ErrorMessageDialog() {
 			// The size comes first, so the anchored controls below keep their places.
@@ -50,9 +49,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 		/// (type, message, stack trace) into the detail box.
 		/// </summary>
 		public Exception Exception {
-			get { return exception_; }
 			set {
-				exception_ = value;
 				lblMessage.Text = Messages.ErrApplication + "\n" + ((value != null) ? value.Message : "");
 				txtDetail.Text = (value != null) ? value.ToString() : "";
 			}

@@ -16,7 +16,6 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 		private Button btnZAxis1x = new Button();
 		private CheckBox cbxScale = new CheckBox();
 		private Button btnReset = new Button();
-		private int zAxisMag_ = 0;
 
 		/// <summary>
 		/// 入力したZ軸倍率が変わったときに発生します。
@@ -73,9 +72,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 		/// already the same.
 		/// </summary>
 		public int ZAxisMag {
-			get { return zAxisMag_; }
 			set {
-				zAxisMag_ = value;
 				if (txtZAxisMag.Text != value.ToString()) {
 					txtZAxisMag.Text = value.ToString();
 				} else {
