@@ -9,13 +9,7 @@ build:
 	dotnet build MiraTo.D3Viewer.sln -c $(CONFIG)
 
 test: build
-	@if [ -z "$$DISPLAY" ]; then \
-		Xvfb :97 -screen 0 1024x768x24 >/dev/null 2>&1 & pid=$$!; sleep 2; \
-		DISPLAY=:97 mono $(XUNIT) $(TESTS)/MiraTo.D3Viewer.Tests.dll -noappdomain -parallel none; rc=$$?; \
-		kill $$pid; exit $$rc; \
-	else \
-		mono $(XUNIT) $(TESTS)/MiraTo.D3Viewer.Tests.dll -noappdomain -parallel none; \
-	fi
+	$(if $(DISPLAY),,xvfb-run -a -s "-screen 0 1024x768x24") mono $(XUNIT) $(TESTS)/MiraTo.D3Viewer.Tests.dll -noappdomain -parallel none
 
 run: build
 	cd 001_MiraToD3ViewerWellatec/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono MiraTo.D3Viewer.Wellatec.exe $(if $(FILE),$(abspath $(FILE)))
