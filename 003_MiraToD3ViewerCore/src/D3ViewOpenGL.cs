@@ -366,9 +366,8 @@ namespace MiraTo.D3Viewer.Core
             Array.Clear(m_zTable, 0, m_zTable.Length);
 
             CreateLookupTables();
+            // Setup fills the textures of the context it creates.
             Setup(size);
-            MakeSurfaceDib();
-            SetupTexture();
         }
 
         public unsafe void Reset(Size size, HDC__* hDC)
@@ -763,7 +762,8 @@ namespace MiraTo.D3Viewer.Core
             m_models.Add(new D3Model.ColorGuide(this, m_data));
             m_models.Add(new D3Model.ShapeMesh(this, m_data));
 
-            // A new context starts with empty textures; GetImageNoItems renders right after Setup.
+            // A new context starts with empty textures; Reset and GetImageNoItems render after Setup
+            // alone.
             if (created)
             {
                 MakeSurfaceDib();
@@ -875,7 +875,7 @@ namespace MiraTo.D3Viewer.Core
         /// m_blendDib of the same size. When the surface takes its colour from the vertices,
         /// m_surfaceDib is white so the texture leaves that colour as it is.
         /// </summary>
-        private unsafe void MakeSurfaceDib()
+        private void MakeSurfaceDib()
         {
             if (m_surfaceDib != null)
             {
@@ -885,24 +885,10 @@ namespace MiraTo.D3Viewer.Core
             {
                 m_blendDib.Dispose();
             }
-            m_surfaceDib = new Dib(m_textureWidth, m_textureHeight, ImageTypes.RGB24);
             m_blendDib = new Dib(m_textureWidth, m_textureHeight, ImageTypes.RGB24);
 
             bool white = m_data.ApplicationData.D3DispMode == DisplayMethods.Surface && m_data.ApplicationData.SurfaceDrawingMethod == SurfaceDrawingMethods.VertexColor;
-            byte* bits = (byte*)m_surfaceDib.DibBits.ToPointer();
-            for (int row = 0; row < m_textureHeight; row++)
-            {
-                // Dib rows run bottom-up, bytes R, G, B.
-                byte* line = bits + (m_textureHeight - 1 - row) * m_textureWidth * 3;
-                int modelY = m_data.ModelData.ImageHeight * row / m_textureHeight;
-                for (int col = 0; col < m_textureWidth; col++)
-                {
-                    Color color = white ? Color.White : m_data.GetColor(m_data.GetClippedHeight(m_data.ModelData.ImageWidth * col / m_textureWidth, modelY));
-                    line[col * 3] = color.R;
-                    line[col * 3 + 1] = color.G;
-                    line[col * 3 + 2] = color.B;
-                }
-            }
+            m_surfaceDib = m_data.CreateColorDib(new Size(m_textureWidth, m_textureHeight), (x, y) => white ? Color.White : m_data.GetColor(m_data.GetClippedHeight(x, y)));
         }
 
         /// <summary>
@@ -963,9 +949,7 @@ namespace MiraTo.D3Viewer.Core
             double* model = stackalloc double[16];
             double* projection = stackalloc double[16];
             int* viewport = stackalloc int[4];
-            Module.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, model);
-            Module.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
-            Module.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
+            GetMatrices(model, projection, viewport);
 
             // OpenGL counts rows from the bottom.
             int y = viewport[3] - 1 - point.Y;
@@ -986,13 +970,21 @@ namespace MiraTo.D3Viewer.Core
             double* model = stackalloc double[16];
             double* projection = stackalloc double[16];
             int* viewport = stackalloc int[4];
-            Module.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, model);
-            Module.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
-            Module.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
+            GetMatrices(model, projection, viewport);
 
             double winX, winY, winZ;
             Module.gluProject(point.X, point.Y, point.Z, model, projection, viewport, &winX, &winY, &winZ);
             return new Point((int)winX, viewport[3] - 1 - (int)winY);
+        }
+
+        /// <summary>
+        /// Reads the current model-view and projection matrices and the viewport.
+        /// </summary>
+        private static unsafe void GetMatrices(double* model, double* projection, int* viewport)
+        {
+            Module.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, model);
+            Module.glGetDoublev(Gl.GL_PROJECTION_MATRIX, projection);
+            Module.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
         }
 
         /// <summary>

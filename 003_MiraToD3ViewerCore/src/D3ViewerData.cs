@@ -615,40 +615,39 @@ namespace MiraTo.D3Viewer.Core {
         // 押し出し画像を作成する
         // 明度（高さデータが無いときはクリッピングした高さ）を擬似カラーで塗る
         //--------------------------------
-        unsafe Dib CreatePseudoBrightnessDib(Size resolution, bool is2D) {
-            Dib dib = new Dib(resolution, ImageTypes.RGB24);
-            byte* pBits = (byte*)dib.DibBits.ToPointer();
-            for (int y = 0; y < resolution.Height; y++) {
-                for (int x = 0; x < resolution.Width; x++) {
-                    int modelX = ModelData.ImageWidth * x / resolution.Width;
-                    int modelY = ModelData.ImageHeight * y / resolution.Height;
-                    double level;
-                    if (IsNotHeightExists()) {
-                        level = GetClippedHeight(modelX, modelY) / 65535.0;
-                    } else {
-                        level = ModelData.DibBrightness.GetPixel(modelX, modelY, Dib.Plane.R) / 255.0;
-                    }
-                    Color c = is2D ? GetD2Color(level) : GetColor(level);
-                    byte* p = pBits + ((resolution.Height - y - 1) * resolution.Width + x) * 3;
-                    p[(int)Dib.Plane.R] = c.R;
-                    p[(int)Dib.Plane.G] = c.G;
-                    p[(int)Dib.Plane.B] = c.B;
+        Dib CreatePseudoBrightnessDib(Size resolution, bool is2D) {
+            return CreateColorDib(resolution, (x, y) => {
+                double level;
+                if (IsNotHeightExists()) {
+                    level = GetClippedHeight(x, y) / 65535.0;
+                } else {
+                    level = ModelData.DibBrightness.GetPixel(x, y, Dib.Plane.R) / 255.0;
                 }
-            }
-            return dib;
+                return is2D ? GetD2Color(level) : GetColor(level);
+            });
         }
 
 
         //--------------------------------
         // 高さを2D表示色で塗った画像を作成する
         //--------------------------------
-        unsafe Dib MakeSurfaceDib() {
-            Dib dib = new Dib(ModelData.ImageSize, ImageTypes.RGB24);
+        Dib MakeSurfaceDib() {
+            return CreateColorDib(ModelData.ImageSize, (x, y) => GetD2Color(GetClippedHeight(x, y) / 65535.0));
+        }
+
+
+        //--------------------------------
+        // 指定した解像度の RGB24 の画像を、画素に当たるモデル座標の色で塗る
+        //--------------------------------
+        internal unsafe Dib CreateColorDib(Size resolution, Func<int, int, Color> colorAt) {
+            Dib dib = new Dib(resolution, ImageTypes.RGB24);
             byte* pBits = (byte*)dib.DibBits.ToPointer();
-            for (int y = 0; y < ModelData.ImageHeight; y++) {
-                for (int x = 0; x < ModelData.ImageWidth; x++) {
-                    Color c = GetD2Color(GetClippedHeight(x, y) / 65535.0);
-                    byte* p = pBits + ((ModelData.ImageHeight - y - 1) * ModelData.ImageWidth + x) * 3;
+            for (int y = 0; y < resolution.Height; y++) {
+                int modelY = ModelData.ImageHeight * y / resolution.Height;
+                for (int x = 0; x < resolution.Width; x++) {
+                    Color c = colorAt(ModelData.ImageWidth * x / resolution.Width, modelY);
+                    // Dib の行は下から並ぶ
+                    byte* p = pBits + ((resolution.Height - y - 1) * resolution.Width + x) * 3;
                     p[(int)Dib.Plane.R] = c.R;
                     p[(int)Dib.Plane.G] = c.G;
                     p[(int)Dib.Plane.B] = c.B;

@@ -214,5 +214,13 @@ namespace MiraTo.D3Viewer.Core
 		public virtual void Dispose()
 		{
 		}
+
+		/// <summary>
+		/// 表示用の文字列: 対物倍率、ズーム、スキャンモード、コンフォーカル。
+		/// </summary>
+		internal string GetInfoString()
+		{
+			return "x" + m_lMagnification + " Zoom x" + m_dZoomSize + " " + m_scanMode + " " + m_strConfcal;
+		}
 	}
 }

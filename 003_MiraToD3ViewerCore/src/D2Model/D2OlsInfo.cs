@@ -111,8 +111,7 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		/// <returns>対物倍率、ズーム、スキャンモード、コンフォーカル。</returns>
 		public string GetString()
 		{
-			OlsFormatDependentData fdd = (OlsFormatDependentData)m_data.FormatDependentData;
-			return "x" + fdd.Magnification + " Zoom x" + fdd.ZoomSize + " " + fdd.ScanMode + " " + fdd.Confcal;
+			return ((OlsFormatDependentData)m_data.FormatDependentData).GetInfoString();
 		}
 	}
 }

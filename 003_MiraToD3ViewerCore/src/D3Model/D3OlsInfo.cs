@@ -131,8 +131,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         /// </summary>
         public string GetString()
         {
-            OlsFormatDependentData fdd = (OlsFormatDependentData)m_data.FormatDependentData;
-            return "x" + fdd.Magnification + " Zoom x" + fdd.ZoomSize + " " + fdd.ScanMode + " " + fdd.Confcal;
+            return ((OlsFormatDependentData)m_data.FormatDependentData).GetInfoString();
         }
 
         public override void Render()
