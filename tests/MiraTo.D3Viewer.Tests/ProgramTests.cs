@@ -221,6 +221,10 @@ namespace MiraTo.D3Viewer.Tests
 			Assert.False( Item( "表示", "任意Z軸倍率入力" ).Checked );
 			Assert.True( app.D3DispScaleLine );
 			Assert.Equal( 1.0, m_form.D3ViewerControl.ModelView.Matrix[0, 0], 9 );
+			// 陰影のラジオボタンが選ばれたままでも、データの表示方法を戻す
+			app.D3DispMode = DisplayMethods.Surface;
+			m_bar.ResetButton.PerformClick();
+			Assert.Equal( DisplayMethods.Texture, app.D3DispMode );
 		}
 
 		[Fact]

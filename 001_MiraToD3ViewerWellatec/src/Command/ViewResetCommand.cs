@@ -17,6 +17,8 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 
 			// 陰影表示
 			form.DispMethodInvoker.Selected = Core.DisplayMethods.Texture;
+			// Selected only moves the check marks, so the data takes the mode here.
+			form.DispMethodInvoker.Command.Execute(form.DispMethodInvoker, form);
 
 			// 高さ倍率
 			form.ZAxisInvoker.Value = 1;
