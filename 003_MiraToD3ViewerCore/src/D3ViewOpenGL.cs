@@ -941,8 +941,8 @@ namespace MiraTo.D3Viewer.Core
         }
 
         /// <summary>
-        /// The position drawn under a control point, from the current matrices and the depth
-        /// buffer; a point on the background lies on the far plane.
+        /// The position under a control point at the middle of the depth range, from the current
+        /// matrices, so it does not depend on what is drawn there.
         /// </summary>
         public virtual unsafe Point3D GetD3Position(Point point)
         {
@@ -953,11 +953,9 @@ namespace MiraTo.D3Viewer.Core
 
             // OpenGL counts rows from the bottom.
             int y = viewport[3] - 1 - point.Y;
-            float depth;
-            Module.glReadPixels(point.X, y, 1, 1, Gl.GL_DEPTH_COMPONENT, Gl.GL_FLOAT, &depth);
 
             double objX, objY, objZ;
-            Module.gluUnProject(point.X, y, depth, model, projection, viewport, &objX, &objY, &objZ);
+            Module.gluUnProject(point.X, y, 0.5, model, projection, viewport, &objX, &objY, &objZ);
             return new Point3D(objX, objY, objZ);
         }
 

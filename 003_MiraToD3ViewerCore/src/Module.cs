@@ -117,6 +117,10 @@ public static extern void glPixelStorei(uint pname, int param);
 [DllImport("OpenGL32.dll", EntryPoint = "glGenTextures", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 public static extern unsafe void glGenTextures(int n, uint* textures);
 
+[DllImport("OpenGL32.dll", EntryPoint = "glIsTexture", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+[return: MarshalAs(UnmanagedType.U1)]
+public static extern bool glIsTexture(uint texture);
+
 [DllImport("OpenGL32.dll", EntryPoint = "glLineWidth", ExactSpelling = true, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 public static extern void glLineWidth(float width);
 

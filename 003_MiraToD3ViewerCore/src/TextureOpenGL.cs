@@ -55,8 +55,15 @@ namespace MiraTo.D3Viewer.Core
 			this.Upload();
 		}
 
+		/// <summary>
+		/// 現在のコンテキストにこの名前のテクスチャがなければ (コンテキストが作り直された後)、DibTexture から作り直します。
+		/// </summary>
 		public void Activate()
 		{
+			if (!Module.glIsTexture(m_name))
+			{
+				this.Upload();
+			}
 			Module.glBindTexture(Gl.GL_TEXTURE_2D, m_name);
 			Module.glEnable(Gl.GL_TEXTURE_2D);
 		}

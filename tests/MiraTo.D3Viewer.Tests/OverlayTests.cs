@@ -150,6 +150,23 @@ namespace MiraTo.D3Viewer.Tests
 			int count;
 			Rectangle area = Changes( image, out count );
 			Assert.True( new Rectangle( 49, 69, 62, 42 ).Contains( area ) && count > 50 * 30, area.ToString() );
+			// 左半分が赤、右半分が青の画像を背景と面にまたがる矩形に置く: 下に描かれたものによらず歪まず、
+			// コンテキストを作り直す次の GetImage でも白い箱にならない
+			using( Bitmap halves = new Bitmap( Side, Side ) )
+			{
+				using( Graphics g = Graphics.FromImage( halves ) ) { g.Clear( Color.Blue ); g.FillRectangle( Brushes.Red, 0, 0, Side / 2, Side ); }
+				m_data.ModelData.DibTexture = Dib.FromImage( halves );
+			}
+			m_data.ApplicationData.D2DispMode = DisplayMethods.Texture;
+			image.Location = new Point( 10, 20 );
+			m_control.Renderer.FrontModels.Add( image );
+			for( int i = 0; i < 2; i++ )
+				using( Bitmap picture = Picture() )
+					foreach( Point p in new[] { new Point( 12, 22 ), new Point( 32, 40 ), new Point( 12, 57 ), new Point( 48, 40 ), new Point( 67, 22 ), new Point( 67, 57 ) } )
+					{
+						Color got = picture.GetPixel( p.X, p.Y );
+						Assert.True( p.X < 40 ? got.R > 200 && got.B < 50 : got.B > 200 && got.R < 50, i + " " + p + " " + got );
+					}
 		}
 
 		static MouseEventArgs Mouse( MouseButtons button, int x, int y )
