@@ -282,6 +282,39 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
+		public void MachibariStandsOnTheSurfaceAsDrawnAtEachZRatio()
+		{
+			Feed( new D3ViewerThreadsafeFacade( m_control ), false );
+			// 面の (16, 16) のまわりを緑に塗り、斜め上から平行投影で見る
+			using( Bitmap texture = new Bitmap( Side, Side ) )
+			{
+				using( Graphics g = Graphics.FromImage( texture ) ) { g.Clear( Color.Gray ); g.FillRectangle( Brushes.Lime, 15, 15, 3, 3 ); }
+				m_data.ModelData.DibTexture = Dib.FromImage( texture );
+			}
+			m_data.ApplicationData.EnablePerspective = false;
+			m_control.ModelView.Rotate( -1.0, 0 );
+			D3Machibari pin = new D3Machibari( m_data, m_control.Renderer );
+			pin.X = 16;
+			pin.Y = 16;
+			foreach( double ratio in new[] { 1.0, 0.3 } )
+			{
+				m_data.ApplicationData.D3RatioZ = ratio;
+				float x = 0, y = 0, n = 0;
+				using( Bitmap picture = Picture() )
+					for( int j = 0; j < 200; j++ )
+						for( int i = 0; i < 200; i++ )
+						{
+							Color c = picture.GetPixel( i, j );
+							if( c.G > c.R + 60 && c.G > c.B + 60 ) { x += i; y += j; n++; }
+						}
+				int count;
+				Rectangle area = Changes( pin, out count );
+				// 頭は緑の点の真上、針の長さ (約 10 画素) だけ上にある
+				Assert.True( area.Left <= x / n && x / n <= area.Right && y / n - area.Top > 7 && y / n - area.Top < 14, ratio + " " + area + " " + x / n + "," + y / n );
+			}
+		}
+
+		[Fact]
 		public void FacadeHandsImagesFromAnotherThreadToTheData()
 		{
 			D3ViewerThreadsafeFacade facade = new D3ViewerThreadsafeFacade( m_control );
