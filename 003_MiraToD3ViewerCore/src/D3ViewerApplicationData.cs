@@ -699,6 +699,13 @@ namespace MiraTo.D3Viewer.Core {
 		}
 
 		/// <summary>
+		/// 表示する Z の倍率: D3RatioZ に、InvertZ のときは -1 をかけたもの。
+		/// </summary>
+		internal double D3ScaleZ {
+			get { return (m_invertZ ? -1.0 : 1.0) * m_dD3RatioZ; }
+		}
+
+		/// <summary>
 		/// EnablePerspective を取得または設定する。
 		/// </summary>
 		public bool EnablePerspective {

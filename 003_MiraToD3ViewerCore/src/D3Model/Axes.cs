@@ -96,11 +96,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			double y = point[1];
 			double z = point[2];
 			openGL.OptimizeAxisRange(&x, &y, &z);
-			z *= data.ApplicationData.D3RatioZ;
-			if (data.ApplicationData.InvertZ)
-			{
-				z = -z;
-			}
+			z *= data.ApplicationData.D3ScaleZ;
 			return new Point3D(x, y, z);
 		}
 

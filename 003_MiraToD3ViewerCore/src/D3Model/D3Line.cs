@@ -135,7 +135,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
             Module.glPushMatrix();
             // The interpolated vertices are not scaled by D3RatioZ or flipped by InvertZ, so the
             // matrix does both as for the surface.
-            Module.glScaled(1.0, 1.0, (m_data.ApplicationData.InvertZ ? -1.0 : 1.0) * m_data.ApplicationData.D3RatioZ);
+            Module.glScaled(1.0, 1.0, m_data.ApplicationData.D3ScaleZ);
             Module.glLineWidth(m_width);
             m_renderer.SetMaterialColor(m_color);
             Module.glBegin(Gl.GL_LINES);

@@ -154,7 +154,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
                 // 1 "‚Ü‚¿‚Î‚è"‚ÌÀ•W‚ð¦EÝ’è
                 Point3D loc = ((D3ViewOpenGL)m_renderer).Vertices.GetInterpolatedVertex(X, Y);
                 // The surface scales Z by D3RatioZ and flips it for InvertZ, so the base does too.
-                loc.Z *= (m_data.ApplicationData.InvertZ ? -1.0 : 1.0) * m_data.ApplicationData.D3RatioZ;
+                loc.Z *= m_data.ApplicationData.D3ScaleZ;
 
                 // The stem rises straight up in Z from the surface point, and the head sits on its
                 // top.

@@ -34,7 +34,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				m_openGL.EnableStrictColorLight(true);
 				m_openGL.SetMaterialColor(m_data.ApplicationData.ScaleColor);
 				// Z は形状と同じく強調比と反転をかけ、ずらす量はそのままにする
-				double scaleZ = m_data.ApplicationData.InvertZ ? -m_data.ApplicationData.D3RatioZ : m_data.ApplicationData.D3RatioZ;
+				double scaleZ = m_data.ApplicationData.D3ScaleZ;
 				int[] planes = { 2, 1, 0 };
 				double[] planeValues = { -1.0, 1.0, -1.0 };
 

@@ -25,7 +25,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 				m_openGL.SetMaterialColor(m_data.ApplicationData.MeshColor);
 				// 形状と同じく Z を倍率と反転で伸ばす
 				Module.glPushMatrix();
-				Module.glScaled(1.0, 1.0, (m_data.ApplicationData.InvertZ ? -1.0 : 1.0) * m_data.ApplicationData.D3RatioZ);
+				Module.glScaled(1.0, 1.0, m_data.ApplicationData.D3ScaleZ);
 
 				Rectangle bounds = m_openGL.GetClippingBounds();
 				int divideX = m_data.ApplicationData.MeshDivideCountX;
