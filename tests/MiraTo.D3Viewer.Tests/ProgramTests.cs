@@ -172,6 +172,8 @@ namespace MiraTo.D3Viewer.Tests
 			Assert.True( m_bar.ZAxisMagTrackBar.Enabled );
 			Assert.Equal( 3.0, app.D3RatioZ );
 			Assert.Equal( "3", typed.Text );
+			m_bar.ZAxis1xButton.PerformClick();
+			Assert.Equal( 1.0, app.D3RatioZ );
 		}
 
 		[Fact]
@@ -225,6 +227,60 @@ namespace MiraTo.D3Viewer.Tests
 			app.D3DispMode = DisplayMethods.Surface;
 			m_bar.ResetButton.PerformClick();
 			Assert.Equal( DisplayMethods.Texture, app.D3DispMode );
+		}
+
+		// 実行されるたびに、そのときの invoker の値を記録するコマンド
+		class Recorder : Wellatec.Command.ICommand
+		{
+			public readonly System.Collections.Generic.List<object> Runs = new System.Collections.Generic.List<object>();
+			public Func<object, object> Read;
+			public void Execute( object invoker, object receiver ) { Runs.Add( Read( invoker ) ); }
+		}
+
+		[Fact]
+		public void InvokersRunTheCommandOnceForEachUserChangeWithTheNewValueAndNotWhenCodeSetsThem()
+		{
+			Panel panel = new Panel();
+			RadioButton rb1 = new RadioButton(), rb2 = new RadioButton();
+			CheckBox cb1 = new CheckBox(), cb2 = new CheckBox();
+			TrackBar tb = new TrackBar();
+			panel.Controls.AddRange( new Control[] { rb1, rb2, cb1, cb2, tb } );
+			MenuItem radioMenu = new MenuItem(), onOffMenu = new MenuItem(), trackMenu = new MenuItem();
+
+			Recorder radio = new Recorder { Read = i => ( (RadioCommandInvoker)i ).Selected };
+			RadioCommandInvoker rci = new RadioCommandInvoker( radio );
+			rci.Add( rb1, 1 );
+			rci.Add( rb2, 2 );
+			rci.Add( radioMenu, 1 );
+			rci.Selected = 1;
+			rb2.Checked = true;
+			radioMenu.PerformClick();
+			Assert.Equal( new object[] { 2, 1 }, radio.Runs );
+			Assert.True( rb1.Checked );
+			Assert.False( rb2.Checked );
+
+			Recorder onOff = new Recorder { Read = i => ( (OnOffCommandInvoker)i ).Checked };
+			OnOffCommandInvoker oci = new OnOffCommandInvoker( onOff );
+			oci.Add( cb1 );
+			oci.Add( cb2 );
+			oci.Add( onOffMenu );
+			oci.Checked = true;
+			cb1.Checked = false;
+			Assert.False( cb2.Checked );
+			onOffMenu.PerformClick();
+			Assert.Equal( new object[] { false, true }, onOff.Runs );
+			Assert.True( cb1.Checked && cb2.Checked );
+
+			Recorder track = new Recorder { Read = i => ( (TrackCommandInvoker)i ).Value };
+			TrackCommandInvoker tci = new TrackCommandInvoker( track );
+			tci.Add( tb );
+			tci.Add( trackMenu, 0, 10, 1 );
+			tci.Value = 4;
+			trackMenu.MenuItems[6].PerformClick();
+			tb.Value = 8;
+			Assert.Equal( new object[] { 6, 8 }, track.Runs );
+			Assert.True( trackMenu.MenuItems[8].Checked );
+			panel.Dispose();
 		}
 
 		[Fact]

@@ -68,8 +68,8 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
       // constructor rejects that.
       var newSize = new Size((int)(orgImage.Size.Width * dRatio), (int)(orgImage.Size.Height * dRatio));
       Image newImage = new Bitmap(newSize.Width, newSize.Height);
-      Graphics g = Graphics.FromImage(newImage);
-      g.DrawImage(orgImage, 0, 0, newImage.Width, newImage.Height);
+      using (Graphics g = Graphics.FromImage(newImage))
+        g.DrawImage(orgImage, 0, 0, newImage.Width, newImage.Height);
       return newImage;
     }
   }

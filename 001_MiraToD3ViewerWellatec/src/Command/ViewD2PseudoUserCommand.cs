@@ -33,6 +33,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				}
 				// Only the first 256 pixels of row 0 are read, so narrower images are rejected.
 				if (bitmap.Width < 256) {
+					bitmap.Dispose();
 					var msg = MessageResource.GetMessage("ImageWidthTooSmall");
 					MessageBox.Show(msg);
 					return;
@@ -40,6 +41,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				var board = new System.Drawing.Color[256];
 				for (var i = 0; i < 256; i++)
 					board[i] = bitmap.GetPixel(i, 0);
+				bitmap.Dispose();
 
 				var inv = (CommandInvoker)invoker;
 				var form = (MainForm)receiver;

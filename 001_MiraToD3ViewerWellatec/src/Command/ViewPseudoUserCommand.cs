@@ -32,6 +32,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					return;
 				}
 				if (bitmap.Width < 256) {
+					bitmap.Dispose();
 					var msg = MessageResource.GetMessage("ImageWidthTooSmall");
 					MessageBox.Show(msg);
 					return;
@@ -40,6 +41,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				var board = new System.Drawing.Color[256];
 				for (var i = 0; i < 256; i++)
 					board[i] = bitmap.GetPixel(i, 0);
+				bitmap.Dispose();
 
 				var inv = (CommandInvoker)invoker;
 				var form = (MainForm)receiver;
@@ -53,6 +55,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 
 					/* 擬似カラー表示にする */
 					form.DispMethodInvoker.Selected = DisplayMethods.Surface;
+					form.DispMethodInvoker.Command.Execute(form.DispMethodInvoker, form);
 				}
 			}
 		}

@@ -17,19 +17,23 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 
 			// 陰影表示
 			form.DispMethodInvoker.Selected = Core.DisplayMethods.Texture;
-			// Selected only moves the check marks, so the data takes the mode here.
+			// Selected and the other invokers' values only move the check marks, so each command runs
+			// here.
 			form.DispMethodInvoker.Command.Execute(form.DispMethodInvoker, form);
 
 			// 高さ倍率
 			form.ZAxisInvoker.Value = 1;
+			form.ZAxisInvoker.Command.Execute(form.ZAxisInvoker, form);
 			// ZMag is set as well as the trackbar value so both stay at 1.
 			form.ZMag = 1;
 
 			// Z軸表示範囲自動
 			form.ZOptionInvoker.Checked = false;
+			form.ZOptionInvoker.Command.Execute(form.ZOptionInvoker, form);
 
 			// スケールライン表示
 			form.ScaleInvoker.Checked = true;
+			form.ScaleInvoker.Command.Execute(form.ScaleInvoker, form);
 			form.D3ViewerControl.Reset();
 		}
 	}

@@ -15,9 +15,10 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
         public void Execute(object invoker, object receiver) {
             var form = (MainForm)receiver;
 
-            if (!form.CanInputZAxixMag)
+            if (!form.CanInputZAxixMag) {
                 form.ZAxisInvoker.Value = 1;
-            else
+                form.ZAxisInvoker.Command.Execute(form.ZAxisInvoker, form);
+            } else
                 form.ZMag = 1;
         }
 	}

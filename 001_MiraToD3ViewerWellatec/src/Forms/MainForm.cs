@@ -350,6 +350,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 
 			// デバイスコンテキストを解放
 			g.ReleaseHdc(dstDc);
+			g.Dispose();
 			// The window DC must be released on the same handle it was taken from.
 			MainForm.ReleaseDC(this.Handle, srcDc);
             return bmp;

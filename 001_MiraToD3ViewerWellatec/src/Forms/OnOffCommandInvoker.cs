@@ -12,6 +12,8 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
         private ArrayList cbxList_ = new ArrayList();
 
         private bool bChecked_ = false;
+        // 自分でチェックボックスを動かしている間は、CheckedChanged でコマンドを実行しない
+        private bool bSetting_ = false;
 
         public OnOffCommandInvoker() {}
         public OnOffCommandInvoker(ICommand command) : base(command) {}
@@ -56,14 +58,16 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             InvokeCommand();
         }
         /// <summary>
-        /// Not called by SetCheckBoxChecked, which would reassign the boxes and raise
-        /// CheckedChanged on them again. Setting Checked from code raises CheckedChanged too, so
-        /// each box invokes the command once more.
+        /// The other boxes follow the toggled one. The CheckedChanged that SetCheckBoxChecked raises
+        /// on them, here or when Checked is set from code, runs no command.
         /// </summary>
         private void InvokeCheckCommand(Object sender, EventArgs e) {
+            if (bSetting_)
+                return;
             CheckBox cbx = (CheckBox)sender;
             bChecked_ = cbx.Checked;
             SetMenuItemChecked();
+            SetCheckBoxChecked();
             InvokeCommand();
         }
 
@@ -72,8 +76,10 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
                 mi.Checked = bChecked_;
         }
         private void SetCheckBoxChecked() {
+            bSetting_ = true;
             foreach (CheckBox cbx in cbxList_)
                 cbx.Checked = bChecked_;
+            bSetting_ = false;
         }
     }
 }

@@ -21,6 +21,8 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 		private Hashtable htMenuItem_ = new Hashtable();
 		
 		private object val_ = null;
+		// 自分でチェックを動かしている間は、ボタンの CheckedChanged でコマンドを実行しない
+		private bool bSetting_ = false;
 
 		public RadioCommandInvoker()
 		{
@@ -54,8 +56,8 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 			ArrayList list = GetRadioButtonList( val );
 			list.Add( rb );
 
-			// CheckedChanged also fires on the button being unchecked, so the command can run once
-			// for each button that changes.
+			// CheckedChanged also fires on the button being unchecked; only the newly checked one
+			// runs the command.
 			rb.CheckedChanged += new EventHandler( InvokeRadioCommand );
 		}
 
@@ -149,6 +151,10 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 		private void InvokeRadioCommand( object sender, System.EventArgs e )
 		{
 			RadioButton rb = ( RadioButton )sender;
+			if ( bSetting_ || !rb.Checked )
+			{
+				return;
+			}
 			val_ = GetValue( rb );
 
 			SetMenuItemChecked();
@@ -171,6 +177,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 		/// </summary>
 		private void SetRadioButtonChecked()
 		{
+			bSetting_ = true;
 			foreach ( object obj in htRadioButton_.Keys )
 			{
 				ArrayList list = ( ArrayList )htRadioButton_[ obj ];
@@ -187,6 +194,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 					}
 				}
 			}
+			bSetting_ = false;
 		}
 
 		/// <summary>

@@ -16,6 +16,8 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 		private Hashtable menuToValues_ = new Hashtable();
 
 		private int value_ = 0;
+		// 自分でトラックバーを動かしている間は、ValueChanged でコマンドを実行しない
+		private bool bSetting_ = false;
 
 		public TrackCommandInvoker()
 		{
@@ -28,8 +30,8 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 		public int Value
 		{
 			get { return value_; }
-			// Setting a track bar's Value raises ValueChanged, which sets this property again; the
-			// second pass sees the same value and stops there.
+			// Setting a track bar's Value raises ValueChanged, which runs no command while this sets
+			// the track bars.
 			set
 			{
 				value_ = value;
@@ -89,6 +91,10 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 		private void InvokeTrackCommand( object sender, EventArgs e )
 		{
 			TrackBar tb = ( TrackBar )sender;
+			if ( bSetting_ )
+			{
+				return;
+			}
 
 			Value = tb.Value;
 			InvokeCommand();
@@ -104,10 +110,12 @@ namespace MiraTo.D3Viewer.Wellatec.Forms
 
 		private void SetTrackBarValue()
 		{
+			bSetting_ = true;
 			foreach ( TrackBar tb in trackBars_ )
 			{
 				tb.Value = value_;
 			}
+			bSetting_ = false;
 		}
 
 		private void SetMenuValue()
