@@ -130,6 +130,10 @@ namespace MiraTo.D3Viewer.Core
 				{
 					m_dragMode = DragMode.Move;
 				}
+				else
+				{
+					m_dragMode = DragMode.None;
+				}
 				SetCursor(new Point(e.X, e.Y));
 			}
 		}

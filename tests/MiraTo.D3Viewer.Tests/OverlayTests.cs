@@ -244,6 +244,11 @@ namespace MiraTo.D3Viewer.Tests
 			operation.MouseDown( panel, Mouse( MouseButtons.Left, 118, 50 ) );
 			operation.MouseMove( panel, Mouse( MouseButtons.Left, 128, 50 ) );
 			Assert.Equal( new Rectangle( 70, 45, 120, 100 ), panel.Bounds );
+			// 移動も許さなければ、前のドラッグの動きは残らない
+			operation.AllowMove = false;
+			operation.MouseDown( panel, Mouse( MouseButtons.Left, 50, 50 ) );
+			operation.MouseMove( panel, Mouse( MouseButtons.Left, 60, 60 ) );
+			Assert.Equal( new Rectangle( 70, 45, 120, 100 ), panel.Bounds );
 		}
 
 		[Fact]
