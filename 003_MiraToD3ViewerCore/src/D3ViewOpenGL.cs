@@ -445,8 +445,10 @@ namespace MiraTo.D3Viewer.Core
                 {
                     textureOld.SetPlugin(null);
                 }
-                // Runs whenever the texture changed; if the new texture is null, this call throws.
-                m_currentTexture.SetPlugin(m_texturePlugin);
+                if (m_currentTexture != null)
+                {
+                    m_currentTexture.SetPlugin(m_texturePlugin);
+                }
             }
         }
 
