@@ -408,10 +408,10 @@ namespace MiraTo.D3Viewer.Core
 
         public virtual void SetMaterialColor(Color color)
         {
-            // Dividing by 256 maps 255 to about 0.996, so full intensity never quite reaches 1.0.
-            double red = ((uint)color.R) / 256.0;
-            double green = ((uint)color.G) / 256.0;
-            double blue = ((uint)color.B) / 256.0;
+            // Dividing by 255 maps full intensity 255 to 1.0.
+            double red = ((uint)color.R) / 255.0;
+            double green = ((uint)color.G) / 255.0;
+            double blue = ((uint)color.B) / 255.0;
 
             Module.glColor3d(red, green, blue);
         }

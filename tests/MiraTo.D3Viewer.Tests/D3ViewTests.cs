@@ -85,6 +85,8 @@ namespace MiraTo.D3Viewer.Tests
 				// 初期の視点は真上から: 中央は山の頂上のテクスチャ、左上の隅は背景
 				AssertColor( Color.FromArgb( 200, 60, 40 ), picture.GetPixel( 100, 80 ) );
 				AssertColor( Color.Black, picture.GetPixel( 2, 2 ) );
+				// 面の材質色は白 (255) なので、テクスチャの色がそのまま出る
+				Assert.Equal( Color.FromArgb( 200, 60, 40 ).ToArgb(), picture.GetPixel( 100, 80 ).ToArgb() );
 			}
 			using( Bitmap picture = (Bitmap)m_control.GetImageNoItems( new Size( 200, 160 ) ) )
 			{
