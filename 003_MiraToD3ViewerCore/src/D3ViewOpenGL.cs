@@ -233,10 +233,11 @@ namespace MiraTo.D3Viewer.Core
             byte[] bytes = System.Text.Encoding.Unicode.GetBytes(new string(chr));
             uint code = (uint)bytes[1] * 256 + (uint)bytes[0];
             void* hOldFont = null;
+            IntPtr hFont = IntPtr.Zero;
 
             if (m_data.ApplicationData.Font != null)
             {
-                IntPtr hFont = m_data.ApplicationData.Font.ToHfont();
+                hFont = m_data.ApplicationData.Font.ToHfont();
                 hOldFont = Module.SelectObject(m_hDC, hFont.ToPointer());
             }
 
@@ -247,16 +248,18 @@ namespace MiraTo.D3Viewer.Core
             if (m_data.ApplicationData.Font != null)
             {
                 Module.SelectObject(m_hDC, hOldFont);
+                Module.DeleteObject(hFont.ToPointer());
             }
         }
 
         private unsafe void SetupFont(sbyte ch)
         {
             void* hOldFont = null;
+            IntPtr hFont = IntPtr.Zero;
 
             if (m_data.ApplicationData.Font != null)
             {
-                IntPtr hFont = m_data.ApplicationData.Font.ToHfont();
+                hFont = m_data.ApplicationData.Font.ToHfont();
                 hOldFont = Module.SelectObject(m_hDC, hFont.ToPointer());
             }
 
@@ -267,6 +270,7 @@ namespace MiraTo.D3Viewer.Core
             if (m_data.ApplicationData.Font != null)
             {
                 Module.SelectObject(m_hDC, hOldFont);
+                Module.DeleteObject(hFont.ToPointer());
             }
         }
 
