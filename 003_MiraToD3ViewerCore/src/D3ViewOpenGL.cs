@@ -599,12 +599,14 @@ namespace MiraTo.D3Viewer.Core
                             this.SetupTexture();
                         } break;
 
-                    // New data can change the image size, yet only Reset reallocates the X and Y
-                    // tables.
+                    // New data can change the image size, so the X and Y tables are allocated
+                    // again at the current size.
                     case D3ViewerModelChangedData.HeightData:
                     case D3ViewerModelChangedData.Update:
                         {
                             this.SetupRatio();
+                            m_xTable = new double[m_data.ModelData.ImageWidth];
+                            m_yTable = new double[m_data.ModelData.ImageHeight];
                             this.CreateLookupTables();
                             this.Setup(this.m_size);
                             this.MakeSurfaceDib();

@@ -205,5 +205,20 @@ namespace MiraTo.D3Viewer.Tests
 			Assert.Equal( point, renderer.D3ToModel( renderer.ModelToD3( point ) ) );
 			Assert.Equal( new Point3( W - 1, 0, 65535 ), renderer.D3ToModel( new Point3D( 9, -9, 9 ) ) );
 		}
+
+		[Fact]
+		public void NewDataOfAnotherSizeSpansTheWholeModel()
+		{
+			// 半分の大きさのデータを同じ D3ViewerData に入れ直す
+			D3ViewerModelData model = m_data.ModelData;
+			model.BeginUpdate();
+			model.ImageWidth = W / 2;
+			model.ImageHeight = H / 2;
+			model.HeightData = new HeightData( new Dib( W / 2, H / 2, ImageTypes.Gray16 ) );
+			model.EndUpdate();
+			IRenderer renderer = m_control.Renderer;
+			Assert.Equal( new Point3( W / 2 - 1, 0, 65535 ), renderer.D3ToModel( new Point3D( 9, -9, 9 ) ) );
+			Assert.Equal( -renderer.ModelToD3( new Point3( 0, 0, 0 ) ).X, renderer.ModelToD3( new Point3( W / 2 - 1, 0, 0 ) ).X, 9 );
+		}
 	}
 }
