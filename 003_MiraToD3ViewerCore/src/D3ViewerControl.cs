@@ -137,7 +137,6 @@ namespace MiraTo.D3Viewer.Core
 
 						HWND__* hWnd = (HWND__*)m_picD3.Handle.ToPointer();
 						m_hDC = Win32.GetDC( hWnd );
-						m_hDC = Win32.GetDC( hWnd );
 						((D3ViewOpenGL)m_renderer).Reset( new Size( this.Width, this.Height ), m_hDC );
 						m_operationManager.SetControl( m_picD3 );
 	
