@@ -191,6 +191,23 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
+		public void AxesAreDrawnOnTheLowestOutlineEdges()
+		{
+			// 画面の中で 45 度ほど回すと、X 軸と Y 軸は面の下側の 2 辺に描かれ、上の方には軸の色がない
+			m_data.ApplicationData.ScaleColor = Color.Lime;
+			m_data.ApplicationData.D3AxesHideText = true;
+			m_data.ApplicationData.D3DispScaleLine = false;
+			m_control.ModelView.Rotate( 0, 0, 0.8 );
+			using( Bitmap picture = Picture() )
+				for( int y = 0; y < 40; y++ )
+					for( int x = 0; x < picture.Width; x++ )
+					{
+						Color c = picture.GetPixel( x, y );
+						Assert.False( c.G > 200 && c.R < 100, x + "," + y );
+					}
+		}
+
+		[Fact]
 		public void EyeDistanceAdjustedToARatioGivesThatRatioBack()
 		{
 			m_control.AdjustEyeDistance( 0.5, 32768 );
