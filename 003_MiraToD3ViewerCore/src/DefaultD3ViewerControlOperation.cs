@@ -232,7 +232,7 @@ namespace MiraTo.D3Viewer.Core
                     angleY = deltaX * D3ViewerConstants.RotateYRatio;
                     angleX = deltaY * D3ViewerConstants.RotateXRatio;
 
-                    mv.Rotate(angleX / c.Width, angleY / c.Height);
+                    mv.Rotate(angleX / c.Height, angleY / c.Width);
 
                     // Both old coordinates advance so the next move is measured from this point
                     // only.
