@@ -99,7 +99,12 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		{
 			// Elements[0] and [3] are taken as the X and Y scale of the current transform, which
 			// holds only when there is no rotation or shear.
-			float scaleX = g.Transform.Elements[0], scaleY = g.Transform.Elements[3];
+			float scaleX, scaleY;
+			using (System.Drawing.Drawing2D.Matrix transform = g.Transform)
+			{
+				scaleX = transform.Elements[0];
+				scaleY = transform.Elements[3];
+			}
 			// Cancelling the scale draws the text at its native pixel size, whatever the zoom
 			// level.
 			g.ScaleTransform(1.0f / scaleX, 1.0f / scaleY);

@@ -98,7 +98,12 @@ namespace MiraTo.D3Viewer.Core.D2Model
 		public virtual void Draw(System.Drawing.Graphics g, System.Drawing.Rectangle clipRect)
 		{
 			// D2Comment と同じく、拡大率を打ち消して文字を画面上の大きさで描く
-			float scaleX = g.Transform.Elements[0], scaleY = g.Transform.Elements[3];
+			float scaleX, scaleY;
+			using (System.Drawing.Drawing2D.Matrix transform = g.Transform)
+			{
+				scaleX = transform.Elements[0];
+				scaleY = transform.Elements[3];
+			}
 			g.ScaleTransform(1.0f / scaleX, 1.0f / scaleY);
 			m_text.Text = GetString();
 			m_text.Draw(g, clipRect);
