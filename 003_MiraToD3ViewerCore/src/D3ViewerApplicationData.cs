@@ -633,7 +633,7 @@ namespace MiraTo.D3Viewer.Core {
 				if ((value != null) && (value.Length == 0)) {
 					throw new System.InvalidOperationException();
 				}
-				if (this.PseudoColor == PseudoColors.User && value == null) {
+				if (this.D2PseudoColor == PseudoColors.User && value == null) {
 					throw new System.InvalidOperationException();
 				}
 				m_d2PseudoPalette = value;

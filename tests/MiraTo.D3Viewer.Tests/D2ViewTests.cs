@@ -98,6 +98,10 @@ namespace MiraTo.D3Viewer.Tests
 					Assert.True( high.R == high.G && high.G == high.B );
 				}
 			}
+			// 2D の着色が User の間は 2D のパレットを外せない
+			D3ViewerApplicationData a = view.D3ViewerData.ApplicationData;
+			a.SetD2PseudoPalette( new Color[] { Color.Black, Color.White } );
+			Assert.Throws<System.InvalidOperationException>( () => a.D2PseudoPalette = null );
 		}
 	}
 }
