@@ -523,7 +523,7 @@ namespace MiraTo.D3Viewer.Core {
 			get { Color Result = m_scaleColor; return Result; }
 			set {
 				m_scaleColor = value;
-				FireChange(D3ViewerApplicationChangedData.GraphRatioZOptionLock);
+				FireChange(D3ViewerApplicationChangedData.ScaleColor);
 			}
 		}
 
