@@ -969,16 +969,21 @@ namespace MiraTo.D3Viewer.Core {
 		/// </summary>
 		/// <returns>作成したコピー。</returns>
 		public virtual Object Clone() {
-			// The copy starts from the constructor defaults, so any field not assigned below keeps
-			// its default value rather than the source's value. The copy also starts with no
-			// Change subscribers and no model data.
+			// The copy starts from the constructor defaults and every setting is assigned below.
+			// The copy starts with no Change subscribers and no model data.
 			D3ViewerApplicationData Result = new D3ViewerApplicationData();
 			//Members、By Value
 			Result.m_dSliceZPos = m_dSliceZPos;
 			Result.m_dD3DispScaleZ = m_dD3DispScaleZ;
 			Result.m_bD3DispZLock = m_bD3DispZLock;
 			Result.m_bD3DispScaleLine = m_bD3DispScaleLine;
+			Result.m_bD3DispAxes = m_bD3DispAxes;
 			Result.m_bD3DispArrow = m_bD3DispArrow;
+			Result.m_bD3AxesHideText = m_bD3AxesHideText;
+			Result.m_axesNumberAutoMove = m_axesNumberAutoMove;
+			Result.m_graduationXDivide = m_graduationXDivide;
+			Result.m_graduationYDivide = m_graduationYDivide;
+			Result.m_graduationZDivide = m_graduationZDivide;
 			Result.m_bD3RatioZLock = m_bD3RatioZLock;
 			Result.m_dD3RatioZ = m_dD3RatioZ;
 			Result.m_bD3RatioZOptionLock = m_bD3RatioZOptionLock;
@@ -997,12 +1002,14 @@ namespace MiraTo.D3Viewer.Core {
 			// Color 構造体であり、代入できるので特殊処理しない。
 			Result.m_clrD2BackgroundColor = m_clrD2BackgroundColor;
 			// Color 構造体であり、代入できるので特殊処理しない。
+			Result.m_d2Visible = m_d2Visible;
 			Result.m_dGraphRatioZ = m_dGraphRatioZ;
 			Result.m_bGraphRatioZOptionLock = m_bGraphRatioZOptionLock;
 			Result.m_dGraphRatioZOption = m_dGraphRatioZOption;
 			Result.m_iProfileRangeMode = m_iProfileRangeMode;
 			Result.m_iAnalysisMultiLine = m_iAnalysisMultiLine;
 			Result.m_pseudoColor = m_pseudoColor;
+			Result.m_d2PseudoColor = m_d2PseudoColor;
 			Result.m_divideCountX = m_divideCountX;
 			Result.m_divideCountY = m_divideCountY;
 			// Members、配列データの特殊
@@ -1028,6 +1035,10 @@ namespace MiraTo.D3Viewer.Core {
 			Result.m_meshDivideCountX = m_meshDivideCountX;
 			Result.m_meshDivideCountY = m_meshDivideCountY;
 			Result.m_meshEnable = m_meshEnable;
+			Result.m_scaleColor = m_scaleColor;
+			Result.m_sectionProfileRoi = m_sectionProfileRoi;
+			Result.m_showSectionProfile = m_showSectionProfile;
+			Result.m_sectionProfileColor = m_sectionProfileColor;
 			// Each nested settings object is cloned, then the clone's Change event is wired to the
 			// copy's own FieldChanged. Without this, edits to the copy's lighting, clipping and
 			// similar groups would raise no notification from the copy.
@@ -1043,6 +1054,9 @@ namespace MiraTo.D3Viewer.Core {
 			Result.m_mixShadingData.Change += new EventHandler(Result.FieldChanged);
 			Result.m_brightnessClippingData = (D3ViewerBrightnessClippingData)m_brightnessClippingData.Clone();
 			Result.m_brightnessClippingData.Change += new EventHandler(Result.FieldChanged);
+			Result.m_colorGuideStyle = m_colorGuideStyle;
+			Result.m_d2ColorGuideLocation = m_d2ColorGuideLocation;
+			Result.m_d2ColorGuideSize = m_d2ColorGuideSize;
 			// Font is a reference type and is copied with Clone so the copy has its own instance.
 			// A null font stays null.
 			if (m_font != null) {

@@ -170,6 +170,25 @@ namespace MiraTo.D3Viewer.Tests
 			Assert.Equal( "sample", data.ModelData.Comment );
 		}
 
+		[Fact]
+		public void CloneKeepsTheSettings()
+		{
+			D3ViewerData data = Load( Tdr(), ".tdr" );
+			D3ViewerApplicationData a = data.ApplicationData;
+			a.D2PseudoColor = PseudoColors.Mono;
+			a.D3DispAxes = false;
+			a.GraduationXDivide = 7;
+			a.ScaleColor = System.Drawing.Color.Red;
+			a.ColorGuideStyle = ColorGuideStyle.D2;
+			D3ViewerData clone = (D3ViewerData)data.Clone();
+			a = clone.ApplicationData;
+			Assert.Equal( PseudoColors.Mono, a.D2PseudoColor );
+			Assert.False( a.D3DispAxes );
+			Assert.Equal( 7, a.GraduationXDivide );
+			Assert.Equal( System.Drawing.Color.Red, a.ScaleColor );
+			Assert.Equal( ColorGuideStyle.D2, a.ColorGuideStyle );
+		}
+
 		[Theory]
 		[InlineData( ".tdr" )]
 		[InlineData( ".tdv" )]
