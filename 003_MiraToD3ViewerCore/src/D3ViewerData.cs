@@ -392,25 +392,33 @@ namespace MiraTo.D3Viewer.Core {
             // サイズ
             Size size = ModelData.ImageSize;
             // The size-only constructor builds a zero-height object whose model, analysed and
-            // application data are then replaced by clones.
+            // application data are then replaced by clones; its zero heights are released here.
             D3ViewerData d3vdata = new D3ViewerData(size);
+            d3vdata.m_modelData.HeightData.Dispose();
             
             // 解析画像ファイル名
             d3vdata.m_fileName = this.m_fileName;
 		    
             // モデルデータ
             d3vdata.m_modelData = (D3ViewerModelData)this.m_modelData.Clone();
+            d3vdata.m_modelData.Change += new D3ViewerModelDataChangedEventHandler(d3vdata.ModelData_Changed);
 
             // 解析データ
             d3vdata.m_analyzedData = (D3ViewerAnalyzedData)this.m_analyzedData.Clone();
             
             // アプリケーションデータ
             d3vdata.m_applicationData = (D3ViewerApplicationData)this.m_applicationData.Clone();
+            d3vdata.m_applicationData.Change += new D3ViewerApplicationDataChangedEventHandler(d3vdata.ApplicationData_Changed);
             d3vdata.m_d2ImageSize = this.m_d2ImageSize;
 
             // アプリケーションデータの中にモデルデータを取り替える　【こっち使っている】
 	        d3vdata.m_applicationData.ModelData = d3vdata.m_modelData;
 	        if (m_fdd != null) { d3vdata.m_fdd = (IFormatDependentData)this.m_fdd.Clone() ;   }
+
+            // The images and the maximum made from the zero heights are dropped and made again
+            // from the copied data.
+            d3vdata.FreezeResources();
+            d3vdata.FindMaxHeight();
             return d3vdata;
         }
 

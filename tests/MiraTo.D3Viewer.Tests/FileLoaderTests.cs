@@ -171,22 +171,30 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
-		public void CloneKeepsTheSettings()
+		public void CloneKeepsTheImageTheHeightRangeAndTheSettings()
 		{
 			D3ViewerData data = Load( Tdr(), ".tdr" );
 			D3ViewerApplicationData a = data.ApplicationData;
+			a.ExpandHeightRange = true;
 			a.D2PseudoColor = PseudoColors.Mono;
 			a.D3DispAxes = false;
 			a.GraduationXDivide = 7;
 			a.ScaleColor = System.Drawing.Color.Red;
 			a.ColorGuideStyle = ColorGuideStyle.D2;
 			D3ViewerData clone = (D3ViewerData)data.Clone();
+			// 2D 映像は複製したテクスチャから、高さは複製した範囲 (最大 1002) で伸ばす
+			Assert.Equal( 10, clone.Current2DDib.GetPixel( 1, 1, Dib.Plane.R ) );
+			Assert.Equal( data.GetClippedHeight( 2, 1 ), clone.GetClippedHeight( 2, 1 ) );
 			a = clone.ApplicationData;
 			Assert.Equal( PseudoColors.Mono, a.D2PseudoColor );
 			Assert.False( a.D3DispAxes );
 			Assert.Equal( 7, a.GraduationXDivide );
 			Assert.Equal( System.Drawing.Color.Red, a.ScaleColor );
 			Assert.Equal( ColorGuideStyle.D2, a.ColorGuideStyle );
+			// 複製の 2D 表示方法を変えると、複製の 2D 映像が作り直される
+			a.D2DispMode = DisplayMethods.Surface;
+			data.ApplicationData.D2DispMode = DisplayMethods.Surface;
+			Assert.Equal( data.Current2DDib.GetPixel( 1, 1, Dib.Plane.G ), clone.Current2DDib.GetPixel( 1, 1, Dib.Plane.G ) );
 		}
 
 		[Theory]
