@@ -188,7 +188,7 @@ namespace MiraTo.D3Viewer.Core
 		}
 
 		/// <summary>
-		/// The copy leaves out Amp, so a clone always has a null Amp.
+		/// Every setting, Amp included, is copied.
 		/// </summary>
 		public virtual object Clone()
 		{
@@ -208,6 +208,7 @@ namespace MiraTo.D3Viewer.Core
 				dependentData.m_strConfcal = (string)m_strConfcal.Clone();
 			}
 			dependentData.m_bHeightExists = m_bHeightExists;
+			dependentData.m_strAmp = m_strAmp;
 			return dependentData;
 		}
 

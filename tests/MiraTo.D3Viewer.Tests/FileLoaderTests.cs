@@ -195,6 +195,9 @@ namespace MiraTo.D3Viewer.Tests
 			a.D2DispMode = DisplayMethods.Surface;
 			data.ApplicationData.D2DispMode = DisplayMethods.Surface;
 			Assert.Equal( data.Current2DDib.GetPixel( 1, 1, Dib.Plane.G ), clone.Current2DDib.GetPixel( 1, 1, Dib.Plane.G ) );
+			D3ViewerData ols = Load( Ols(), ".ols" );
+			( (OlsFormatDependentData)ols.FormatDependentData ).Amp = "High";
+			Assert.Equal( "High", ( (OlsFormatDependentData)( (D3ViewerData)ols.Clone() ).FormatDependentData ).Amp );
 		}
 
 		[Theory]
