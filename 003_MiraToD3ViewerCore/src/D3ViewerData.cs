@@ -921,9 +921,9 @@ namespace MiraTo.D3Viewer.Core {
 
 
             // The ratio stretches the kept range to the full 16-bit span; with min 1000 and max
-            // 11000 it is 65535 / 10000 = 6.5535. When max equals min the divisor is zero and the
-            // result is infinity, since this is floating-point division.
-            double ratio = ushort.MaxValue / (double)(max - min);
+            // 11000 it is 65535 / 10000 = 6.5535. When max equals min every height is clamped to
+            // min and the ratio stays 1.
+            double ratio = (max == min) ? 1.0 : ushort.MaxValue / (double)(max - min);
 
 
             if (_min != null) {
