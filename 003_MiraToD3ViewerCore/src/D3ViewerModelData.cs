@@ -264,7 +264,7 @@ namespace MiraTo.D3Viewer.Core
 		/// <summary>
 		/// Averages the heights on the image border as the base plane. The top and bottom rows take
 		/// every x, and the side columns skip the corners so nothing is counted twice. For 4x3
-		/// there are 8+2=10 samples, and the divisor (3+4)*2-2 is 12. The sum is an int, and the
+		/// there are 8+2=10 samples, and the divisor (3+4)*2-4 is 10. The sum is an int, and the
 		/// integer division truncates.
 		/// </summary>
 		public int DetectBasePlaneHeight()
@@ -288,7 +288,7 @@ namespace MiraTo.D3Viewer.Core
 				}
 			}
 
-			return sum/((ImageHeight+ImageWidth)*2-2);
+			return sum/((ImageHeight+ImageWidth)*2-4);
 		}
 
 		/// <summary>
