@@ -303,7 +303,8 @@ namespace MiraTo.D3Viewer.Core
 			sbyte* lpUnlock = null;
 			try
 			{
-				sbyte* pDst = Module.FindDIBBits((sbyte*)Module.GlobalLock(r.m_hDib));
+				lpUnlock = (sbyte*)Module.GlobalLock(r.m_hDib);
+				sbyte* pDst = Module.FindDIBBits(lpUnlock);
 				// Any bit count other than 8, 16, 24 or 48 throws NotSupportedException.
 				switch (this.m_iBitCount)
 				{
@@ -444,7 +445,8 @@ namespace MiraTo.D3Viewer.Core
 			sbyte* lpUnlock = null;
 			try
 			{
-				sbyte* pDst = Module.FindDIBBits((sbyte*)Module.GlobalLock(r.m_hDib));
+				lpUnlock = (sbyte*)Module.GlobalLock(r.m_hDib);
+				sbyte* pDst = Module.FindDIBBits(lpUnlock);
 				switch (this.m_iBitCount)
 				{
 					case 8:
