@@ -153,9 +153,9 @@ namespace MiraTo.D3Viewer.Core
 				while (index < pixelCount);
 			}
 			
-			// If every pixel holds the same value, max equals min and the scale becomes infinity;
-			// an empty image gives a negative scale.
-			double scale = 65535.0 / (double)(maxValue - minValue);
+			// If every pixel holds the same value, max equals min and every pixel becomes 0; an
+			// empty image gives a negative scale.
+			double scale = (maxValue == minValue) ? 1.0 : 65535.0 / (double)(maxValue - minValue);
 			Dib dib = new Dib(width, height, ImageTypes.Gray16);
 			ushort* dstBits = (ushort*)dib.DibBits.ToPointer();
 			if (0 < pixelCount)
