@@ -396,10 +396,14 @@ namespace MiraTo.D3Viewer.Core
         private void SetProfileRoi(LineRoi roi)
         {
             // Colour is re-read each time so a changed setting takes effect on the next ROI
-            // change, and the ROI is written back to application data so it persists.
+            // change, and a free ROI is written back to application data so that Initialize
+            // restores it as the free line.
             m_profileLine.Color = m_data.ApplicationData.SectionProfileColor;
             m_profileLine.Roi = roi;
-            m_data.ApplicationData.SectionProfileRoi = roi;
+            if (m_mode == SectionProfileDrawMode.Free)
+            {
+                m_data.ApplicationData.SectionProfileRoi = roi;
+            }
         }
 
         #endregion
