@@ -317,6 +317,13 @@ namespace MiraTo.D3Viewer.Tests
 				// 頭は緑の点の真上、針の長さ (約 10 画素) だけ上にある
 				Assert.True( area.Left <= x / n && x / n <= area.Right && y / n - area.Top > 7 && y / n - area.Top < 14, ratio + " " + area + " " + x / n + "," + y / n );
 			}
+			// 切り取った面では、切り取りの右下の端の針も切り取った格子の上に立つ
+			m_data.ApplicationData.ClippingData.SetXYClipping( new Point( 5, 5 ), new Point( 20, 20 ) );
+			pin.X = 19;
+			pin.Y = 19;
+			int drawn;
+			Changes( pin, out drawn );
+			Assert.True( drawn > 0 );
 		}
 
 		[Fact]
