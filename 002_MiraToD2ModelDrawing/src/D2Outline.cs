@@ -437,7 +437,7 @@ namespace MiraTo.D2Model.Drawing
                             case Direction.Down:
                                 if (bLeft && region[iLeft, posCurrent.Y] == OUTLINE
                                     && bDown && region[posCurrent.X, iDown] == OUTLINE
-                                    && bUp && region[iLeft, iDown] == BACK)
+                                    && bUp && region[iLeft, iUp] == BACK)
                                 {
                                     posNext = new PointS((short)iLeft, posCurrent.Y);
                                     directionNext = Direction.Left;

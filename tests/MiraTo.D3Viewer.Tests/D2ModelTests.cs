@@ -1,4 +1,5 @@
 using System.Drawing;
+using MiraTo.D2Model;
 using MiraTo.D2Model.Drawing;
 using MiraTo.D2Model.Roi;
 using Xunit;
@@ -10,7 +11,7 @@ namespace MiraTo.D3Viewer.Tests
 	/// </summary>
 	public class D2ModelTests
 	{
-		static Bitmap Draw( ID2Model model )
+		static Bitmap Draw( ID2Model model, float zoom = 1 )
 		{
 			D2ModelManager manager = new D2ModelManager();
 			manager.Add( model );
@@ -18,6 +19,7 @@ namespace MiraTo.D3Viewer.Tests
 			using( Graphics g = Graphics.FromImage( bitmap ) )
 			{
 				g.Clear( Color.White );
+				g.ScaleTransform( zoom, zoom );
 				manager.Draw( g, new Rectangle( 0, 0, 100, 60 ) );
 			}
 			return bitmap;
@@ -30,6 +32,16 @@ namespace MiraTo.D3Viewer.Tests
 				for( int x = 0; x < bitmap.Width; x++ )
 					if( bitmap.GetPixel( x, y ).ToArgb() == color.ToArgb() ) count++;
 			return count;
+		}
+
+		/// <summary>'X' の画素を走査順に並べた領域 (left, top はずらし量)</summary>
+		static PointS[] Cells( int left, int top, params string[] rows )
+		{
+			System.Collections.Generic.List<PointS> points = new System.Collections.Generic.List<PointS>();
+			for( int y = 0; y < rows.Length; y++ )
+				for( int x = 0; x < rows[y].Length; x++ )
+					if( rows[y][x] == 'X' ) points.Add( new PointS( left + x, top + y ) );
+			return points.ToArray();
 		}
 
 		static int CountDark( Bitmap bitmap, Rectangle area )
@@ -114,6 +126,19 @@ namespace MiraTo.D3Viewer.Tests
 			using( Draw( balloon ) )
 			{
 				Assert.Equal( 100f, balloon.BalloonRectangle.Right );
+			}
+		}
+
+		[Fact]
+		public void OutlineTurnsLeftWhereTheRegionWidensBelowTheStart()
+		{
+			// 下向きに進んで左が広がるところで左へ曲がり、穴の縁まで縦に突き抜けない (8 倍で描く)
+			D2Outline outline = new D2Outline( 100, 60 );
+			outline.CreateOutline( Cells( 0, 0, "..XXXXX", "XXXXXXX", "XXXXXXX", "XXX.XXX", "XXXXXXX", "XXXXXXX" ) );
+			using( Bitmap bitmap = Draw( outline, 8 ) )
+			{
+				Assert.True( CountDark( bitmap, new Rectangle( 10, 7, 4, 3 ) ) > 0 );
+				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 15, 10, 3, 4 ) ) );
 			}
 		}
 
