@@ -502,12 +502,14 @@ namespace MiraTo.D2Model.Drawing
                     }
 
                     // Check End Point
+                    // The newest list holds the end of the trace. It is empty when a back-point jump
+                    // landed on the start, and then nothing is closed. ptEnd is an image coordinate.
                     foreach (ArrayList listPoint in pointListList)
                     {
-                        if (listPoint.Count > 0)
+                        if (pointList.Count > 0)
                         {
                             PointS ptEnd = (PointS)pointList[pointList.Count - 1];
-                            if (Math.Abs(ptEnd.X - ptStart.X) <= 1 || Math.Abs(ptEnd.Y - ptStart.Y) <= 1)
+                            if (Math.Abs(ptEnd.X - rectBounds.Left - ptStart.X) <= 1 && Math.Abs(ptEnd.Y - rectBounds.Top - ptStart.Y) <= 1)
                                 AddPoint(pointList, ptStart);
                             break;
                         }

@@ -143,6 +143,41 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
+		public void OutlineOfTwoArmsFromTheStartIsCreated()
+		{
+			D2Outline outline = new D2Outline( 100, 60 );
+			outline.CreateOutline( Cells( 1, 1, "XXXXX", "X....", "X....", "X...." ) );
+			using( Bitmap bitmap = Draw( outline, 8 ) )
+			{
+				Assert.True( CountDark( bitmap, new Rectangle( 6, 12, 3, 12 ) ) > 0 );
+			}
+		}
+
+		[Fact]
+		public void OutlineAwayFromTheOriginIsClosed()
+		{
+			// 終点 (3,1) から始点 (2,1) へ閉じる線
+			D2Outline outline = new D2Outline( 100, 60 );
+			outline.CreateOutline( Cells( 2, 1, "XXXXX", "XXXXX", "XXXXX", "XXXXX" ) );
+			using( Bitmap bitmap = Draw( outline, 8 ) )
+			{
+				Assert.True( CountDark( bitmap, new Rectangle( 18, 7, 4, 3 ) ) > 0 );
+			}
+		}
+
+		[Fact]
+		public void OutlineEndingAtAHoleIsNotJoinedToTheStart()
+		{
+			// 穴の縁で終わる線を、同じ列にある上の始点へ結ばない
+			D2Outline outline = new D2Outline( 100, 60 );
+			outline.CreateOutline( Cells( 0, 0, "...XXX...", "XXXXXXXXX", "XXXXXXXXX", "XXXXXXXXX", "XXXXXXXXX", "XXXX.XXXX", "XXXXXXXXX", "XXXXXXXXX" ) );
+			using( Bitmap bitmap = Draw( outline, 6 ) )
+			{
+				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 19, 12, 5, 10 ) ) );
+			}
+		}
+
+		[Fact]
 		public void DisabledModelDrawsNothing()
 		{
 			D2Line line = new D2Line();
