@@ -94,7 +94,8 @@ namespace MiraTo.D2Model.Drawing
 			// 表示する文字列のサイズ算出
 
 			Font fnt = null;
-			// mtxSize stays 1 when the size is not fixed, so alignment offsets are not rescaled.
+			// mtxSize stays 1 when the size is not fixed. The alignment offsets below are measured
+			// with fnt, which is already scaled, so they are not rescaled.
 			float mtxSize = 1.0F;
 			// Cloned because the using block below disposes fnt, and the shared font must survive.
 			if( !this.bDispSizeFixed)
@@ -130,7 +131,7 @@ namespace MiraTo.D2Model.Drawing
 						textPointX = textSize.Width;
 						break;
 				}
-				float x = this.location.X - (textPointX * mtxSize);
+				float x = this.location.X - textPointX;
 
 				float textPointY = 0.0F;
 				// Middle shifts up by half the measured height, Bottom by the full height, and Top

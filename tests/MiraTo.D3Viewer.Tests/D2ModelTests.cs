@@ -96,6 +96,25 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
+		public void FixedSizeTextIsAlignedToItsLocationWhenZoomed()
+		{
+			// 2 倍表示でも右下揃えの文字列は位置 (40, 25)、画面の (80, 50) の左上に収まる
+			D2Text text = new D2Text();
+			text.Text = "MMM";
+			text.Font = new Font( FontFamily.GenericSansSerif, 10 );
+			text.Color = Color.Black;
+			text.Location = new Point( 40, 25 );
+			text.TextAlign = ContentAlignment.BottomRight;
+			text.DispSizeFixed = true;
+			using( Bitmap bitmap = Draw( text, 2 ) )
+			{
+				Assert.True( CountDark( bitmap, new Rectangle( 40, 30, 42, 22 ) ) > 0 );
+				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 83, 0, 17, 60 ) ) );
+				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 0, 53, 100, 7 ) ) );
+			}
+		}
+
+		[Fact]
 		public void AnnotationDrawsFrameBackAndText()
 		{
 			D2Annotation annotation = new D2Annotation( new Point( 10, 10 ), "MMM", new Font( FontFamily.GenericSansSerif, 10 ) );
