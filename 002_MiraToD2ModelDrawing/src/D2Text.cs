@@ -161,12 +161,12 @@ namespace MiraTo.D2Model.Drawing
 						g.DrawString( this.Text, fnt, textBrush, x, y);
 					}
 				}
-				else
+				else if( textSize.Width > 0 && textSize.Height > 0)
 				{
 					// With a background colour, the text is rendered into an offscreen bitmap
-					// cleared to that colour, sized from the truncated measured size, and then
-					// drawn at x, y.
-					using( Bitmap textBitmap = new Bitmap( (int)textSize.Width, (int)textSize.Height))
+					// cleared to that colour, sized from the measured size rounded up, and then
+					// drawn at x, y. An empty text measures 0 and draws nothing.
+					using( Bitmap textBitmap = new Bitmap( (int)Math.Ceiling( textSize.Width), (int)Math.Ceiling( textSize.Height)))
 					{
 						using( Graphics textGraphics = System.Drawing.Graphics.FromImage( textBitmap))
 						{

@@ -115,6 +115,17 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
+		public void EmptyTextWithBackColorDrawsNothing()
+		{
+			D2Text text = new D2Text();
+			text.BackColor = Color.Yellow;
+			using( Bitmap bitmap = Draw( text ) )
+			{
+				Assert.Equal( 100 * 60, CountPixels( bitmap, Color.White ) );
+			}
+		}
+
+		[Fact]
 		public void AnnotationDrawsFrameBackAndText()
 		{
 			D2Annotation annotation = new D2Annotation( new Point( 10, 10 ), "MMM", new Font( FontFamily.GenericSansSerif, 10 ) );
