@@ -17,9 +17,9 @@ namespace MiraTo.D2Model.Drawing
         private Color color = Color.Empty;
         /// <summary>
         /// Transparency is a percentage where 100 is fully see-through, so with this default the
-        /// mask stays invisible until the value is lowered.
+        /// mask is drawn opaque once a colour is set.
         /// </summary>
-        private int iTransparency = 100;
+        private int iTransparency = 0;
         private ImageAttributes imageAttr = new ImageAttributes();
         private Color transColor = Color.Black;
         private bool bUpdate = false;

@@ -18,7 +18,7 @@ namespace MiraTo.D2Model.Drawing
 		bool bEnabled = true;
 		ArrayList lineList = null;
 		System.Drawing.Color color = Color.Empty;
-		int iTransparency = 100;
+		int iTransparency = 0;
 		ImageAttributes imageAttr = new ImageAttributes();
 		Bitmap bmp = null;
 		Rectangle rectBounds;

@@ -160,6 +160,28 @@ namespace MiraTo.D3Viewer.Tests
 		}
 
 		[Fact]
+		public void TintedRegionAndMaskAreSeenAtTheDefaultTransparency()
+		{
+			D2PointsRegion region = new D2PointsRegion( 100, 60, Cells( 10, 10, "XXXXX", "XXXXX" ), Color.Red );
+			using( Bitmap bitmap = Draw( region ) )
+			{
+				Assert.Equal( Color.Red.ToArgb(), bitmap.GetPixel( 12, 11 ).ToArgb() );
+			}
+
+			D2MaskImage mask = new D2MaskImage();
+			using( Bitmap white = new Bitmap( 10, 10 ) )
+			{
+				using( Graphics g = Graphics.FromImage( white ) ) g.Clear( Color.White );
+				mask.MaskBitmap = white;
+			}
+			mask.Color = Color.Red;
+			using( Bitmap bitmap = Draw( mask ) )
+			{
+				Assert.Equal( Color.Red.ToArgb(), bitmap.GetPixel( 5, 5 ).ToArgb() );
+			}
+		}
+
+		[Fact]
 		public void OutlineTurnsLeftWhereTheRegionWidensBelowTheStart()
 		{
 			// 下向きに進んで左が広がるところで左へ曲がり、穴の縁まで縦に突き抜けない (8 倍で描く)
