@@ -25,8 +25,9 @@ namespace MiraTo.D2Model.Drawing
 		/// </summary>
 		unsafe public static ushort* GetPixelUshortPointer(BitmapData data, int x, int y, int iPlaneCount)
 		{
-			ushort* pPixel = (ushort*)data.Scan0;
-			pPixel += data.Stride * y + x * iPlaneCount;
+			// Stride counts bytes, so the row is stepped on a byte pointer; x steps ushort planes.
+			ushort* pPixel = (ushort*)((byte*)data.Scan0 + data.Stride * y);
+			pPixel += x * iPlaneCount;
 
 			return pPixel;
 		}

@@ -241,5 +241,20 @@ namespace MiraTo.D3Viewer.Tests
 				Assert.Equal( 100 * 60, CountPixels( bitmap, Color.White ) );
 			}
 		}
+
+		[Fact]
+		public unsafe void UshortPixelPointerReachesThePixel()
+		{
+			// 32 ビットの画素 (1, 2) の先頭 ushort は G と B
+			using( Bitmap bitmap = new Bitmap( 4, 6, System.Drawing.Imaging.PixelFormat.Format32bppArgb ) )
+			{
+				bitmap.SetPixel( 1, 2, Color.FromArgb( 255, 0x12, 0x34, 0x56 ) );
+				System.Drawing.Imaging.BitmapData data = bitmap.LockBits( new Rectangle( 0, 0, 4, 6 ),
+					System.Drawing.Imaging.ImageLockMode.ReadOnly, bitmap.PixelFormat );
+				ushort value = *BitmapDataUtil.GetPixelUshortPointer( data, 1, 2, 2 );
+				bitmap.UnlockBits( data );
+				Assert.Equal( 0x3456, value );
+			}
+		}
 	}
 }
