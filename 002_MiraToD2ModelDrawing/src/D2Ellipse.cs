@@ -50,6 +50,7 @@ namespace MiraTo.D2Model.Drawing
 				// pixels wide at any zoom. At 4x zoom, 1 / 4 gives 0.25 world units. Max picks the
 				// less magnified axis.
 				float fScale = Math.Max(1.0f / mtxTransform.Elements[0], 1.0f / mtxTransform.Elements[3]);
+				mtxTransform.Dispose();
 				if (Roi != null)
 				{
 					using (Pen pen = new Pen(Color, Width * fScale))

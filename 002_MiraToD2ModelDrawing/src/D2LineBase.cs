@@ -44,6 +44,7 @@ namespace MiraTo.D2Model.Drawing
 			// With X zoom 2 and Y zoom 0.5, Max(0.5, 2) is 2, so Width 1 becomes 2 world units,
 			// which is one device pixel on the Y axis.
 			float fScale = Math.Max(1.0f / mtxTransform.Elements[0], 1.0f / mtxTransform.Elements[3]);
+			mtxTransform.Dispose();
 			using (Pen pen = new Pen(Color, Width * fScale))
 			{
 				pen.DashStyle = dashStyle;

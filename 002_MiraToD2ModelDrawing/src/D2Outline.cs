@@ -95,6 +95,7 @@ namespace MiraTo.D2Model.Drawing
                 // Scales the pen so that lineWidth stays in device pixels at any zoom. At zoom 2,
                 // a width of 1 becomes 0.5 world units.
                 float fScale = Math.Max(1.0f / mtxTransform.Elements[0], 1.0f / mtxTransform.Elements[3]);
+                mtxTransform.Dispose();
                 using (Pen pen = new Pen(color, lineWidth * fScale))
                 {
                     foreach (ArrayList pointList in pointLists)

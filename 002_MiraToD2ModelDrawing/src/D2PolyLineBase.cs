@@ -63,6 +63,7 @@ namespace MiraTo.D2Model.Drawing
 				// example, Width 2 at scale 4 becomes 0.5 world units, which is 2 pixels. The
 				// smaller axis scale wins.
 				float mtxSize = Math.Max( 1.0F / mtx.Elements[0], 1.0F / mtx.Elements[3]);
+				mtx.Dispose();
 
 				// A non-transparent BackColor fills the shape instead of outlining it, so no
 				// outline is drawn in that case.

@@ -70,6 +70,7 @@ namespace MiraTo.D2Model.Drawing
 			// Outline width is divided by the zoom so it keeps its screen width; at scale 2, Width
 			// 1 becomes 0.5 world units.
 			float mtxSize = Math.Max( 1.0F / mtx.Elements[0], 1.0F / mtx.Elements[3]);
+			mtx.Dispose();
 
 			// 線を引く
 			if( this.Roi != null)

@@ -104,6 +104,7 @@ namespace MiraTo.D2Model.Drawing
 			{
 				System.Drawing.Drawing2D.Matrix mtx = g.Transform;
 				mtxSize = Math.Max( 1.0F / mtx.Elements[0], 1.0F / mtx.Elements[3]);
+				mtx.Dispose();
 				// Font size is divided by the zoom so the text keeps its screen size; 10pt at
 				// scale 2 becomes 5.
 				fnt = new Font( font.FontFamily, font.Size * mtxSize);
