@@ -181,49 +181,34 @@ namespace MiraTo.D3Viewer.Tests
 			}
 		}
 
+		static Bitmap Outline( float zoom, int left, int top, params string[] rows )
+		{
+			D2Outline outline = new D2Outline( 100, 60 );
+			outline.CreateOutline( Cells( left, top, rows ) );
+			return Draw( outline, zoom );
+		}
+
 		[Fact]
-		public void OutlineTurnsLeftWhereTheRegionWidensBelowTheStart()
+		public void OutlineFollowsTheRegionAndIsClosedOnlyNextToItsStart()
 		{
 			// 下向きに進んで左が広がるところで左へ曲がり、穴の縁まで縦に突き抜けない (8 倍で描く)
-			D2Outline outline = new D2Outline( 100, 60 );
-			outline.CreateOutline( Cells( 0, 0, "..XXXXX", "XXXXXXX", "XXXXXXX", "XXX.XXX", "XXXXXXX", "XXXXXXX" ) );
-			using( Bitmap bitmap = Draw( outline, 8 ) )
+			using( Bitmap bitmap = Outline( 8, 0, 0, "..XXXXX", "XXXXXXX", "XXXXXXX", "XXX.XXX", "XXXXXXX", "XXXXXXX" ) )
 			{
 				Assert.True( CountDark( bitmap, new Rectangle( 10, 7, 4, 3 ) ) > 0 );
 				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 15, 10, 3, 4 ) ) );
 			}
-		}
-
-		[Fact]
-		public void OutlineOfTwoArmsFromTheStartIsCreated()
-		{
-			D2Outline outline = new D2Outline( 100, 60 );
-			outline.CreateOutline( Cells( 1, 1, "XXXXX", "X....", "X....", "X...." ) );
-			using( Bitmap bitmap = Draw( outline, 8 ) )
+			// 始点から二本の腕が出ていても作れる
+			using( Bitmap bitmap = Outline( 8, 1, 1, "XXXXX", "X....", "X....", "X...." ) )
 			{
 				Assert.True( CountDark( bitmap, new Rectangle( 6, 12, 3, 12 ) ) > 0 );
 			}
-		}
-
-		[Fact]
-		public void OutlineAwayFromTheOriginIsClosed()
-		{
-			// 終点 (3,1) から始点 (2,1) へ閉じる線
-			D2Outline outline = new D2Outline( 100, 60 );
-			outline.CreateOutline( Cells( 2, 1, "XXXXX", "XXXXX", "XXXXX", "XXXXX" ) );
-			using( Bitmap bitmap = Draw( outline, 8 ) )
+			// 原点から離れた領域も、終点 (3,1) から始点 (2,1) へ閉じる
+			using( Bitmap bitmap = Outline( 8, 2, 1, "XXXXX", "XXXXX", "XXXXX", "XXXXX" ) )
 			{
 				Assert.True( CountDark( bitmap, new Rectangle( 18, 7, 4, 3 ) ) > 0 );
 			}
-		}
-
-		[Fact]
-		public void OutlineEndingAtAHoleIsNotJoinedToTheStart()
-		{
 			// 穴の縁で終わる線を、同じ列にある上の始点へ結ばない
-			D2Outline outline = new D2Outline( 100, 60 );
-			outline.CreateOutline( Cells( 0, 0, "...XXX...", "XXXXXXXXX", "XXXXXXXXX", "XXXXXXXXX", "XXXXXXXXX", "XXXX.XXXX", "XXXXXXXXX", "XXXXXXXXX" ) );
-			using( Bitmap bitmap = Draw( outline, 6 ) )
+			using( Bitmap bitmap = Outline( 6, 0, 0, "...XXX...", "XXXXXXXXX", "XXXXXXXXX", "XXXXXXXXX", "XXXXXXXXX", "XXXX.XXXX", "XXXXXXXXX", "XXXXXXXXX" ) )
 			{
 				Assert.Equal( 0, CountDark( bitmap, new Rectangle( 19, 12, 5, 10 ) ) );
 			}
