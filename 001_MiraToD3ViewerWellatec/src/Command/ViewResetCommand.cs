@@ -23,12 +23,12 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 
 			// 高さ倍率
 			form.ZAxisInvoker.Value = 1;
-			form.ZAxisInvoker.Command.Execute(form.ZAxisInvoker, form);
 			// ZMag is set as well as the trackbar value so both stay at 1.
 			form.ZMag = 1;
 
 			// Z軸表示範囲自動
 			form.ZOptionInvoker.Checked = false;
+			// With the option off, its command applies the trackbar's ratio (1) to the data.
 			form.ZOptionInvoker.Command.Execute(form.ZOptionInvoker, form);
 
 			// スケールライン表示
