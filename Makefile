@@ -12,7 +12,7 @@ test: build
 	$(if $(DISPLAY),,xvfb-run -a -s "-screen 0 1024x768x24") mono $(XUNIT) $(TESTS)/MiraTo.D3Viewer.Tests.dll -noappdomain -parallel none
 
 run: build
-	cd 001_MiraToD3ViewerWellatec/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono MiraTo.D3Viewer.Wellatec.exe $(if $(FILE),$(abspath $(FILE)))
+	cd MiraTo.D3Viewer.Wellatec/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono MiraTo.D3Viewer.Wellatec.exe $(if $(FILE),$(abspath $(FILE)))
 
 example: build
 	cd examples/D3ViewerExample/bin/$(CONFIG)/net48 && MONO_IOMAP=all mono D3ViewerExample.exe $(abspath $(or $(FILE),examples/sample.tdr))
