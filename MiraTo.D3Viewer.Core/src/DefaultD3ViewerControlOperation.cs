@@ -125,7 +125,7 @@ namespace MiraTo.D3Viewer.Core
                 m_oldX = e.X;
                 m_oldY = e.Y;
 
-                if ((int)e.Button == (int)MouseButtons.Left)  // 左ボタン
+                if (e.Button == MouseButtons.Left)  // 左ボタン
                 {
                     // A left press starts translation only while the model is not spinning by
                     // inertia, so a spinning model cannot be moved.
@@ -134,7 +134,7 @@ namespace MiraTo.D3Viewer.Core
                         m_mode = OperationMode.Translate;
                     }
                 }
-                else if ((int)e.Button == (int)MouseButtons.Right)  // 右ボタン
+                else if (e.Button == MouseButtons.Right)  // 右ボタン
                 {
                     // A right press stops any inertial spin before a new manual rotation begins.
                     m_angleX = 0;

@@ -104,7 +104,7 @@ namespace MiraTo.D3Viewer.Core
                 m_oldX = e.X;
                 m_oldY = e.Y;
 
-                if ((int)e.Button == (int)MouseButtons.Left)  // 左ボタン
+                if (e.Button == MouseButtons.Left)  // 左ボタン
                 {
                     // Only the left button moves the light; other buttons just record positions.
                     m_isRotate = true;

@@ -185,7 +185,7 @@ namespace MiraTo.D3Viewer.Core
                 m_oldX = e.X;
                 m_oldY = e.Y;
 
-                if ((int)e.Button == (int)MouseButtons.Left)  // 左ボタン
+                if (e.Button == MouseButtons.Left)  // 左ボタン
                 {
                     // A new left drag stops any inertial spin.
                     m_angleX = 0;
@@ -193,7 +193,7 @@ namespace MiraTo.D3Viewer.Core
 
                     m_isRotate = true;
                 }
-                else if ((int)e.Button == (int)MouseButtons.Right)  // 右ボタン
+                else if (e.Button == MouseButtons.Right)  // 右ボタン
                 {
                     m_isTranslate = true;
                 }

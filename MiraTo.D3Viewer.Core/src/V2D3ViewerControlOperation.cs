@@ -140,7 +140,7 @@ namespace MiraTo.D3Viewer.Core
                 m_oldX = e.X;
                 m_oldY = e.Y;
 
-                if ((MouseButtons)e.Button == MouseButtons.Left)
+                if (e.Button == MouseButtons.Left)
                 {
                     // A new left press stops any continuous spin.
                     m_angleX = 0;
@@ -148,7 +148,7 @@ namespace MiraTo.D3Viewer.Core
                     m_isRotate = true;
                 }
 
-                else if ((MouseButtons)e.Button == MouseButtons.Right)
+                else if (e.Button == MouseButtons.Right)
                 {
                     m_isTranslate = true;
                 }
