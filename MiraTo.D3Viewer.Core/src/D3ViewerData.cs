@@ -528,7 +528,7 @@ namespace MiraTo.D3Viewer.Core {
 
             // Only the exact OlsFormatDependentData type is checked, so a derived type counts as
             // having heights.
-            if ((!((object)FormatDependentData).GetType().Equals(typeof(OlsFormatDependentData)))) {
+            if ((!FormatDependentData.GetType().Equals(typeof(OlsFormatDependentData)))) {
                 return false; 
             }
 

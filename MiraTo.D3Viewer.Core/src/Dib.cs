@@ -28,7 +28,7 @@ namespace MiraTo.D3Viewer.Core
 
 		private unsafe Dib()
 		{
-			this.m_hDib = (HDIB__*)(null);
+			this.m_hDib = null;
 			this.Change = null;
 		}
 
@@ -46,10 +46,10 @@ namespace MiraTo.D3Viewer.Core
 
 		public unsafe virtual void Dispose()
 		{
-			if (this.m_hDib != (HDIB__*)(null))
+			if (this.m_hDib != null)
 			{
 				Module.GlobalFree(this.m_hDib);
-				this.m_hDib = (HDIB__*)(null);
+				this.m_hDib = null;
 			}
 		}
 
@@ -106,7 +106,7 @@ namespace MiraTo.D3Viewer.Core
 			{
 				sbyte* lpDIB;
 				IntPtr hBits = IntPtr.Zero;
-				if (this.m_hDib != (HDIB__*)(null))
+				if (this.m_hDib != null)
 				{
 					lpDIB = (sbyte*)(Module.GlobalLock(this.m_hDib));
 					IntPtr hFound;
@@ -601,7 +601,7 @@ namespace MiraTo.D3Viewer.Core
 
 		internal SectionData GetSectionData(Point ptStart, System.Drawing.Point ptEnd)
 		{
-			return this.GetSectionData((int)ptStart.X, (int)ptStart.Y, (int)ptEnd.X, (int)ptEnd.Y);
+			return this.GetSectionData(ptStart.X, ptStart.Y, ptEnd.X, ptEnd.Y);
 		}
 
 		/// <summary>
@@ -793,7 +793,7 @@ namespace MiraTo.D3Viewer.Core
 
 			// The fields are set before this check, so a failed allocation leaves a zero handle
 			// that Dispose skips.
-			if (this.m_hDib == (HDIB__*)(null))
+			if (this.m_hDib == null)
 			{
 				throw (new System.OutOfMemoryException());
 			}

@@ -464,7 +464,7 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
 
 		// The first DWORD is the header size, so adding it skips the header whichever header kind
 		// is present.
-		return (sbyte*)(lpbi + wPalSize + ((uint *)lpbi)[0]);
+		return lpbi + wPalSize + ((uint *)lpbi)[0];
 
 	}
 
@@ -490,8 +490,8 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
 		if (((uint *)lpbi)[0] == 40)
 		{
 			// The ushort cast keeps only the low 16 bits of biClrUsed.
-			if ((int)(uint)((BITMAPINFOHEADER *)lpbi)->biClrUsed != 0)
-				return (ushort)(uint)((BITMAPINFOHEADER *)lpbi)->biClrUsed;
+			if (((BITMAPINFOHEADER *)lpbi)->biClrUsed != 0)
+				return (ushort)((BITMAPINFOHEADER *)lpbi)->biClrUsed;
 			wBitCount = ( (BITMAPINFOHEADER *)lpbi)->biBitCount;
 		}
 		else

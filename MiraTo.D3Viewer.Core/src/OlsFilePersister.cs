@@ -138,8 +138,8 @@ namespace MiraTo.D3Viewer.Core
 			// These start at the opposite extremes, so the first pixel sets both.
 			int minValue = 65535;
 			int maxValue = 0;
-			int width = (int)srcDib.Size.Width;
-			int height = (int)srcDib.Size.Height;
+			int width = srcDib.Size.Width;
+			int height = srcDib.Size.Height;
 			ushort* srcBits = (ushort*)srcDib.DibBits.ToPointer();
 			int pixelCount = height * width;
 			if (0 < pixelCount)

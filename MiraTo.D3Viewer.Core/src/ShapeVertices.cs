@@ -147,8 +147,8 @@ namespace MiraTo.D3Viewer.Core
                 m_xList.Add(right);
             }
             m_yList = new ArrayList();
-            double divideY = (double)data.ModelData.ImageHeight / (double)(data.ApplicationData.DivideCountY);
-            for (double posY = 0.0D; posY <= (double)data.ModelData.ImageHeight; posY += divideY)
+            double divideY = data.ModelData.ImageHeight / (double)(data.ApplicationData.DivideCountY);
+            for (double posY = 0.0D; posY <= data.ModelData.ImageHeight; posY += divideY)
             {
                 int y1 = (int)posY;
                 if (clippingBounds.Contains(clippingBounds.Left, y1))
