@@ -39,8 +39,7 @@ namespace MiraTo.D3Viewer.Core
 
 		public Dib(int iWidth, int iHeight, ImageTypes enmType) : this()
 		{
-			Size szImage = default(Size);
-			szImage = new Size(iWidth, iHeight);
+			Size szImage = new Size(iWidth, iHeight);
 			this.Alloc(szImage, enmType);
 		}
 
@@ -94,9 +93,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			get
 			{
-				IntPtr hDib = default(IntPtr);
-				hDib = (IntPtr)(this.m_hDib);
-				return hDib;
+				return (IntPtr)(this.m_hDib);
 			}
 		}
 
@@ -109,11 +106,7 @@ namespace MiraTo.D3Viewer.Core
 				if (this.m_hDib != null)
 				{
 					lpDIB = (sbyte*)(Module.GlobalLock(this.m_hDib));
-					IntPtr hFound;
-					sbyte* pFound = Module.FindDIBBits(lpDIB);
-					hFound = default(IntPtr);
-					hFound = (IntPtr)(pFound);
-					hBits = hFound;
+					hBits = (IntPtr)Module.FindDIBBits(lpDIB);
 					Module.GlobalUnlock(lpDIB);
 				}
 				return hBits;
@@ -124,9 +117,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			get
 			{
-				int size = 0;
-				size = (this.m_size.Height * this.m_size.Width * this.m_iBytes) * this.m_iRGBPlane;
-				return size;
+				return (this.m_size.Height * this.m_size.Width * this.m_iBytes) * this.m_iRGBPlane;
 			}
 		}
 
@@ -146,22 +137,17 @@ namespace MiraTo.D3Viewer.Core
 			Dib dib = this.ToRGB24();
 			int iScanSize;
 			IntPtr hScan;
-			IntPtr hDibBits;
 			IntPtr hBits;
 			Rectangle rcLock;
-			rcLock = default(Rectangle);
 			rcLock = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
 			bmpdata = bitmap.LockBits(rcLock, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 			try
 			{
-				IntPtr hScan0;
-				hDibBits = dib.DibBits;
-				hBits = hDibBits;
+				hBits = dib.DibBits;
 				// The source rows are read bottom-up: pBits starts at the last row of the DIB and
 				// steps back one row per output scan line, so the GDI+ bitmap comes out top-down.
 				pBits = (byte*)((bitmap.Height - 1) * bitmap.Width * 3 + (long)hBits.ToPointer());
-				hScan0 = bmpdata.Scan0;
-				hScan = hScan0;
+				hScan = bmpdata.Scan0;
 				pDib = (byte*)(hScan.ToPointer());
 				// GDI+ scan lines are padded to a multiple of 4 bytes; GetScanSize gives that
 				// stride for 24-bit rows.
@@ -209,20 +195,15 @@ namespace MiraTo.D3Viewer.Core
 			Dib dib = new Dib(image.Width, image.Height, ImageTypes.RGB24);
 			int iScanSize;
 			IntPtr hBits;
-			IntPtr hDibBits;
 			IntPtr hScan;
 			Rectangle rcLock;
-			rcLock = default(Rectangle);
 			rcLock = new Rectangle(0, 0, image.Width, image.Height);
 			bmpdata = image.LockBits(rcLock, ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 			try
 			{
-				IntPtr hScan0;
-				hScan0 = bmpdata.Scan0;
-				hScan = hScan0;
+				hScan = bmpdata.Scan0;
 				pDib = (byte*)(hScan.ToPointer());
-				hDibBits = dib.DibBits;
-				hBits = hDibBits;
+				hBits = dib.DibBits;
 				// The mirror of CreateBitmap: GDI+ rows are read top-down and written into the DIB
 				// from its last row upwards, with bytes 0 and 2 swapped.
 				pBitmap = (byte*)((image.Height - 1) * image.Width * 3 + (long)hBits.ToPointer());
@@ -785,8 +766,7 @@ namespace MiraTo.D3Viewer.Core
 			this.m_hDib = Module.NewDIB(szImage.Width, szImage.Height, iDIBType);
 			this.m_size = szImage;
 			this.m_enmImageType = enmType;
-			ImageBitInfo iib = default(ImageBitInfo);
-			iib = GetImageBitInfo(enmType);
+			ImageBitInfo iib = GetImageBitInfo(enmType);
 			this.m_iRGBPlane = iib.iRGBPlane;
 			this.m_iBitCount = iib.iBitCount;
 			this.m_iBytes = iib.iBytes;
