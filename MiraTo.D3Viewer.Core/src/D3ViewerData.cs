@@ -370,12 +370,10 @@ namespace MiraTo.D3Viewer.Core {
             get
              {
                 if (ApplicationData.Smoothing) {
-                    IntPtr pSmoothedData = ModelData.HeightData.SmoothedData;
-                    return pSmoothedData;
+                    return ModelData.HeightData.SmoothedData;
 
                 }
-                IntPtr pData = ModelData.HeightData.Data;
-                return pData;
+                return ModelData.HeightData.Data;
             }
         
         }
@@ -428,9 +426,7 @@ namespace MiraTo.D3Viewer.Core {
         public unsafe int GetHeight(int x, int y) {
             // Height returns the smoothed buffer while smoothing is on, so the value read follows
             // the current smoothing setting.
-            IntPtr pHeight = this.Height;
-
-            ushort* pData = (ushort*)pHeight.ToPointer();
+            ushort* pData = (ushort*)this.Height.ToPointer();
             return *(pData + ((ModelData.ImageHeight - y - 1) * ModelData.ImageWidth + x));
 
         }
@@ -459,8 +455,7 @@ namespace MiraTo.D3Viewer.Core {
                 // index (int)(255 * 0.5) = 127. A value above 1 or below 0 indexes outside the
                 // palette.
                 int index = (int)((ApplicationData.PseudoPalette.Length - 1) * height);
-                Color c = ApplicationData.PseudoPalette[index];
-                return c;
+                return ApplicationData.PseudoPalette[index];
             }
         }
 
@@ -476,8 +471,7 @@ namespace MiraTo.D3Viewer.Core {
                 return D3Utility.GetColor(ApplicationData.D2PseudoColor, height);
             } else {
                 int index = (int)((ApplicationData.D2PseudoPalette.Length - 1) * height);
-                Color c = ApplicationData.D2PseudoPalette[index];
-                return c;
+                return ApplicationData.D2PseudoPalette[index];
             }
         }
 
@@ -708,8 +702,7 @@ namespace MiraTo.D3Viewer.Core {
             }
 
             // テクスチャが存在しない場合などは、大きさが一致しないことになるため
-            Size imgsize = m_currentD2Dib.Size;
-            if (size == imgsize) {
+            if (size == m_currentD2Dib.Size) {
 
                 SetCurrentD2Image(m_currentD2Dib.CreateBitmap());
 

@@ -87,9 +87,7 @@ namespace MiraTo.D3Viewer.Core
 		public Size ImageSize
 		{
 			get{
-				Size size = new Size();
-				size = new Size(m_iImageWidth, m_iImageHeight);
-				return size;
+				return new Size(m_iImageWidth, m_iImageHeight);
 			}
 		}
 

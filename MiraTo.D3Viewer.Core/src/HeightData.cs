@@ -70,8 +70,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			get
 			{
-				IntPtr hData = m_dib.DibBits;
-				return hData;
+				return m_dib.DibBits;
 			}
 		}
 
@@ -166,9 +165,7 @@ namespace MiraTo.D3Viewer.Core
 		/// </summary>
 		private unsafe ushort GetHeight(ushort* pHeight, int x, int y, int width)
 		{
-			ushort r;
-			r = *(pHeight + ((ImageHeight - y - 1) * width) + x);
-			return r;
+			return *(pHeight + ((ImageHeight - y - 1) * width) + x);
 		}
 
 		public int GetHeight(Point pt)

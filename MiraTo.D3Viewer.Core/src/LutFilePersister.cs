@@ -55,8 +55,7 @@ namespace MiraTo.D3Viewer.Core
                     fsTarget.Seek(i + count * 2, SeekOrigin.Begin);
                     int b = fsTarget.ReadByte();
 
-                    Color colorT = Color.FromArgb(r, g, b);
-                    colors[i] = colorT;
+                    colors[i] = Color.FromArgb(r, g, b);
                 }
 
             }

@@ -6,11 +6,8 @@ namespace MiraTo.D3Viewer.Core
 		{
 			get
 			{
-				System.Drawing.Color result;
 				// This is opaque dark blue, with red 0, green 0 and blue 128.
-				System.Drawing.Color color = System.Drawing.Color.FromArgb(0, 0, 128);
-				result = color;
-				return result;
+				return System.Drawing.Color.FromArgb(0, 0, 128);
 			}
 		}
 

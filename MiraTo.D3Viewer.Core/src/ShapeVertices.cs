@@ -138,13 +138,11 @@ namespace MiraTo.D3Viewer.Core
             // covers the whole clipped area even when the edges fall between cells.
             if (m_xList.Count == 0 || GeneralUtility.GetInteger(m_xList, 0) != clippingBounds.Left)
             {
-                int left = clippingBounds.Left;
-                m_xList.Insert(0, left);
+                m_xList.Insert(0, clippingBounds.Left);
             }
             if (GeneralUtility.GetInteger(m_xList, m_xList.Count - 1) != clippingBounds.Right - 1)
             {
-                int right = clippingBounds.Right - 1;
-                m_xList.Add(right);
+                m_xList.Add(clippingBounds.Right - 1);
             }
             m_yList = new ArrayList();
             double divideY = data.ModelData.ImageHeight / (double)(data.ApplicationData.DivideCountY);
@@ -159,13 +157,11 @@ namespace MiraTo.D3Viewer.Core
             // The same edge rule applies to rows, using Top and Bottom-1.
             if (m_yList.Count == 0 || GeneralUtility.GetInteger(m_yList, 0) != clippingBounds.Top)
             {
-                int top = clippingBounds.Top;
-                m_yList.Insert(0, top);
+                m_yList.Insert(0, clippingBounds.Top);
             }
             if (GeneralUtility.GetInteger(m_yList, m_yList.Count - 1) != clippingBounds.Bottom - 1)
             {
-                int bottom = clippingBounds.Bottom - 1;
-                m_yList.Add(bottom);
+                m_yList.Add(clippingBounds.Bottom - 1);
             }
             m_vertices = new ArrayList();
             for (int xIndex = 0; xIndex < Width; xIndex++)
