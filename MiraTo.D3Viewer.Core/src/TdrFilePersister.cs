@@ -114,23 +114,22 @@ namespace MiraTo.D3Viewer.Core
 			Size sizeZero = new Size(0,0);
 			D3ViewerData data = new D3ViewerData(sizeDib, dibTexture, null, sizeZero,true);
             data.FileName = fileName;
-            D3ViewerData svdat = data;
-			svdat.ModelData.Calibration = xCal;
+			data.ModelData.Calibration = xCal;
 			// Both unit strings are read as null-terminated UTF-16 despite the sbyte pointer type.
-			svdat.ModelData.CalibrationUnit = System.Runtime.InteropServices.Marshal.PtrToStringUni(new IntPtr(xUnit));
-			svdat.ModelData.GCalibration = zCal;
-			svdat.ModelData.GCalibrationUnit = Marshal.PtrToStringUni(new IntPtr(zUnit));
+			data.ModelData.CalibrationUnit = System.Runtime.InteropServices.Marshal.PtrToStringUni(new IntPtr(xUnit));
+			data.ModelData.GCalibration = zCal;
+			data.ModelData.GCalibrationUnit = Marshal.PtrToStringUni(new IntPtr(zUnit));
 			// The height DIB is wrapped after construction because the constructor was given null
 			// for it.
-			svdat.ModelData.HeightData = new HeightData(heightData);
-			svdat.ApplicationData.D3DispMode = DisplayMethods.Texture;
-			svdat.ApplicationData.D2DispMode = DisplayMethods.Texture;
-			svdat.EndUpdate();
+			data.ModelData.HeightData = new HeightData(heightData);
+			data.ApplicationData.D3DispMode = DisplayMethods.Texture;
+			data.ApplicationData.D2DispMode = DisplayMethods.Texture;
+			data.EndUpdate();
 
 			TdrFormatDependentData svFdd = new TdrFormatDependentData();
 			// The raw integer is cast without checking; undefined values pass through unchanged.
 			svFdd.DataStatus = (TdrFormatDependentData.D3DataStatus)compType;
-			svdat.FormatDependentData = svFdd;
+			data.FormatDependentData = svFdd;
 
 			return data;
 		}
