@@ -127,10 +127,10 @@ namespace MiraTo.D3Viewer.Core
 			int i;
 			byte* pDib;
 			byte* pBits;
-			int tScanSize;
+			int offset;
 			byte* pDibScan;
 			byte* pBitsScan;
-			int youso;
+			int y;
 			BitmapData bmpdata;
 			// A 24-bit copy is made first so the loop below only handles one layout; it is
 			// disposed in the finally block.
@@ -152,15 +152,15 @@ namespace MiraTo.D3Viewer.Core
 				// GDI+ scan lines are padded to a multiple of 4 bytes; GetScanSize gives that
 				// stride for 24-bit rows.
 				iScanSize = GetScanSize(bitmap.Width);
-				youso = 0;
-				while(youso < bitmap.Height)
+				y = 0;
+				while(y < bitmap.Height)
 				{
 					i = 0;
 					while (i < bitmap.Width)
 					{
-						tScanSize = i * 3;
-						pBitsScan = ((byte*)((long)pBits + tScanSize));
-						pDibScan = ((byte*)((long)pDib + tScanSize));
+						offset = i * 3;
+						pBitsScan = ((byte*)((long)pBits + offset));
+						pDibScan = ((byte*)((long)pDib + offset));
 						*pDibScan = *(byte*)((long)pBitsScan + 2);
 						*(sbyte*)((long)pDibScan + 1) = *(sbyte*)((long)pBitsScan + 1);
 						*(sbyte*)((long)pDibScan + 2) = *(sbyte*)pBitsScan;
@@ -170,7 +170,7 @@ namespace MiraTo.D3Viewer.Core
 					// taken to hold unpadded rows.
 					pBits = ((byte*)(bitmap.Width * (-3) + (long)pBits));
 					pDib = ((byte*)(iScanSize + (long)pDib));
-					youso += 1;
+					y += 1;
 				}
 			}
 			finally
@@ -187,10 +187,10 @@ namespace MiraTo.D3Viewer.Core
 			int i;
 			byte* pDib;
 			byte* pBitmap;
-			int tScanSize;
+			int offset;
 			byte* pDibScan;
 			byte* pBitmapScan;
-			int youso;
+			int y;
 			BitmapData bmpdata;
 			Dib dib = new Dib(image.Width, image.Height, ImageTypes.RGB24);
 			int iScanSize;
@@ -208,15 +208,15 @@ namespace MiraTo.D3Viewer.Core
 				// from its last row upwards, with bytes 0 and 2 swapped.
 				pBitmap = (byte*)((image.Height - 1) * image.Width * 3 + (long)hBits.ToPointer());
 				iScanSize = GetScanSize(image.Width);
-				youso = 0;
-				while(youso < image.Height)
+				y = 0;
+				while(y < image.Height)
 				{
 					i = 0;
 					while (i < image.Width)
 					{
-						tScanSize = i * 3;
-						pDibScan = ((byte*)((long)pDib + tScanSize));
-						pBitmapScan = ((byte*)((long)pBitmap + tScanSize));
+						offset = i * 3;
+						pDibScan = ((byte*)((long)pDib + offset));
+						pBitmapScan = ((byte*)((long)pBitmap + offset));
 						*pBitmapScan = *(byte*)((long)pDibScan + 2);
 						*(sbyte*)((long)pBitmapScan + 1) = *(sbyte*)((long)pDibScan + 1);
 						*(sbyte*)((long)pBitmapScan + 2) = *(sbyte*)pDibScan;
@@ -224,7 +224,7 @@ namespace MiraTo.D3Viewer.Core
 					}
 					pDib = ((byte*)(iScanSize + (long)pDib));
 					pBitmap = ((byte*)(image.Width * (-3) + (long)pBitmap));
-					youso += 1;
+					y += 1;
 				}
 			}
 			finally
@@ -592,8 +592,8 @@ namespace MiraTo.D3Viewer.Core
 		{
 			int dx = Math.Abs(x2 - x1);
 			int dy = Math.Abs(y2 - y1);
-			int sx = LSing(x2 - x1);
-			int sy = LSing(y2 - y1);
+			int sx = Sign(x2 - x1);
+			int sy = Sign(y2 - y1);
 			bool bXTarget = dx >= dy;
 			SectionData data = new SectionData(Math.Max(dx, dy) + 1, bXTarget);
 			int x = x1;
@@ -713,7 +713,7 @@ namespace MiraTo.D3Viewer.Core
 		/// <summary>
 		/// Returns the sign of x: -1, 0 or 1.
 		/// </summary>
-		private static int LSing(int x)
+		private static int Sign(int x)
 		{
 			int result;
 			if (x < 0)

@@ -105,7 +105,7 @@ namespace MiraTo.D3Viewer.Core
 			// read outside the image there.
 			for (int h = 0; h < points; h++)
 			{
-				int pp = width - 1 - h;
+				int xRight = width - 1 - h;
 				for (int x = 0; x < width; x++)
 				{
 					SetHeightValue(GetHeight(pDibBits, x, h, width), pSmoothedData, x, h, width);
@@ -114,7 +114,7 @@ namespace MiraTo.D3Viewer.Core
 				for (int y = 0; y < height; y++)
 				{
 					SetHeightValue(GetHeight(pDibBits, h, y, width), pSmoothedData, h, y, width);
-					SetHeightValue(GetHeight(pDibBits, pp, y, width), pSmoothedData, pp, y, width);
+					SetHeightValue(GetHeight(pDibBits, xRight, y, width), pSmoothedData, xRight, y, width);
 				}
 			}
 

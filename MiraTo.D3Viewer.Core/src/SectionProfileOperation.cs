@@ -239,7 +239,7 @@ namespace MiraTo.D3Viewer.Core
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void mniHerizontal_Click(object sender, System.EventArgs e)
+        private void mniHorizontal_Click(object sender, System.EventArgs e)
         {
             m_mode = SectionProfileDrawMode.Horizontal;
             m_dragging = false;

@@ -43,11 +43,11 @@ namespace MiraTo.D3Viewer.Core
             // The grid starts at the clipping edge, so the cell holding the point is looked up in
             // the lists.
             double dividedX = x;
-            int index1 = GetCellIndex(m_xList, x);
+            int xIndex = GetCellIndex(m_xList, x);
             double dividedY = y;
-            int index2 = GetCellIndex(m_yList, y);
-            Point point1 = GetModelPoint(index1, index2);
-            Point modelPoint = GetModelPoint(index1 + 1, index2 + 1);
+            int yIndex = GetCellIndex(m_yList, y);
+            Point point1 = GetModelPoint(xIndex, yIndex);
+            Point modelPoint = GetModelPoint(xIndex + 1, yIndex + 1);
             double baseX;
             double baseY;
             double sideX;
@@ -75,9 +75,9 @@ namespace MiraTo.D3Viewer.Core
                 otherX = modelPoint.X;
                 otherY = point1.Y;
             }
-            double modelPointHeight = m_data.GetClippedHeight((int)baseX, (int)baseY);
-            double modelPointHeight2 = m_data.GetClippedHeight((int)sideX, (int)sideY);
-            double modelPointHeight3 = m_data.GetClippedHeight((int)otherX, (int)otherY);
+            double baseHeight = m_data.GetClippedHeight((int)baseX, (int)baseY);
+            double sideHeight = m_data.GetClippedHeight((int)sideX, (int)sideY);
+            double otherHeight = m_data.GetClippedHeight((int)otherX, (int)otherY);
             double dyOther = otherY - baseY;
             double dxSide = sideX - baseX;
             double dySide = sideY - baseY;
@@ -88,9 +88,9 @@ namespace MiraTo.D3Viewer.Core
             double denominator = dxSide * dyOther - dxOther * dySide;
             if (denominator != 0.0)
             {
-                double dhOther = modelPointHeight3 - modelPointHeight;
-                double dhSide = modelPointHeight2 - modelPointHeight;
-                interpolatedZ = (int)(modelPointHeight - ((dhSide * dxOther - dhOther * dxSide) * (dividedY - baseY) + (dhOther * dySide - dhSide * dyOther) * (dividedX - baseX)) / denominator);
+                double dhOther = otherHeight - baseHeight;
+                double dhSide = sideHeight - baseHeight;
+                interpolatedZ = (int)(baseHeight - ((dhSide * dxOther - dhOther * dxSide) * (dividedY - baseY) + (dhOther * dySide - dhSide * dyOther) * (dividedX - baseX)) / denominator);
             }
             else
             {

@@ -126,10 +126,10 @@ namespace MiraTo.D3Viewer.Core
 			data.ApplicationData.D2DispMode = DisplayMethods.Texture;
 			data.EndUpdate();
 
-			TdrFormatDependentData svFdd = new TdrFormatDependentData();
+			TdrFormatDependentData fdd = new TdrFormatDependentData();
 			// The raw integer is cast without checking; undefined values pass through unchanged.
-			svFdd.DataStatus = (TdrFormatDependentData.D3DataStatus)compType;
-			data.FormatDependentData = svFdd;
+			fdd.DataStatus = (TdrFormatDependentData.D3DataStatus)compType;
+			data.FormatDependentData = fdd;
 
 			return data;
 		}
