@@ -379,11 +379,11 @@ namespace MiraTo.D3Viewer.Core
                     Point start = m_d2Control.ModelToScreen(m_verticalRoi.Start);
 
                     // Hit tolerance is under 5 screen pixels from the line.
-                    return Math.Abs(point.X - start.X) < 5;
+                    return Math.Abs(point.X - start.X) < SectionProfileConstants.OnLineMargin;
                 case SectionProfileDrawMode.Horizontal:
                     start = m_d2Control.ModelToScreen(m_horizontalRoi.Start);
 
-                    return Math.Abs(point.Y - start.Y) < 5;
+                    return Math.Abs(point.Y - start.Y) < SectionProfileConstants.OnLineMargin;
                 default:
                     return false;
             }
