@@ -675,7 +675,7 @@ public static extern unsafe tiff* TIFFOpen(sbyte* fileName, sbyte* mode);
 	{
 		*pRed = height;
 		*pGreen = height;
-		*pBlue  = 0.0f;
+		*pBlue  = 0.0;
 	}
 
     /// <summary>
