@@ -216,8 +216,7 @@ namespace MiraTo.D3Viewer.Core
                 {
                     do
                     {
-                        ushort code = str[index];
-                        this.SetupFont((char)code);
+                        this.SetupFont(str[index]);
                         index++;
                     }
                     while (index < length);
@@ -309,8 +308,7 @@ namespace MiraTo.D3Viewer.Core
                 {
                     do
                     {
-                        ushort code = str[index];
-                        this.DisposeFont((char)code);
+                        this.DisposeFont(str[index]);
                         index++;
                     }
                     while (index < length);
@@ -413,9 +411,9 @@ namespace MiraTo.D3Viewer.Core
         public virtual void SetMaterialColor(Color color)
         {
             // Dividing by 255 maps full intensity 255 to 1.0.
-            double red = ((uint)color.R) / 255.0;
-            double green = ((uint)color.G) / 255.0;
-            double blue = ((uint)color.B) / 255.0;
+            double red = color.R / 255.0;
+            double green = color.G / 255.0;
+            double blue = color.B / 255.0;
 
             Module.glColor3d(red, green, blue);
         }
@@ -488,8 +486,7 @@ namespace MiraTo.D3Viewer.Core
                 height = m_data.ApplicationData.ClippingData.MaxY;
             }
 
-            var rect = new Rectangle(x, y, width - x + 1, height - y + 1);
-            return rect;
+            return new Rectangle(x, y, width - x + 1, height - y + 1);
         }
 
         /// <summary>
@@ -510,8 +507,7 @@ namespace MiraTo.D3Viewer.Core
             z = Math.Max(z, 0);
             z = Math.Min(z, 65535);
 
-            var point3D = new Point3D(m_xTable[x], m_yTable[y], m_zTable[z]);
-            return point3D;
+            return new Point3D(m_xTable[x], m_yTable[y], m_zTable[z]);
         }
 
         /// <summary>
@@ -579,9 +575,7 @@ namespace MiraTo.D3Viewer.Core
         {
             if (m_hglRenderingContext != null)
             {
-                var changedData = e.ChangedData;
-
-                switch (changedData)
+                switch (e.ChangedData)
                 {
                     case D3ViewerModelChangedData.Calibration:
                     case D3ViewerModelChangedData.CalibrationUnit:
@@ -626,9 +620,7 @@ namespace MiraTo.D3Viewer.Core
         {
             if (m_hglRenderingContext != null)
             {
-                var changedData = e.ChangedData;
-
-                switch (changedData)
+                switch (e.ChangedData)
                 {
                     case D3ViewerApplicationChangedData.ClippingData:
                         SetupRatio();
