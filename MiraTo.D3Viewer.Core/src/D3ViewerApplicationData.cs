@@ -108,17 +108,17 @@ namespace MiraTo.D3Viewer.Core {
 			m_bD3DispArrow = true;
 			m_bD3AxesHideText = true;
 			m_axesNumberAutoMove = true;
-			m_graduationXDivide = 5;
-			m_graduationYDivide = 4;
-			m_graduationZDivide = 2;
+			m_graduationXDivide = D3ViewerConstants.GraduationXDivide;
+			m_graduationYDivide = D3ViewerConstants.GraduationYDivide;
+			m_graduationZDivide = D3ViewerConstants.GraduationZDivide;
 			// The analysis position arrays always start with three entries, and Clone copies them
 			// by length.
 			m_bAnalysisPosLockFlag = new bool[0x3];
 			m_iAnalysisPosLock = new int[0x3];
-			m_pseudoColor = PseudoColors.Rainbow;
-			m_d2PseudoColor = PseudoColors.Rainbow;
-			m_divideCountX = 100;
-			m_divideCountY = 100;
+			m_pseudoColor = D3ViewerConstants.DefaultPseudoColor;
+			m_d2PseudoColor = D3ViewerConstants.DefaultPseudoColor;
+			m_divideCountX = D3ViewerConstants.DefaultDivideCount;
+			m_divideCountY = D3ViewerConstants.DefaultDivideCount;
 			m_enablePerspective = true;
 			m_meshEnable = false;
 			m_meshDivideCountX = 10;
