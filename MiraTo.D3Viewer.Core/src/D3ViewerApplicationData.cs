@@ -443,7 +443,7 @@ namespace MiraTo.D3Viewer.Core {
 		/// BackgroundColor を取得または設定する。
 		/// </summary>
 		public Color BackgroundColor { // 背景色
-			get { Color Result = m_clrBackgroundColor; return Result; }
+			get { return m_clrBackgroundColor; }
 			set {
 				m_clrBackgroundColor = value;
 				FireChange(D3ViewerApplicationChangedData.BackgroundColor);
@@ -454,8 +454,7 @@ namespace MiraTo.D3Viewer.Core {
 			get {
 				// Each RGB channel is inverted and alpha is forced to opaque. For example, (30,
 				// 200, 255) becomes (225, 55, 0).
-				Color Result = Color.FromArgb(255 - this.BackgroundColor.R, 255 - this.BackgroundColor.G, 255 - this.BackgroundColor.B);
-				return Result;
+				return Color.FromArgb(255 - this.BackgroundColor.R, 255 - this.BackgroundColor.G, 255 - this.BackgroundColor.B);
 			}
 		}
 
@@ -463,7 +462,7 @@ namespace MiraTo.D3Viewer.Core {
 		/// D2BackgroundColor を取得または設定する。
 		/// </summary>
 		public Color D2BackgroundColor { // 2D背景色
-			get { Color Result = m_clrD2BackgroundColor; return Result; }
+			get { return m_clrD2BackgroundColor; }
 			set {
 				m_clrD2BackgroundColor = value;
 				FireChange(D3ViewerApplicationChangedData.D2BackgroundColor);
@@ -520,7 +519,7 @@ namespace MiraTo.D3Viewer.Core {
 
 		Color m_scaleColor;
 		public Color ScaleColor { // スケール表示色
-			get { Color Result = m_scaleColor; return Result; }
+			get { return m_scaleColor; }
 			set {
 				m_scaleColor = value;
 				FireChange(D3ViewerApplicationChangedData.ScaleColor);
@@ -731,7 +730,7 @@ namespace MiraTo.D3Viewer.Core {
 		/// MeshColor を取得または設定する。
 		/// </summary>
 		public Color MeshColor { // MESH線カラー
-			get { Color Result = m_meshColor; return Result; }
+			get { return m_meshColor; }
 			set {
 				m_meshColor = value;
 				FireChange(D3ViewerApplicationChangedData.MeshColor);
@@ -809,7 +808,7 @@ namespace MiraTo.D3Viewer.Core {
 		/// </summary>
 		[Obsolete]
 		public Color SectionProfileColor {
-			get { Color Result = m_sectionProfileColor; return Result; }
+			get { return m_sectionProfileColor; }
 			set {
 				m_sectionProfileColor = value;
 				FireChange(D3ViewerApplicationChangedData.SectionProfileColor);
