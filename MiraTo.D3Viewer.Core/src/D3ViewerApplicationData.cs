@@ -1123,12 +1123,12 @@ namespace MiraTo.D3Viewer.Core {
 		/// Z 強調比を現在のモデルデータのサイズに合わせて最適化する。
 		/// </summary>
 		public void OptimizeRatioZ() {
-			double RatioXY = System.Math.Max(m_modelData.XSizeNM, m_modelData.YSizeNM);
+			double maxSizeXY = System.Math.Max(m_modelData.XSizeNM, m_modelData.YSizeNM);
 
 			// Z is exaggerated so the height range fills one third of the larger lateral extent.
 			// For example, X = 900 nm, Y = 600 nm and Z = 100 nm give 900 / 100 / 3 = 3.0. This
 			// assigns through the property, so a Change event fires.
-			this.D3RatioZ = RatioXY / m_modelData.ZSizeNM * (1.0 / 3.0);
+			this.D3RatioZ = maxSizeXY / m_modelData.ZSizeNM * (1.0 / 3.0);
 		}
 
 		/// <summary>
