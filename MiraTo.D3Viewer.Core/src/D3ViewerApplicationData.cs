@@ -113,8 +113,8 @@ namespace MiraTo.D3Viewer.Core {
 			m_graduationZDivide = D3ViewerConstants.GraduationZDivide;
 			// The analysis position arrays always start with three entries, and Clone copies them
 			// by length.
-			m_bAnalysisPosLockFlag = new bool[0x3];
-			m_iAnalysisPosLock = new int[0x3];
+			m_bAnalysisPosLockFlag = new bool[3];
+			m_iAnalysisPosLock = new int[3];
 			m_pseudoColor = D3ViewerConstants.DefaultPseudoColor;
 			m_d2PseudoColor = D3ViewerConstants.DefaultPseudoColor;
 			m_divideCountX = D3ViewerConstants.DefaultDivideCount;
@@ -141,7 +141,7 @@ namespace MiraTo.D3Viewer.Core {
 			m_d2ColorGuideLocation = new Point(0, 0);
 			// The default colour guide is 15 wide and 200 tall.
 			m_d2ColorGuideSize = new Size(new Point(15, 200));
-			m_perspectiveAngle = (D3ViewerConstants.DefaultPerspectiveAngle);
+			m_perspectiveAngle = D3ViewerConstants.DefaultPerspectiveAngle;
 
 			m_surfaceDrawingMethod = SurfaceDrawingMethods.VertexColor;
 			m_updating = false;
