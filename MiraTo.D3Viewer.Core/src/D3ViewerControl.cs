@@ -641,7 +641,7 @@ namespace MiraTo.D3Viewer.Core
 		private void application_Idle(object sender, EventArgs e)
 		{
 			//前回の描画から0.5秒後以内にD2Modelなどを描画する
-			if( Environment.TickCount < m_renderTime + 500 )
+			if( Environment.TickCount < m_renderTime + D3ViewerConstants.D2ModelDrawingTime )
 			{
 				DrawD2Model();
 			}
