@@ -490,7 +490,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			// height runs from 0 to 65535; height/32768 - 1 maps it to about -1..+1. For example 0
 			// gives -1, 32768 gives 0 and 65535 gives almost +1.
-			if( height < 0f || 65535f < height ) { throw new ArgumentOutOfRangeException(); }
+			if( height < 0 || 65535 < height ) { throw new ArgumentOutOfRangeException(); }
 
 			// The largest of the X, Y and Z sizes normalises the model to 1. If all three are 0 or
 			// less, modelSizeInv becomes infinity and the result is NaN or infinity.
@@ -521,7 +521,7 @@ namespace MiraTo.D3Viewer.Core
 		{
 			// 範囲の確認
 			if( ratio <= 0.0 ) { throw new ArgumentOutOfRangeException(); }
-			if( height < 0f || 65535f < height ) { throw new ArgumentOutOfRangeException(); }
+			if( height < 0 || 65535 < height ) { throw new ArgumentOutOfRangeException(); }
 
 			// モデルサイズ計算
 			double modelSize = Math.Max( 0.0, m_data.ModelData.XSizeNM );
