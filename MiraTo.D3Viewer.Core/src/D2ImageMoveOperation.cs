@@ -77,23 +77,23 @@ namespace MiraTo.D3Viewer.Core
 					// A band 5 pixels wide inside each edge resizes; corners take priority, and
 					// left beats right on narrow images. For example, with Left=100, a click at
 					// X=104 gives a left-edge resize.
-					if( leftDelta <= 5 )
+					if( leftDelta <= D2ViewerConstants.ResizeWidth )
 					{
-						if( topDelta <= 5 ) { m_dragMode = DragMode.SizeTopLeft; }
-						else if( bottomDelta <= 5 ) { m_dragMode = DragMode.SizeBottomLeft; }
+						if( topDelta <= D2ViewerConstants.ResizeWidth ) { m_dragMode = DragMode.SizeTopLeft; }
+						else if( bottomDelta <= D2ViewerConstants.ResizeWidth ) { m_dragMode = DragMode.SizeBottomLeft; }
 						else{ m_dragMode = DragMode.SizeLeft; }
 					}
-					else if( rightDelta <= 5 )
+					else if( rightDelta <= D2ViewerConstants.ResizeWidth )
 					{
-						if( topDelta <= 5 ) { m_dragMode = DragMode.SizeTopRight; }
-						else if( bottomDelta <= 5 ) { m_dragMode = DragMode.SizeBottomRight; }
+						if( topDelta <= D2ViewerConstants.ResizeWidth ) { m_dragMode = DragMode.SizeTopRight; }
+						else if( bottomDelta <= D2ViewerConstants.ResizeWidth ) { m_dragMode = DragMode.SizeBottomRight; }
 						else{ m_dragMode = DragMode.SizeRight; }
 					}
-					else if( topDelta <= 5 )
+					else if( topDelta <= D2ViewerConstants.ResizeWidth )
 					{
 						m_dragMode = DragMode.SizeTop;
 					}
-					else if( bottomDelta <= 5 )
+					else if( bottomDelta <= D2ViewerConstants.ResizeWidth )
 					{
 						m_dragMode = DragMode.SizeBottom;
 					}
@@ -216,21 +216,21 @@ namespace MiraTo.D3Viewer.Core
 				int topDelta = mouse.Y - m_d2Image.Top;
 				int rightDelta = m_d2Image.Right - mouse.X;
 				int bottomDelta = m_d2Image.Bottom - mouse.Y;
-				if( leftDelta <= 5 )
+				if( leftDelta <= D2ViewerConstants.ResizeWidth )
 				{
-					if( topDelta <= 5 ) { Cursor.Current = Cursors.SizeNWSE; }
-					else if( bottomDelta <= 5 ) { Cursor.Current = Cursors.SizeNESW; }
+					if( topDelta <= D2ViewerConstants.ResizeWidth ) { Cursor.Current = Cursors.SizeNWSE; }
+					else if( bottomDelta <= D2ViewerConstants.ResizeWidth ) { Cursor.Current = Cursors.SizeNESW; }
 					else { Cursor.Current = Cursors.SizeWE; }
 				}
-				else if( rightDelta <= 5 )
+				else if( rightDelta <= D2ViewerConstants.ResizeWidth )
 				{
-					if( topDelta <= 5 ) { Cursor.Current = Cursors.SizeNESW; }
-					else if( bottomDelta <= 5 ) { Cursor.Current = Cursors.SizeNWSE; }
+					if( topDelta <= D2ViewerConstants.ResizeWidth ) { Cursor.Current = Cursors.SizeNESW; }
+					else if( bottomDelta <= D2ViewerConstants.ResizeWidth ) { Cursor.Current = Cursors.SizeNWSE; }
 					else { Cursor.Current = Cursors.SizeWE; }
 				}
 				else
 				{
-					if( topDelta > 5 && bottomDelta > 5 ) { Cursor.Current = Cursors.SizeAll; }
+					if( topDelta > D2ViewerConstants.ResizeWidth && bottomDelta > D2ViewerConstants.ResizeWidth ) { Cursor.Current = Cursors.SizeAll; }
 					else { Cursor.Current = Cursors.SizeNS; }
 				}
 			}
