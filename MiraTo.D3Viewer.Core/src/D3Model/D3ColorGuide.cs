@@ -8,12 +8,6 @@ namespace MiraTo.D3Viewer.Core.D3Model
 	/// </summary>
     public class D3ColorGuide : D3ModelBase
     {
-        /// <summary>
-        /// These are the standard OpenGL enum values for the line and quad primitives.
-        /// </summary>
-        private const uint GL_LINES = 1;
-        private const uint GL_QUADS = 7;
-
         private D3ViewerData m_data;
         private IRenderer m_renderer;
 
@@ -222,7 +216,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
             // The four corners go clockwise or counter-clockwise around the rectangle, never
             // crossing it, as a quad requires.
-            Module.glBegin(GL_QUADS);
+            Module.glBegin(Gl.GL_QUADS);
             Module.glVertex3d(p1D3.X, p1D3.Y, p1D3.Z);
             Module.glVertex3d(p2D3.X, p2D3.Y, p2D3.Z);
             Module.glVertex3d(p3D3.X, p3D3.Y, p3D3.Z);
@@ -241,7 +235,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
             Point3D p1D3 = GetD3Point(p1);
             Point3D p2D3 = GetD3Point(p2);
 
-            Module.glBegin(GL_LINES);
+            Module.glBegin(Gl.GL_LINES);
             Module.glVertex3d(p1D3.X, p1D3.Y, p1D3.Z);
             Module.glVertex3d(p2D3.X, p2D3.Y, p2D3.Z);
             Module.glEnd();
