@@ -55,22 +55,16 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					{
 						// Quads are stacked from ModelZMin to ModelZMax in ColorGuideStep bands;
 						// the last band is clamped at ModelZMax.
-						for(double d = (double) D3ViewerConstants.ModelZMin; d <= (double)D3ViewerConstants.ModelZMax; d = (double) D3ViewerConstants.ColorGuideStep + d)
+						for(double d = D3ViewerConstants.ModelZMin; d <= D3ViewerConstants.ModelZMax; d = D3ViewerConstants.ColorGuideStep + d)
 						{
-							double next = Math.Min(d + (double)D3ViewerConstants.ColorGuideStep, (double)D3ViewerConstants.ModelZMax);
+							double next = Math.Min(d + D3ViewerConstants.ColorGuideStep, D3ViewerConstants.ModelZMax);
 
 							// Maps model Z in [-1, 1] to [0, 1] for GetColor; for example, d = 0
 							// gives 0.5.
-							Color color = m_data.GetColor((d + 1.0) * 0.5);
-							Color lowerColor = color;
-							Color lowerMaterial = lowerColor;
-							m_openGL.SetMaterialColor(lowerMaterial);
+							m_openGL.SetMaterialColor(m_data.GetColor((d + 1.0) * 0.5));
 							m_openGL.SetVertex(D3ViewerConstants.ColorGuideLeft, D3ViewerConstants.ColorGuideY, d);
 							m_openGL.SetVertex(D3ViewerConstants.ColorGuideRight, D3ViewerConstants.ColorGuideY, d);
-							Color nextColor = m_data.GetColor((next + 1.0) * 0.5);
-							Color upperColor = nextColor;
-							Color upperMaterial = upperColor;
-							m_openGL.SetMaterialColor(upperMaterial);
+							m_openGL.SetMaterialColor(m_data.GetColor((next + 1.0) * 0.5));
 							m_openGL.SetVertex(D3ViewerConstants.ColorGuideRight, D3ViewerConstants.ColorGuideY, next);
 							m_openGL.SetVertex(D3ViewerConstants.ColorGuideLeft, D3ViewerConstants.ColorGuideY, next);
 						}
