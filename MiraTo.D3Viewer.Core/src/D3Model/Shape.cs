@@ -300,13 +300,10 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			this.m_openGL.SetTexturePoint(d2Point);
 			if (colored)
 			{
-				Color color = this.m_data.GetColor((int)height);
-				Color heightColor = color;
-				Color materialColor = heightColor;
-				this.m_openGL.SetMaterialColor(materialColor);
+				this.m_openGL.SetMaterialColor(this.m_data.GetColor(height));
 			}
 			// vertex is a local copy, so scaling Z here does not change the stored vertex.
-			vertex.Z = (double)m_data.ApplicationData.D3RatioZ * vertex.Z;
+			vertex.Z = m_data.ApplicationData.D3RatioZ * vertex.Z;
 			this.m_openGL.SetVertex(vertex);
 		}
 
@@ -372,23 +369,16 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
 			if (colored)
 			{
-				Color color = this.m_data.GetColor(height);
-				Color heightColor = color;
-				Color materialColor = heightColor;
-				this.m_openGL.SetMaterialColor(materialColor);
+				this.m_openGL.SetMaterialColor(this.m_data.GetColor(height));
 			}
 			else
 			{
-				Color white = Color.White;
-				Color whiteColor = white;
-				Color materialColor = whiteColor;
-				this.m_openGL.SetMaterialColor(materialColor);
+				this.m_openGL.SetMaterialColor(Color.White);
 			}
 
 			// The height is converted to 3D space before the D3RatioZ exaggeration is applied.
-			Point3D model3DPoint = this.m_openGL.ModelToD3(new MiraTo.D2Model.Roi.Point3(point.X, point.Y, height));
-			Point3D vertex = model3DPoint;
-			vertex.Z = (double)m_data.ApplicationData.D3RatioZ * vertex.Z;
+			Point3D vertex = this.m_openGL.ModelToD3(new MiraTo.D2Model.Roi.Point3(point.X, point.Y, height));
+			vertex.Z = m_data.ApplicationData.D3RatioZ * vertex.Z;
 			this.m_openGL.SetVertex(vertex);
 		}
 	}
