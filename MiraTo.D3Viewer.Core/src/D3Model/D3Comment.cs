@@ -95,8 +95,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = this.m_color;
-                return c;
+                return this.m_color;
             }
             set
             {
@@ -111,8 +110,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = m_backColor;
-                return c;
+                return m_backColor;
             }
             set
             {

@@ -82,9 +82,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = m_color;
-
-                return c;
+                return m_color;
             }
             set
             {

@@ -84,8 +84,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = m_headColor;
-                return c;
+                return m_headColor;
             }
             set
             {
@@ -100,8 +99,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = m_lineColor;
-                return c;
+                return m_lineColor;
             }
             set
             {

@@ -97,9 +97,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = m_color;
-
-                return c;
+                return m_color;
             }
             set
             {
@@ -114,9 +112,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
         {
             get
             {
-                Color c = this.m_backColor;
-
-                return c;
+                return this.m_backColor;
             }
             set
             {
