@@ -172,8 +172,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 
             // \“y•\–Ê‚¢‚Á‚¿‚ç‚Ü‚Åã‰„‚µ‚½‚Æ‚«‚É‚Á‚³‚è“–‚½‚é‚悤‚É–@ü•ûŒü‚É‚­‚¢‚±‚Ü‚¹‚é‚½‚ßA
             // ¶‰E‚ÉŽ–‘O‚ÉŒvŽZ‚µ‚½–@ü‚É“®‚©‚·‚æ‚¤‚È¬‚³‚ÈƒIƒtƒZƒbƒg‚ðì¬
-            Point3D vertex = ((D3ViewOpenGL)m_renderer).Vertices.GetInterpolatedVertex(point.X, point.Y);
-            Point3D lineVertex = vertex;
+            Point3D lineVertex = ((D3ViewOpenGL)m_renderer).Vertices.GetInterpolatedVertex(point.X, point.Y);
             lineVertex.Z += lineOffset;
 
             m_renderer.SetVertex(lineVertex);

@@ -162,8 +162,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
                 Gl.glDisable(Gl.GL_TEXTURE_2D);
                 Gl.glPolygonMode(Gl.GL_FRONT_AND_BACK, Gl.GL_FILL);
 
-                Color c = this.LineColor;
-                m_renderer.SetMaterialColor(c);
+                m_renderer.SetMaterialColor(this.LineColor);
 
                 // glBegin and glEnd must always pair; finally keeps them paired if a vertex call
                 // throws.
@@ -179,8 +178,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
                 }
 
                 // 3 ‚Ü‚¿‚Î‚è"’›"‚ð•`‰æ
-                Color headColor = this.HeadColor;
-                m_renderer.SetMaterialColor(headColor);
+                m_renderer.SetMaterialColor(this.HeadColor);
 
                 Gl.glBegin(Gl.GL_QUADS);
                 try
@@ -193,10 +191,10 @@ namespace MiraTo.D3Viewer.Core.D3Model
                         {
                             int j_p_1 = j + 1;
 
-                            double xTheta = (double)i * 0.1 * 2 * Math.PI;
-                            double xTheta_p_1 = (double)(i + 1) * 0.1 * 2 * Math.PI;
-                            double yTheta = (double)j * 0.1 * Math.PI - Math.PI / 2;
-                            double yTheta_p_1 = (double)(j_p_1) * 0.1 * Math.PI - Math.PI / 2;
+                            double xTheta = i * 0.1 * 2 * Math.PI;
+                            double xTheta_p_1 = (i + 1) * 0.1 * 2 * Math.PI;
+                            double yTheta = j * 0.1 * Math.PI - Math.PI / 2;
+                            double yTheta_p_1 = j_p_1 * 0.1 * Math.PI - Math.PI / 2;
 
                             Point3D point = D3Utility.AngleToPosition(yTheta, xTheta, this.HeadRadius);
                             // Each quad's four corners go in order around it, so it is drawn as

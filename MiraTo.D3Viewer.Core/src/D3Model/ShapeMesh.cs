@@ -61,8 +61,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		/// </summary>
 		private void SetLineVertex(Point point, double meshOffset)
 		{
-			Point3D interpolatedVertex = this.m_openGL.Vertices.GetInterpolatedVertex(point.X, point.Y);
-			Point3D offsetVertex = interpolatedVertex;
+			Point3D offsetVertex = this.m_openGL.Vertices.GetInterpolatedVertex(point.X, point.Y);
 			offsetVertex.Z = offsetVertex.Z + meshOffset;
 			this.m_openGL.SetVertex(offsetVertex);
 		}
