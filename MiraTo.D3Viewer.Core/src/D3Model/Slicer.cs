@@ -57,7 +57,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		{
 			get { return m_x1; }
 			// Only the upper bound is clamped; negative values are stored unchanged.
-			set { m_x1 = Math.Min(value, (int)m_data.ModelData.ImageWidth - 1); }
+			set { m_x1 = Math.Min(value, m_data.ModelData.ImageWidth - 1); }
 		}
 
 		/// <summary>
@@ -66,7 +66,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		public int Y1
 		{
 			get { return m_y1; }
-			set { m_y1 = Math.Min(value, (int)m_data.ModelData.ImageHeight - 1); }
+			set { m_y1 = Math.Min(value, m_data.ModelData.ImageHeight - 1); }
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		public int X2
 		{
 			get { return m_x2; }
-			set { m_x2 = Math.Min(value, (int)m_data.ModelData.ImageWidth - 1); }
+			set { m_x2 = Math.Min(value, m_data.ModelData.ImageWidth - 1); }
 		}
 
 		/// <summary>
@@ -95,7 +95,7 @@ namespace MiraTo.D3Viewer.Core.D3Model
 		public int Y2
 		{
 			get { return m_y2; }
-			set { m_y2 = Math.Min(value, (int)m_data.ModelData.ImageHeight - 1); }
+			set { m_y2 = Math.Min(value, m_data.ModelData.ImageHeight - 1); }
 		}
 
 		/// <summary>
@@ -162,8 +162,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			{
 				Point3D ptD = m_openGL.ModelToD3(new Point3(X1, Y1, Z1));
 				Point3 pt = new Point3(
-					(int)m_data.ModelData.ImageWidth - 1,
-					(int)m_data.ModelData.ImageHeight - 1,
+					m_data.ModelData.ImageWidth - 1,
+					m_data.ModelData.ImageHeight - 1,
 					ushort.MaxValue
 					);
 				Point3D ptD2 = m_openGL.ModelToD3(pt);
@@ -193,8 +193,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 			{
 				Point3D ptD = m_openGL.ModelToD3(new Point3(X2, Y2, Z2));
 				Point3 pt = new Point3(
-					(int)m_data.ModelData.ImageWidth - 1,
-					(int)m_data.ModelData.ImageHeight - 1,
+					m_data.ModelData.ImageWidth - 1,
+					m_data.ModelData.ImageHeight - 1,
 					ushort.MaxValue
 					);
 				Point3D ptD2 = m_openGL.ModelToD3(pt);
@@ -261,8 +261,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					Point3D ptTop = m_openGL.ModelToD3(new Point3(0, 0, 0));
 					// Ｚ軸方向の誤差を調整 (1.0 では断面の位置が合わない)
 					Point3 pt = new Point3(
-						(int)m_data.ModelData.ImageWidth - 1,
-						(int)m_data.ModelData.ImageHeight - 1,
+						m_data.ModelData.ImageWidth - 1,
+						m_data.ModelData.ImageHeight - 1,
 						ushort.MaxValue
 						);
 					Point3D ptBottom = m_openGL.ModelToD3(pt);
@@ -304,8 +304,8 @@ namespace MiraTo.D3Viewer.Core.D3Model
 					try
 					{
 						Point3 pt = new Point3(
-							(int)m_data.ModelData.ImageWidth - 1,
-							(int)m_data.ModelData.ImageHeight - 1,
+							m_data.ModelData.ImageWidth - 1,
+							m_data.ModelData.ImageHeight - 1,
 							ushort.MaxValue
 						);
 						Point3D ptBottom = m_openGL.ModelToD3(pt);
