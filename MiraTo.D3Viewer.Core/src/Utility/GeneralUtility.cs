@@ -12,16 +12,16 @@ namespace MiraTo.D3Viewer.Core.Utility
 		public static Size GetAspectedSize(Size itemSize, Size containerSize)
 		{
 			// A zero item width or height makes the ratio infinite.
-			double heightRatio = containerSize.Width / (double)itemSize.Width;
-			double widthRatio = containerSize.Height / (double)itemSize.Height;
+			double widthRatio = containerSize.Width / (double)itemSize.Width;
+			double heightRatio = containerSize.Height / (double)itemSize.Height;
 
-			if (heightRatio > widthRatio)
+			if (widthRatio > heightRatio)
 			{
-				return new Size((int)(itemSize.Width * widthRatio), containerSize.Height);
+				return new Size((int)(itemSize.Width * heightRatio), containerSize.Height);
 			}
 			else
 			{
-				return new Size(containerSize.Width, (int)(itemSize.Height * heightRatio));
+				return new Size(containerSize.Width, (int)(itemSize.Height * widthRatio));
 			}
 		}
 
