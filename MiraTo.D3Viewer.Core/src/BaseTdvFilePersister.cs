@@ -22,10 +22,10 @@ namespace MiraTo.D3Viewer.Core
 			data.FileName = strFileName;
 
 			int wSrcSmooth;
-			int i;
+			int smoothingIndex;
 			bool bSmoothing;
 			int smoothingPoint = 0;
-			DisplayMethods intD3Model;
+			DisplayMethods displayMethod;
 			int color;
 			Color clrBackground;
 
@@ -95,10 +95,10 @@ namespace MiraTo.D3Viewer.Core
 				wSrcSmooth = br.ReadInt32();
 
 				// 平滑化点数
-				i = br.ReadInt32();
+				smoothingIndex = br.ReadInt32();
 				// The stored value is an index, not a point count. Values 0 to 3 give 2, 4, 8 and
 				// 12 points. Any other value leaves 0.
-				switch (i)
+				switch (smoothingIndex)
 				{
 					case 0:
 						smoothingPoint = 2;
@@ -118,7 +118,7 @@ namespace MiraTo.D3Viewer.Core
 				data.ModelData.Comment = ByteToString(br.ReadBytes(258));
 
 				// 表示方法
-				intD3Model = (DisplayMethods)br.ReadInt32();
+				displayMethod = (DisplayMethods)br.ReadInt32();
 
 				// 表示方法パラメータ
 				color = br.ReadInt32();
@@ -209,8 +209,8 @@ namespace MiraTo.D3Viewer.Core
 				data.ModelData.HeightData = new HeightData(heightDib);
 
 				// One stored display method is used for both the 3D and the 2D view.
-				data.ApplicationData.D3DispMode = intD3Model;
-				data.ApplicationData.D2DispMode = intD3Model;
+				data.ApplicationData.D3DispMode = displayMethod;
+				data.ApplicationData.D2DispMode = displayMethod;
 				data.ApplicationData.SmoothingPoint = smoothingPoint;
 				data.ApplicationData.SmoothingMethod = (SmoothingMethods)wSrcSmooth;
 				data.ApplicationData.Smoothing = bSmoothing;
