@@ -53,8 +53,7 @@ namespace MiraTo.D3Viewer.Core.D2Model
 			{
 				// Reading Size overwrites the text of m_text with the current string so the
 				// measured size matches what Draw will produce.
-				string text = GetString();
-				m_text.Text = text;
+				m_text.Text = GetString();
 				return m_text.Size;
 			}
 		}
@@ -67,8 +66,7 @@ namespace MiraTo.D3Viewer.Core.D2Model
 			get { return m_text.Font.Size; } set
 			{
 				// Each set creates a new Font and never disposes the old one.
-				System.Drawing.Font font = new System.Drawing.Font(m_text.Font.FontFamily, value, m_text.Font.Style);
-				m_text.Font = font;
+				m_text.Font = new System.Drawing.Font(m_text.Font.FontFamily, value, m_text.Font.Style);
 			}
 		}
 
@@ -108,8 +106,7 @@ namespace MiraTo.D3Viewer.Core.D2Model
 			// Cancelling the scale draws the text at its native pixel size, whatever the zoom
 			// level.
 			g.ScaleTransform(1.0f / scaleX, 1.0f / scaleY);
-			string text = GetString();
-			m_text.Text = text;
+			m_text.Text = GetString();
 			m_text.Draw(g, clipRect);
 			// The scale is restored afterwards; this is skipped if m_text.Draw throws.
 			g.ScaleTransform(scaleX, scaleY);

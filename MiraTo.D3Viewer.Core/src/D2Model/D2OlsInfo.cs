@@ -53,8 +53,7 @@ namespace MiraTo.D3Viewer.Core.D2Model
 			{
 				// Sets the text to the current string before measuring, the same way D2Comment
 				// does.
-				string text = GetString();
-				m_text.Text = text;
+				m_text.Text = GetString();
 				return m_text.Size;
 			}
 		}
@@ -67,8 +66,7 @@ namespace MiraTo.D3Viewer.Core.D2Model
 			get { return m_text.Font.Size; } set
 			{
 				// A new Font is created on every set; the previous one is not disposed.
-				System.Drawing.Font font = new System.Drawing.Font(m_text.Font.FontFamily, value, m_text.Font.Style);
-				m_text.Font = font;
+				m_text.Font = new System.Drawing.Font(m_text.Font.FontFamily, value, m_text.Font.Style);
 			}
 		}
 
