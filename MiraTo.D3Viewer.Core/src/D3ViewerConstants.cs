@@ -32,12 +32,8 @@ namespace MiraTo.D3Viewer.Core
 
         public static readonly double AxisTopOffset = 0.3;
         public static readonly double AxisXTop = ModelXMax + AxisTopOffset;
-        /// <summary>
-        /// The Y and Z tops are built from ModelXMax, which gives the same value because all model
-        /// bounds are ±1.
-        /// </summary>
-        public static readonly double AxisYTop = ModelXMax + AxisTopOffset;
-        public static readonly double AxisZTop = ModelXMax + AxisTopOffset;
+        public static readonly double AxisYTop = ModelYMax + AxisTopOffset;
+        public static readonly double AxisZTop = ModelZMax + AxisTopOffset;
 
         public const int GraduationXDivide = 5;
         public const int GraduationYDivide = 4;
