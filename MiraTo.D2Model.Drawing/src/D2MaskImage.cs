@@ -185,12 +185,12 @@ namespace MiraTo.D2Model.Drawing
 
             // The matrix multiplies each channel by the mask colour, so white mask pixels take on
             // that colour. A colour of (255, 128, 0) gives factors of 1, about 0.5 and 0.
-            float r = (float)((float)color.R / 255.0f);
-            float g = (float)((float)color.G / 255.0f);
-            float b = (float)((float)color.B / 255.0f);
+            float r = color.R / 255.0f;
+            float g = color.G / 255.0f;
+            float b = color.B / 255.0f;
             // The integer subtraction happens before the float division, so Transparency 25 gives
             // 75 / 100 = 0.75 alpha.
-            float a = (float)((100 - iTransparency) / 100.0f);
+            float a = (100 - iTransparency) / 100.0f;
             ColorMatrix colorMatrix = new ColorMatrix();
             colorMatrix.Matrix00 = r;
             colorMatrix.Matrix11 = g;
