@@ -108,7 +108,7 @@ namespace MiraTo.D2Model.Drawing
                             if (pointList.Count == 1)
                             {
                                 PointS point1 = (PointS)pointList[0];
-                                PointS point2 = new PointS((short)(point1.X + 1), (short)point1.Y);
+                                PointS point2 = new PointS((short)(point1.X + 1), point1.Y);
                                 g.DrawLine(pen, point1.X, point1.Y, point2.X, point2.Y);
                             }
                             else
@@ -291,10 +291,10 @@ namespace MiraTo.D2Model.Drawing
 
                         // Check Approximate Point
                         #region Code
-                        int iLeft = (int)posCurrent.X - 1;
-                        int iRight = (int)posCurrent.X + 1;
-                        int iUp = (int)posCurrent.Y - 1;
-                        int iDown = (int)posCurrent.Y + 1;
+                        int iLeft = posCurrent.X - 1;
+                        int iRight = posCurrent.X + 1;
+                        int iUp = posCurrent.Y - 1;
+                        int iDown = posCurrent.Y + 1;
                         bool bLeft = (iLeft >= 0);
                         bool bRight = (iRight < rectBounds.Width);
                         bool bUp = (iUp >= 0);
