@@ -279,7 +279,7 @@ namespace MiraTo.D2Model.Drawing
 
                     // Counts ordinary steps; each back-point jump is offset by a decrement, so it
                     // does not count as a step.
-                    int iMaxLoopCount = 0;
+                    int iStepCount = 0;
                     while (true)
                     {
                         // Save Current Position to PointList
@@ -349,7 +349,7 @@ namespace MiraTo.D2Model.Drawing
                                         pointListList.Add(pointList);
                                         // Cancels the increment below so that the jump is not
                                         // counted.
-                                        iMaxLoopCount--;
+                                        iStepCount--;
                                     }
                                 }
                                 break;
@@ -390,7 +390,7 @@ namespace MiraTo.D2Model.Drawing
                                         posNext = ptBack;
                                         pointList = new ArrayList();
                                         pointListList.Add(pointList);
-                                        iMaxLoopCount--;
+                                        iStepCount--;
                                     }
                                 }
                                 break;
@@ -431,7 +431,7 @@ namespace MiraTo.D2Model.Drawing
                                         posNext = ptBack;
                                         pointList = new ArrayList();
                                         pointListList.Add(pointList);
-                                        iMaxLoopCount--;
+                                        iStepCount--;
                                     }
                                 }
                                 break;
@@ -472,7 +472,7 @@ namespace MiraTo.D2Model.Drawing
                                         posNext = ptBack;
                                         pointList = new ArrayList();
                                         pointListList.Add(pointList);
-                                        iMaxLoopCount--;
+                                        iStepCount--;
                                     }
                                 }
                                 break;
@@ -492,10 +492,10 @@ namespace MiraTo.D2Model.Drawing
                         posCurrent = posNext;
 
                         // Check Infinity Loop
-                        iMaxLoopCount++;
+                        iStepCount++;
                         // Each ordinary step consumes one OUTLINE cell, so iOutlineCount bounds
                         // the loop.
-                        if (iMaxLoopCount >= iOutlineCount)
+                        if (iStepCount >= iOutlineCount)
                             break;
 
                         // Save Current Direction
