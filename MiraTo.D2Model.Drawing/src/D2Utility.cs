@@ -77,8 +77,7 @@ namespace MiraTo.D2Model.Drawing
 
 						if( bOutput)
 						{
-							LineS line = new LineS( startPt, ptPre);
-							lineList.Add( line);
+							lineList.Add( new LineS( startPt, ptPre));
 							startPt = ptTmp;
 						}
 
@@ -87,8 +86,7 @@ namespace MiraTo.D2Model.Drawing
 				}
 
 				// The last run is only emitted here, so a single point still yields one run.
-				LineS lastLine = new LineS( startPt, ptPre);
-				lineList.Add( lastLine);
+				lineList.Add( new LineS( startPt, ptPre));
 			}
 			return lineList;
 		}
