@@ -18,7 +18,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 			try {
 				var form = (MainForm) receiver;
 				var image = form.D3ViewerControl.GetImage();
-				Clipboard.SetDataObject((System.Object) image);
+				Clipboard.SetDataObject(image);
 			} catch (InvalidOperationException) {
 				// Only InvalidOperationException is reported to the user; any other exception
 				// propagates and leaves the wait cursor showing.
