@@ -154,7 +154,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             tciZAxis_ = new TrackCommandInvoker(new ViewZAxisCommand());
             tciZAxis_.Receiver = this;
             tciZAxis_.Add(this.ucControlBar.ZAxisMagTrackBar);
-            tciZAxis_.Add(this.miViewZAxis, 0, 10, 1);
+            tciZAxis_.Add(this.miViewZAxis, D3ViewerApp.MinZAxis, D3ViewerApp.MaxZAxis, 1);
             tciZAxis_.Value = 1;
 
             ociAnyMagZAxis_ = new OnOffCommandInvoker(new ViewAnyZAxixMagCommand());
