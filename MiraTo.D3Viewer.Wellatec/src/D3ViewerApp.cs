@@ -136,8 +136,8 @@ namespace MiraTo.D3Viewer.Wellatec
 			{
 				frm_.Cursor = Cursors.WaitCursor;
 
-				IFilePersister factory = FilePersisterFactory.GetInstance( strFileName );
-				D3ViewerData data = factory.Load( strFileName );
+				IFilePersister persister = FilePersisterFactory.GetInstance( strFileName );
+				D3ViewerData data = persister.Load( strFileName );
 
 				if ( data != null )
 				{

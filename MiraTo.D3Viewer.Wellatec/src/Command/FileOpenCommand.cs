@@ -19,14 +19,14 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				return;
 			}
 
-			var cc = form.Cursor;
+			var oriCursor = form.Cursor;
 			form.Cursor = Cursors.WaitCursor;
 
 			// The finally block restores the previous cursor even when Load throws.
 			try {
 				D3ViewerApp.Instance.Load(form.OpenTdvFileDialog.FileName);
 			} finally {
-				form.Cursor = cc;
+				form.Cursor = oriCursor;
 			}
 		}
 	}
