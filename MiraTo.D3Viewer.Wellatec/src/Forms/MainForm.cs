@@ -374,7 +374,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
         /// <summary>
 		/// GetDragFileName: ドラッグしたファイル名を返します。
 		/// </summary>
-		private string GetDragFileName_(IDataObject _ido) {
+		private string GetDragFileName(IDataObject _ido) {
 			string file_name = null;
 			// Only a drop of exactly one file yields a name; several files, or no name list, give
 			// null.
@@ -953,7 +953,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 
 		private void DragDropProc(object sender, System.Windows.Forms.DragEventArgs e) {
 			IDataObject ido = e.Data;
-			string fileName = GetDragFileName_(ido);
+			string fileName = GetDragFileName(ido);
 			if (fileName != null) {
 				try {
 					D3ViewerApp.Instance.Load(fileName);
@@ -967,7 +967,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 
 		private void DragEnterProc(object sender, System.Windows.Forms.DragEventArgs e) {
 			IDataObject ido = e.Data;
-			string fileName = GetDragFileName_(ido);
+			string fileName = GetDragFileName(ido);
 			// Only a single file ending in .TDR, in any letter case, is accepted; otherwise Effect
 			// keeps its default and the drop is refused.
 			if (fileName != null && (fileName.ToUpper().EndsWith(".TDR"))) {
