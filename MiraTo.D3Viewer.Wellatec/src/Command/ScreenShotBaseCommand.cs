@@ -46,7 +46,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
         double dRatioH = ((double)marginBounds.Height) / image_.Height;
         double dRatio = (dRatioW < dRatioH) ? dRatioW : dRatioH;
 
-        Image newImage = StrechImage(image_, dRatio);
+        Image newImage = StretchImage(image_, dRatio);
         // The scaled image replaces image_, so the next page or preview render draws the already
         // scaled copy.
         image_.Dispose();
@@ -63,7 +63,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
       e.HasMorePages = false;
     }
 
-    private Image StrechImage(Image orgImage, double dRatio) {
+    private Image StretchImage(Image orgImage, double dRatio) {
       // Truncates to int, so a very small ratio can give a zero dimension, and the Bitmap
       // constructor rejects that.
       var newSize = new Size((int)(orgImage.Size.Width * dRatio), (int)(orgImage.Size.Height * dRatio));
