@@ -952,8 +952,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 		}
 
 		private void DragDropProc(object sender, System.Windows.Forms.DragEventArgs e) {
-			IDataObject ido = e.Data;
-			string fileName = GetDragFileName(ido);
+			string fileName = GetDragFileName(e.Data);
 			if (fileName != null) {
 				try {
 					D3ViewerApp.Instance.Load(fileName);
@@ -966,8 +965,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
 		}
 
 		private void DragEnterProc(object sender, System.Windows.Forms.DragEventArgs e) {
-			IDataObject ido = e.Data;
-			string fileName = GetDragFileName(ido);
+			string fileName = GetDragFileName(e.Data);
 			// Only a single file ending in .TDR, in any letter case, is accepted; otherwise Effect
 			// keeps its default and the drop is refused.
 			if (fileName != null && (fileName.ToUpper().EndsWith(".TDR"))) {
