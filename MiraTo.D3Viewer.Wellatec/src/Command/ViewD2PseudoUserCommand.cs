@@ -34,8 +34,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				// Only the first 256 pixels of row 0 are read, so narrower images are rejected.
 				if (bitmap.Width < 256) {
 					bitmap.Dispose();
-					var msg = MessageResource.GetMessage("ImageWidthTooSmall");
-					MessageBox.Show(msg);
+					MessageBox.Show(MessageResource.GetMessage("ImageWidthTooSmall"));
 					return;
 				}
 				var board = new System.Drawing.Color[256];
@@ -43,7 +42,6 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					board[i] = bitmap.GetPixel(i, 0);
 				bitmap.Dispose();
 
-				var inv = (CommandInvoker)invoker;
 				var form = (MainForm)receiver;
 				var data = form.D3ViewerControl.D3ViewerData;
 				// With no data loaded the palette is discarded. The palette is assigned before the

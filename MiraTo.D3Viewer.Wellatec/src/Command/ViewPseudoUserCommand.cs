@@ -33,8 +33,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				}
 				if (bitmap.Width < 256) {
 					bitmap.Dispose();
-					var msg = MessageResource.GetMessage("ImageWidthTooSmall");
-					MessageBox.Show(msg);
+					MessageBox.Show(MessageResource.GetMessage("ImageWidthTooSmall"));
 					return;
 				}
 				// Colours are read from x = 0 to 255 on row 0.
@@ -43,7 +42,6 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					board[i] = bitmap.GetPixel(i, 0);
 				bitmap.Dispose();
 
-				var inv = (CommandInvoker)invoker;
 				var form = (MainForm)receiver;
 				var data = form.D3ViewerControl.D3ViewerData;
 				if (data != null) {
