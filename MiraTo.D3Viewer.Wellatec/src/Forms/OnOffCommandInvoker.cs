@@ -52,7 +52,7 @@ namespace MiraTo.D3Viewer.Wellatec.Forms {
             MenuItem mi = (MenuItem)sender;
             // A menu item does not toggle itself on click, so the new state is the inverse of its
             // current check mark.
-            bChecked_ = (mi.Checked != true);
+            bChecked_ = !mi.Checked;
             SetMenuItemChecked();
             SetCheckBoxChecked();
             InvokeCommand();
