@@ -37,9 +37,9 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					MessageBox.Show(MessageResource.GetMessage("ImageWidthTooSmall"));
 					return;
 				}
-				var board = new System.Drawing.Color[256];
+				var palette = new System.Drawing.Color[256];
 				for (var i = 0; i < 256; i++)
-					board[i] = bitmap.GetPixel(i, 0);
+					palette[i] = bitmap.GetPixel(i, 0);
 				bitmap.Dispose();
 
 				var form = (MainForm)receiver;
@@ -48,7 +48,7 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 				// colour and mode so it is in place when they take effect.
 				if (data != null) {
 					/* ユーザー擬似階調を設定する */
-					data.ApplicationData.D2PseudoPalette = board;
+					data.ApplicationData.D2PseudoPalette = palette;
 
 					/* ユーザー擬似階調データを投影する */
 					data.ApplicationData.D2PseudoColor = PseudoColors.User;

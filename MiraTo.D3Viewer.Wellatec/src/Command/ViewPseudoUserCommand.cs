@@ -37,16 +37,16 @@ namespace MiraTo.D3Viewer.Wellatec.Command {
 					return;
 				}
 				// Colours are read from x = 0 to 255 on row 0.
-				var board = new System.Drawing.Color[256];
+				var palette = new System.Drawing.Color[256];
 				for (var i = 0; i < 256; i++)
-					board[i] = bitmap.GetPixel(i, 0);
+					palette[i] = bitmap.GetPixel(i, 0);
 				bitmap.Dispose();
 
 				var form = (MainForm)receiver;
 				var data = form.D3ViewerControl.D3ViewerData;
 				if (data != null) {
 					/* ユーザー擬似階調を設定する */
-					data.ApplicationData.PseudoPalette = board;
+					data.ApplicationData.PseudoPalette = palette;
 
 					/* ユーザー擬似階調データを投影する */
 					data.ApplicationData.PseudoColor = PseudoColors.User;
