@@ -103,7 +103,7 @@ namespace MiraTo.D3Viewer.Core
 		#endregion
 
 		#region protectedメソッド
-		protected void raise_Change(object o, EventArgs e)
+		protected void OnChange(object o, EventArgs e)
 		{
 			EventHandler handler = Change;
 			if (handler != null) handler(o, e);

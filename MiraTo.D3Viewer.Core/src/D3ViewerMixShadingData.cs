@@ -31,7 +31,7 @@ namespace MiraTo.D3Viewer.Core
 			get { return m_enabled; }
 			set {
 				m_enabled = value;
-				raise_Change(this, new EventArgs());
+				OnChange(this, new EventArgs());
 			}
 		}
 
@@ -40,7 +40,7 @@ namespace MiraTo.D3Viewer.Core
 			get { return m_ratio; }
 			set {
 				m_ratio = value;
-				raise_Change(this, new EventArgs());
+				OnChange(this, new EventArgs());
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace MiraTo.D3Viewer.Core
 		#endregion
 
 		#region protectedメソッド
-		protected void raise_Change(object o, EventArgs e)
+		protected void OnChange(object o, EventArgs e)
 		{
 			EventHandler handler = Change;
 			if (handler != null) handler(o, e);

@@ -338,7 +338,7 @@ namespace MiraTo.D3Viewer.Core
 		private void FireChange(D3ViewerModelChangedData changedData)
 		{
 			if (!m_updating) {
-				raise_Change(this, new D3ViewerModelDataChangedEventArgs(changedData));
+				OnChange(this, new D3ViewerModelDataChangedEventArgs(changedData));
 			}
 		}
 
@@ -362,7 +362,7 @@ namespace MiraTo.D3Viewer.Core
 		#endregion
 
 		#region protectedメソッド
-		protected void raise_Change(object o, D3ViewerModelDataChangedEventArgs e)
+		protected void OnChange(object o, D3ViewerModelDataChangedEventArgs e)
 		{
 			// Copies the delegate first so a handler removed meanwhile cannot leave a null call.
 			D3ViewerModelDataChangedEventHandler handler = Change;

@@ -577,7 +577,7 @@ namespace MiraTo.D3Viewer.Core
 
 		public void EndUpdate()
 		{
-			raise_Change(this, System.EventArgs.Empty);
+			OnChange(this, System.EventArgs.Empty);
 		}
 
 		internal SectionData GetSectionData(Point ptStart, System.Drawing.Point ptEnd)
@@ -816,7 +816,7 @@ namespace MiraTo.D3Viewer.Core
 			}
 		}
 
-		protected void raise_Change(object sender, System.EventArgs e)
+		protected void OnChange(object sender, System.EventArgs e)
 		{
 			if (this.Change != null)
 			{

@@ -207,7 +207,7 @@ namespace MiraTo.D3Viewer.Core
 		}
 		public void EndUpdate()
 		{
-			raise_Change(this, System.EventArgs.Empty);
+			OnChange(this, System.EventArgs.Empty);
 		}
 
 		private int GetWeight(SmoothingMethods method, int points, int distance)
@@ -258,10 +258,10 @@ namespace MiraTo.D3Viewer.Core
 
 		private void Dib_Change(object sender, System.EventArgs e)
 		{
-			raise_Change(this, System.EventArgs.Empty);
+			OnChange(this, System.EventArgs.Empty);
 		}
 
-		protected void raise_Change(object sender, System.EventArgs e)
+		protected void OnChange(object sender, System.EventArgs e)
 		{
 			if (this.Change != null)
 			{
